@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SubscriptionComponents : MonoBehaviour
+{
+	public Canvas canvas;
+
+	[Header("Images")]
+	public Sprite qualityContent;
+}
