@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-using EvleZa.SDCardDownloader;
 
 /// <summary>
 /// Debug scene component that places placeholder objects for visible activities.

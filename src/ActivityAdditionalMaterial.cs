@@ -1,4 +1,4 @@
-using Belsadex.Bravetor.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 using Belsadex.Bravetor.Core.Audio;
 using Belsadex.Bravetor.Model;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Belsadex.Bravetor.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 
 /// <summary>
 /// Keeps a most-recent-first list of played activities, capped at MAX_ITEMS and persisted to

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using API.Test;
 using System;
 
 ///<Summary>

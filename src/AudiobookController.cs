@@ -1,9 +1,8 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using Belsadex.Bravetor.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 using Belsadex.Bravetor.Core.Audio;
-using Belsadex.Bravetor.Core.GUI;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -255,7 +254,7 @@ public class AudiobookController : MonoBehaviour
     /// </summary>
     private void GetLevel()
     {
-        JSON audiobooksConfig = remoteconfig.ConfigJSONReader.getFeature("audiobooks");
+        JSON audiobooksConfig = ConfigJSONReader.getFeature("audiobooks");
         int childLevel = RalrezoManager.GetInstance().user.getCurrentChild().level;
 
         Dictionary<string, List<int>> levels = new Dictionary<string, List<int>>();

@@ -16,7 +16,7 @@ public class Card
 /// Memory pairs over rounds; each round adds one pair to initialNumberOfPairs until numberOfRounds
 /// is reached.
 /// </summary>
-public class CardsController : GameController
+public class CardsController : Belsadex.Bravetor.Activities.Games.GameController
 {
     private static CardsController Instance;
 

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 using UnityEngine;
-using Belsadex.Bravetor.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 
 public class DeepLinkMgr : ILogicMgr
 {

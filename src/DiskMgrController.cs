@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Belsadex.Bravetor.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 using Belsadex.Bravetor.Core.Audio;
 using DG.Tweening;
 using UnityEngine;

@@ -1,6 +1,5 @@
 using UnityEngine;
-using SpartaTools.Modules.Analytics.Events;
-using Belsadex.Bravetor.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 
 public class ExperimentEID244 : MonoBehaviour
 {
@@ -24,7 +23,7 @@ public class ExperimentEID244 : MonoBehaviour
 		{
 			User user = RalrezoManager.GetInstance ().user;
 			// If is first init and client is subscribed and enter to app
-			if (firstInit && user.Subscribed && AppController.GetInstance().lastAppScreen == AppScreenName.None)
+			if (firstInit && user.Subscribed && AppController.GetInstance().lastAppScreen == AppScreen.None)
 			{
 				JSON expData = ExperimentMgr.GetInstance().getExperiment(EXPERIMENT_NAME);
 				m_learnMoreVideo = expData.ToString("learnMoreVideo", "");

@@ -1,7 +1,6 @@
 using System;
 using System.Security;
 using System.Collections.Generic;
-using SimpleJson;
 using UnityEngine;
 
 public class ExperimentMgr : ILogicMgr

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Linq;
 using System.Linq.Expressions;
-using Belsadex.Bravetor.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 using Belsadex.Bravetor.Core.Audio;
 
 /// <summary>
@@ -288,7 +288,7 @@ public class GameManager : MonoBehaviour {
 
         gearController.Init(_effectiveLevel);
         // The gear is created in every case but hidden in plain lesson mode.
-        if (RalrezoManager.User().AppState == AppState.LESSON)
+        if (RalrezoManager.User().AppState == User.AppStateType.STAND_ALONE)
             gearGameObject.SetActive(false);
     }
 

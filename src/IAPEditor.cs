@@ -1,4 +1,4 @@
-using Belsadex.Bravetor.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 using Prime31;
 using UnityEngine;
 using Logs = Belsadex.Bravetor.Analytics.Events.Logs;

@@ -9,7 +9,7 @@
  */
 using System;
 using UnityEngine;
-using Belsadex.Bravetor.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 
 /// <summary>
 /// The wait between checks grows by 3 s up to 5 minutes and drops back to 1 minute when the status

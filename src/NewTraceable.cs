@@ -28,7 +28,7 @@ public class NewTraceable : MonoBehaviour
         this.m_recognitionController    = go.GetComponent<LetterRecognitionController>();
         this.m_recognitionController.transform.parent = this.transform;
 
-        this.m_activity                 = (ActivityTraceable) Belsadex.Bravetor.Core.GUI.AppController.GetInstance().CurrentActivity;
+        this.m_activity                 = (ActivityTraceable) AppController.GetInstance().CurrentActivity;
         this.m_letterBundle             = ResourcesMgr.instance.GetBundle(this.m_activity.Letter);
         this.m_recognitionController.StartRecognition(this.m_letterBundle);
         LetterRecognitionController.OnEndRecognitionSegments    += StartAnimation;
@@ -41,7 +41,7 @@ public class NewTraceable : MonoBehaviour
 
         this.NextButton.SetActive(false);
 
-        Belsadex.Bravetor.Core.GUI.AppController.AddBack(this.Exit);
+        AppController.AddBack(this.Exit);
     }
     #endregion
 
@@ -57,8 +57,8 @@ public class NewTraceable : MonoBehaviour
     void Exit()
     {     
         ActivityRuntimeData.instance.completed = this.m_letterCompleted;
-        Belsadex.Bravetor.Core.GUI.AppController.RemoveBack(this.Exit);
-        Belsadex.Bravetor.Core.GUI.AppController.GetInstance().ExitGame( true );
+        AppController.RemoveBack(this.Exit);
+        AppController.GetInstance().ExitGame( true );
         
         LetterRecognitionController.OnEndRecognitionSegments    -= StartAnimation;
         LetterRecognitionController.OnEndRecognitionAnimation   -= Exit;

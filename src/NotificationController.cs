@@ -1,5 +1,5 @@
 using UnityEngine;
-using Belsadex.Bravetor.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 
 public class NotificationController : MonoBehaviour
 {

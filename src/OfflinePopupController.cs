@@ -1,4 +1,4 @@
-using Belsadex.Bravetor.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 using UnityEngine;
 
 public class OfflinePopupController : MonoBehaviour
@@ -10,7 +10,7 @@ public class OfflinePopupController : MonoBehaviour
     /// Hides Component.gameObject, so inside this class the name refers to the shared popup
     /// instance.
     /// </summary>
-    public static GameObject gameObject;
+    public static new GameObject gameObject;
 
     private void Awake()
     {

@@ -360,7 +360,7 @@ public class RalrezoEventMgr
 
 		JSON os = new JSON();
 		os["name"] = ContextAPI.os;
-		os["version"] = ExtMethods.GetPlatformVersion();
+		os["version"] = ExtendedMethods.GetPlatformVersion();
 
 		context["app"] = app;
 		context["device"] = device;

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Facebook.Unity;
 using UnityEngine.SceneManagement;
-using Facebook.MiniJSON;
 
 public class SocialShare : MonoBehaviour
 {

@@ -2,12 +2,8 @@ using System.Collections;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Belsadex.Bravetor.OnBoarding;
-using UnityEngine.Analytics;
-using Belsadex.Bravetor.Analytics.Events;
-using SpartaTools.Modules.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 using Belsadex.Bravetor.Model;
-using Fabric.Answers;
-using FiveRocks.Eyes;
 
 public class StartupManager : MonoBehaviour
 {
@@ -80,7 +76,7 @@ public class StartupManager : MonoBehaviour
 	{
 		DebugSystem.Log("Checking Google Play Store");
 
-		ExtMethods.OpenURL( "https://play.google.com/store/apps/details?id=com.google.android.gms" );
+		ExtendedMethods.OpenURL( "https://play.google.com/store/apps/details?id=com.google.android.gms" );
 	}
 
 	public void ExitClick()

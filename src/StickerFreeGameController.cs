@@ -10,7 +10,7 @@ using UnityEngine.UI;
 /// Free mode: any sticker may be placed on its own spot in any order; the game ends when all are
 /// placed.
 /// </summary>
-public class StickerFreeGameController : GameController
+public class StickerFreeGameController : Belsadex.Bravetor.Activities.Games.GameController
 {
     public static StickerFreeGameController Instance;
     

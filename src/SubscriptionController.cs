@@ -302,7 +302,7 @@ public class SubscriptionController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A cancel in experiment EID243 on the main menu goes to its welcome screen; otherwise a
+	/// A cancel in experiment EID243 during onboarding goes to its welcome screen; otherwise a
 	/// subscriber to OnBuyFailed takes over and the built-in error screen is skipped.
 	/// </summary>
 	private void OnBuyTry(RalrezoIAP.PurchaseStatus status, RalrezoIAP.ErrorResult error)
@@ -315,7 +315,7 @@ public class SubscriptionController : MonoBehaviour
 		}
 		else
 		{
-			if (status == RalrezoIAP.PurchaseStatus.Cancelled && ExperimentMgr.GetInstance().inExperiment("EID243") && AppController.GetInstance().appScreen == AppController.AppScreen.MAIN_MENU)
+			if (status == RalrezoIAP.PurchaseStatus.Cancelled && ExperimentMgr.GetInstance().inExperiment("EID243") && AppController.GetInstance().appScreen == AppScreen.OnBoarding)
             {
 				GoTo(SubscriptionScreen.Name.EID243_Welcome);
 			}
@@ -351,7 +351,7 @@ public class SubscriptionController : MonoBehaviour
 		PlayerPrefs.SetString("ShowPostOnboarding", "False");
 		Belsadex.Bravetor.Analytics.Events.Subscription.SendSubscriptionPurchaseOK();
 
-		if (ExperimentMgr.GetInstance().inExperiment("EID243") && AppController.GetInstance().appScreen == AppController.AppScreen.MAIN_MENU)
+		if (ExperimentMgr.GetInstance().inExperiment("EID243") && AppController.GetInstance().appScreen == AppScreen.OnBoarding)
 		{
 			GoTo(SubscriptionScreen.Name.EID243_Welcome);
 		}

@@ -38,7 +38,7 @@ public class SubscriptionScreenError : SubscriptionScreen
 
 		Events.Subscription.SendPurchaseCancel();
 
-		if (ExperimentMgr.GetInstance().inExperiment("EID243") && AppController.GetInstance().appScreen == AppController.AppScreen.HOME)
+		if (ExperimentMgr.GetInstance().inExperiment("EID243") && AppController.GetInstance().appScreen == AppScreen.OnBoarding)
 		{
 			controller.GoTo (Name.EID243_Welcome);
 			return;

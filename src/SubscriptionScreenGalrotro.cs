@@ -54,7 +54,7 @@ public class SubscriptionScreenGalrotro : SubscriptionScreen
 		{
 			Hide();
 
-			if (AppController.GetInstance().GetAppScreen() == AppController.AppScreen.HOME)
+			if (AppController.GetInstance().appScreen == AppScreen.OnBoarding)
 			{
 				controller.GoTo(Name.PayOnBoarding);
 			}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using DG.Tweening;
 
-using Belsadex.Bravetor.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 using UnityEngine.Events;
 
 /// <summary>

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MiniJSON;
-using RalrezoIAP;
 
 public class UXCamMgr : ILogicMgr
 {

@@ -5,15 +5,11 @@ using System.Linq;
 using System.Text;
 using System.Globalization;
 using UnityEngine;
-using LessLazyMarketing;
-using Ditective.Blackboard;
 
 using Belsadex.Bravetor;
 using Belsadex.Bravetor.Analytics;
-using Ionic.Zip;
 using DG.Tweening.Core;
 using DG.Tweening;
-using Belsadex.Bravetor.Utils;
 
 /// <summary>
 /// User Class to store user data.
@@ -564,7 +560,7 @@ public class User
 	public double GetTrialTimeAvailable( )
 	{
 		int trialHours = 0;
-		Int32.TryParse(remoteconfig.ConfigJSONReader.GetString( "trial.hours" ), out trialHours);
+		Int32.TryParse(ConfigJSONReader.GetString( "trial.hours" ), out trialHours);
 		double subscriptionStartTime = Double.Parse( ExtendedMethods.TimeToUnixTimestamp(createDate.AddHours(trialHours), ExtendedMethods.TimeMeasure.Second, false));
 		double timeDuration = subscriptionStartTime - Double.Parse(ExtendedMethods.TimeToUnixTimestamp(AppStartTime, ExtendedMethods.TimeMeasure.Second, true));
 		return timeDuration;

@@ -85,7 +85,7 @@ public class VideoControls : VideoModule
 
     private void SyncVideoSeek()
     {
-        if (controller.state == VideoController.State.LOADED)
+        if (controller.state >= VideoController.State.Loaded)
         {
             seekSlider.value = controller.mediaPlayer.GetSeekBarValue();
         }

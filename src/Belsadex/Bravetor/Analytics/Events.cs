@@ -360,7 +360,7 @@ namespace Belsadex.Bravetor.Analytics
 			Arrows,
 			Button,
 			Scroll,
-			Launcher
+			Launcher,Swipe,Closed_Activity
 		}
 
 		/// <summary>
@@ -1852,7 +1852,7 @@ namespace Belsadex.Bravetor.Analytics
 				});
 			}
 
-			public static void SendTeaserExit(string source, string feature, string activity, string partner)
+			public static void SendTeaserExit(string source, string feature, string activity="", string partner="")
 			{
 				Events.SendEvent (Events.Name.Teaser_Exit, new Dictionary<string, object> {
 					{Events.Parameter.Source.ToString().ToLower(), source},

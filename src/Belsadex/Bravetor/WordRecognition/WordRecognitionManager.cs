@@ -5,7 +5,6 @@ using System.IO;
 using System.Xml.Serialization;
 using DG.Tweening;
 using DG.Tweening.Core;
-using DG.Tweening.Plugins.Options;
 using System;
 using Belsadex.Bravetor.Core.Audio;
 

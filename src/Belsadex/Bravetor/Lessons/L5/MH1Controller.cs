@@ -6,6 +6,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using Belsadex.Bravetor.Lessons;
 using Belsadex.Bravetor.Lessons.MH;
+using Belsadex.Bravetor.Lessons.L21;
 
 namespace Belsadex.Bravetor.Lessons.L5
 {
@@ -533,36 +534,36 @@ namespace Belsadex.Bravetor.Lessons.L5
 
         void setOutline()
         {
-            if (kitchenInteractionManager.objectTouched == null)
+            if (kitchenInteractionManager.ObjectTouched == null)
             {
                 return;
             }
 
             // Highlights the appliance matching the required cook type only while the wanted food
             // is held. All highlights clear on mouse release.
-            if (wantedFood.ToString() == kitchenInteractionManager.objectTouched.name)
+            if (wantedFood.ToString() == kitchenInteractionManager.ObjectTouched.name)
             {
                 if (cookType == CookType.Cooked)
                 {
-                    if (kitchenInteractionManager.objectTouched.tag == "KitchenFood")
+                    if (kitchenInteractionManager.ObjectTouched.tag == "KitchenFood")
                     {
-                        kitchenMicrowaveManager.microwaveListener.outline.SetActive(true);
+                        kitchenMicrowaveManager.MicrowaveListener.outline.SetActive(true);
                     }
                 }
                     
                 if (cookType == CookType.Fried)
                 {
-                    if (kitchenInteractionManager.objectTouched.tag == "KitchenFood")
+                    if (kitchenInteractionManager.ObjectTouched.tag == "KitchenFood")
                     {
-                        kitchenPanManager.panListener.outline.SetActive(true);
+                        kitchenPanManager.PanListener.outline.SetActive(true);
                     }
                 }
             }
 
             if (Input.GetMouseButtonUp(0))
             {
-                kitchenMicrowaveManager.microwaveListener.outline.SetActive(false);
-                kitchenPanManager.panListener.outline.SetActive(false);
+                kitchenMicrowaveManager.MicrowaveListener.outline.SetActive(false);
+                kitchenPanManager.PanListener.outline.SetActive(false);
             }
         }
 
@@ -668,7 +669,7 @@ namespace Belsadex.Bravetor.Lessons.L5
         public override float E1()
         {
             // Bounces the wanted food only when the microwave holds nothing.
-            if (kitchenMicrowaveManager.microwaveListener.foodToCook == null)
+            if (kitchenMicrowaveManager.MicrowaveListener.FoodToCook == null)
             {
                 enhancement();
             }

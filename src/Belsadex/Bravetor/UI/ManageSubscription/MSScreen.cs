@@ -1,6 +1,6 @@
 using System;
 using UnityEngine;
-using Belsadex.Bravetor.Analytics.Events;
+using static Belsadex.Bravetor.Analytics.Events;
 
 namespace Belsadex.Bravetor.UI.ManageSubscription {
     /// <summary>

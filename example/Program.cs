@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using UnityEngine;
+
+/// <summary>Starts the app as the Unity player would and runs frames: `--frames N` stops after N frames, else a key press stops it.</summary>
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		int frames = 0;
+		string data = Path.Combine(Path.GetTempPath(), "bravetor-example-" + Guid.NewGuid().ToString("N"));
+		for (int i = 0; i + 1 < args.Length; i++)
+		{
+			if (args[i] == "--frames") frames = int.Parse(args[i + 1]);
+			if (args[i] == "--data") data = args[i + 1];
+		}
+		Host.Start(data);
+		for (int n = 0; frames == 0 || n < frames; n++)
+		{
+			Engine.Frame();
+			if (Engine.QuitRequested) break;
+			if (frames == 0 && !Console.IsInputRedirected && Console.KeyAvailable) break;
+		}
+		Console.WriteLine("stopped after " + Engine.FrameCount + " frames; server received " + Host.Server.Requests.Count + " requests");
+		Host.Server.Stop();
+		return 0;
+	}
+}

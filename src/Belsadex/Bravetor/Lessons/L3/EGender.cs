@@ -1,0 +1,8 @@
+namespace Belsadex.Bravetor.Lessons.SI
+{
+	public enum EGender
+	{
+		male,
+		female
+	}
+}

@@ -1,0 +1,8 @@
+namespace Belsadex.Bravetor.OnBoarding
+{
+	public enum TransitionEffect
+	{
+		None,
+		Fade
+	}
+}

@@ -1,0 +1,218 @@
+// Stand-in for UnityEngine.Quaternion: rotations with Unity's conventions (Euler order Z, X, Y; degrees).
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Quaternion : IEquatable<Quaternion>
+	{
+		public const float kEpsilon = 1E-06f;
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Quaternion(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+
+		public float this[int index]
+		{
+			get { switch (index) { case 0: return x; case 1: return y; case 2: return z; case 3: return w; default: throw new IndexOutOfRangeException("Invalid Quaternion index!"); } }
+			set { switch (index) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; case 3: w = value; break; default: throw new IndexOutOfRangeException("Invalid Quaternion index!"); } }
+		}
+
+		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
+
+		public Quaternion normalized { get { return Normalize(this); } }
+		public void Normalize() { this = Normalize(this); }
+
+		public static Quaternion Normalize(Quaternion q)
+		{
+			float m = (float)Math.Sqrt(Dot(q, q));
+			return m < Mathf.Epsilon ? identity : new Quaternion(q.x / m, q.y / m, q.z / m, q.w / m);
+		}
+
+		public void Set(float newX, float newY, float newZ, float newW) { x = newX; y = newY; z = newZ; w = newW; }
+
+		public static float Dot(Quaternion a, Quaternion b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+
+		public static Quaternion AngleAxis(float angle, Vector3 axis)
+		{
+			Vector3 n = axis.normalized;
+			double half = angle * Mathf.Deg2Rad * 0.5;
+			float s = (float)Math.Sin(half);
+			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
+		}
+
+		public void ToAngleAxis(out float angle, out Vector3 axis)
+		{
+			Quaternion q = Normalize(this);
+			angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
+			float s = (float)Math.Sqrt(1.0 - q.w * q.w);
+			axis = s < 0.0001f ? Vector3.right : new Vector3(q.x / s, q.y / s, q.z / s);
+		}
+
+		public static Quaternion Euler(float x, float y, float z)
+		{
+			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
+		}
+
+		public static Quaternion Euler(Vector3 euler) { return Euler(euler.x, euler.y, euler.z); }
+
+		public Vector3 eulerAngles
+		{
+			get
+			{
+				// The matrix of Ry * Rx * Rz: m12 = -sin(ex), m10 = cos(ex) sin(ez), m11 = cos(ex) cos(ez).
+				float m12 = 2f * (y * z - w * x);
+				float m10 = 2f * (x * y + w * z), m11 = 1f - 2f * (x * x + z * z);
+				float cosX = (float)Math.Sqrt(m10 * m10 + m11 * m11);
+				float ex = (float)Math.Atan2(-m12, cosX);
+				float ey, ez;
+				if (cosX > 0.0005f)
+				{
+					float m02 = 2f * (x * z + w * y), m22 = 1f - 2f * (x * x + y * y);
+					ey = (float)Math.Atan2(m02, m22);
+					ez = (float)Math.Atan2(m10, m11);
+				}
+				else
+				{
+					float m20 = 2f * (x * z - w * y), m00 = 1f - 2f * (y * y + z * z);
+					ey = (float)Math.Atan2(-m20, m00);
+					ez = 0f;
+				}
+				return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
+			}
+			set { this = Euler(value); }
+		}
+
+		static float Wrap(float degrees)
+		{
+			float r = Mathf.Repeat(degrees, 360f);
+			return r >= 360f ? 0f : r;
+		}
+
+		public static Quaternion Inverse(Quaternion q)
+		{
+			float n = Dot(q, q);
+			if (n < Mathf.Epsilon) return identity;
+			return new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
+		}
+
+		public static float Angle(Quaternion a, Quaternion b)
+		{
+			float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
+			return dot > 1f - kEpsilon ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
+		}
+
+		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+		{
+			Vector3 from = fromDirection.normalized, to = toDirection.normalized;
+			float dot = Vector3.Dot(from, to);
+			if (dot > 1f - kEpsilon) return identity;
+			if (dot < -1f + kEpsilon)
+			{
+				Vector3 axis = Vector3.Cross(Vector3.right, from);
+				if (axis.sqrMagnitude < kEpsilon) axis = Vector3.Cross(Vector3.up, from);
+				return AngleAxis(180f, axis);
+			}
+			return AngleAxis(Vector3.Angle(from, to), Vector3.Cross(from, to));
+		}
+
+		public static Quaternion LookRotation(Vector3 forward) { return LookRotation(forward, Vector3.up); }
+
+		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
+		{
+			if (forward.sqrMagnitude < kEpsilon) return identity;
+			Vector3 f = forward.normalized;
+			Vector3 r = Vector3.Cross(upwards, f);
+			if (r.sqrMagnitude < kEpsilon) return FromToRotation(Vector3.forward, f);
+			r = r.normalized;
+			Vector3 u = Vector3.Cross(f, r);
+			return FromBasis(r, u, f);
+		}
+
+		// Rotation whose matrix has the columns r, u, f.
+		static Quaternion FromBasis(Vector3 r, Vector3 u, Vector3 f)
+		{
+			float m00 = r.x, m01 = u.x, m02 = f.x;
+			float m10 = r.y, m11 = u.y, m12 = f.y;
+			float m20 = r.z, m21 = u.z, m22 = f.z;
+			float trace = m00 + m11 + m22;
+			Quaternion q;
+			if (trace > 0f)
+			{
+				float s = (float)Math.Sqrt(trace + 1f) * 2f;
+				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
+			}
+			else if (m00 > m11 && m00 > m22)
+			{
+				float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
+				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
+			}
+			else if (m11 > m22)
+			{
+				float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
+				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
+			}
+			else
+			{
+				float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
+				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
+			}
+			return Normalize(q);
+		}
+
+		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
+
+		public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t)
+		{
+			float dot = Dot(a, b);
+			if (dot < 0f) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); dot = -dot; }
+			if (dot > 0.9995f) return LerpUnclamped(a, b, t);
+			double theta = Math.Acos(Math.Min(dot, 1f));
+			double sin = Math.Sin(theta);
+			float wa = (float)(Math.Sin((1 - t) * theta) / sin), wb = (float)(Math.Sin(t * theta) / sin);
+			return Normalize(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
+		}
+
+		public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
+
+		public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t)
+		{
+			if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
+			return Normalize(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
+		}
+
+		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
+		{
+			float angle = Angle(from, to);
+			if (angle == 0f) return to;
+			return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
+		}
+
+		public static Quaternion operator *(Quaternion a, Quaternion b)
+		{
+			return new Quaternion(
+				a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
+				a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
+				a.w * b.z + a.z * b.w + a.x * b.y - a.y * b.x,
+				a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
+		}
+
+		public static Vector3 operator *(Quaternion q, Vector3 v)
+		{
+			Vector3 u = new Vector3(q.x, q.y, q.z);
+			Vector3 t = 2f * Vector3.Cross(u, v);
+			return v + q.w * t + Vector3.Cross(u, t);
+		}
+
+		public static bool operator ==(Quaternion a, Quaternion b) { return Dot(a, b) > 1f - kEpsilon; }
+		public static bool operator !=(Quaternion a, Quaternion b) { return !(a == b); }
+
+		public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
+		public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w); }
+	}
+}

@@ -1,0 +1,114 @@
+// Stand-in for UnityEngine.Vector4, Vector2Int and Vector3Int.
+using System;
+using System.Globalization;
+
+namespace UnityEngine
+{
+	[Serializable]
+	public struct Vector4 : IEquatable<Vector4>
+	{
+		public const float kEpsilon = 1E-05f;
+		public float x;
+		public float y;
+		public float z;
+		public float w;
+
+		public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
+		public Vector4(float x, float y, float z) : this(x, y, z, 0f) { }
+		public Vector4(float x, float y) : this(x, y, 0f, 0f) { }
+
+		public float this[int index]
+		{
+			get { switch (index) { case 0: return x; case 1: return y; case 2: return z; case 3: return w; default: throw new IndexOutOfRangeException("Invalid Vector4 index!"); } }
+			set { switch (index) { case 0: x = value; break; case 1: y = value; break; case 2: z = value; break; case 3: w = value; break; default: throw new IndexOutOfRangeException("Invalid Vector4 index!"); } }
+		}
+
+		public static Vector4 zero { get { return new Vector4(0f, 0f, 0f, 0f); } }
+		public static Vector4 one { get { return new Vector4(1f, 1f, 1f, 1f); } }
+		public float sqrMagnitude { get { return Dot(this, this); } }
+		public float magnitude { get { return (float)Math.Sqrt(Dot(this, this)); } }
+		public Vector4 normalized { get { float m = magnitude; return m > kEpsilon ? this / m : zero; } }
+
+		public static float Dot(Vector4 a, Vector4 b) { return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w; }
+		public static Vector4 Lerp(Vector4 a, Vector4 b, float t) { t = Mathf.Clamp01(t); return a + (b - a) * t; }
+		public static float Distance(Vector4 a, Vector4 b) { return (a - b).magnitude; }
+
+		public static Vector4 operator +(Vector4 a, Vector4 b) { return new Vector4(a.x + b.x, a.y + b.y, a.z + b.z, a.w + b.w); }
+		public static Vector4 operator -(Vector4 a, Vector4 b) { return new Vector4(a.x - b.x, a.y - b.y, a.z - b.z, a.w - b.w); }
+		public static Vector4 operator -(Vector4 a) { return new Vector4(-a.x, -a.y, -a.z, -a.w); }
+		public static Vector4 operator *(Vector4 a, float d) { return new Vector4(a.x * d, a.y * d, a.z * d, a.w * d); }
+		public static Vector4 operator *(float d, Vector4 a) { return a * d; }
+		public static Vector4 operator /(Vector4 a, float d) { return new Vector4(a.x / d, a.y / d, a.z / d, a.w / d); }
+		public static bool operator ==(Vector4 a, Vector4 b) { return (a - b).sqrMagnitude < kEpsilon * kEpsilon; }
+		public static bool operator !=(Vector4 a, Vector4 b) { return !(a == b); }
+
+		public static implicit operator Vector4(Vector3 v) { return new Vector4(v.x, v.y, v.z, 0f); }
+		public static implicit operator Vector3(Vector4 v) { return new Vector3(v.x, v.y, v.z); }
+		public static implicit operator Vector4(Vector2 v) { return new Vector4(v.x, v.y, 0f, 0f); }
+		public static implicit operator Vector2(Vector4 v) { return new Vector2(v.x, v.y); }
+
+		public bool Equals(Vector4 other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
+		public override bool Equals(object other) { return other is Vector4 && Equals((Vector4)other); }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0:F2}, {1:F2}, {2:F2}, {3:F2})", x, y, z, w); }
+	}
+
+	[Serializable]
+	public struct Vector2Int : IEquatable<Vector2Int>
+	{
+		public int x;
+		public int y;
+
+		public Vector2Int(int x, int y) { this.x = x; this.y = y; }
+
+		public static Vector2Int zero { get { return new Vector2Int(0, 0); } }
+		public static Vector2Int one { get { return new Vector2Int(1, 1); } }
+		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
+		public int sqrMagnitude { get { return x * x + y * y; } }
+
+		public static float Distance(Vector2Int a, Vector2Int b) { return (a - b).magnitude; }
+		public static Vector2Int RoundToInt(Vector2 v) { return new Vector2Int(Mathf.RoundToInt(v.x), Mathf.RoundToInt(v.y)); }
+		public static Vector2Int FloorToInt(Vector2 v) { return new Vector2Int(Mathf.FloorToInt(v.x), Mathf.FloorToInt(v.y)); }
+		public static Vector2Int CeilToInt(Vector2 v) { return new Vector2Int(Mathf.CeilToInt(v.x), Mathf.CeilToInt(v.y)); }
+
+		public static Vector2Int operator +(Vector2Int a, Vector2Int b) { return new Vector2Int(a.x + b.x, a.y + b.y); }
+		public static Vector2Int operator -(Vector2Int a, Vector2Int b) { return new Vector2Int(a.x - b.x, a.y - b.y); }
+		public static Vector2Int operator *(Vector2Int a, int d) { return new Vector2Int(a.x * d, a.y * d); }
+		public static bool operator ==(Vector2Int a, Vector2Int b) { return a.x == b.x && a.y == b.y; }
+		public static bool operator !=(Vector2Int a, Vector2Int b) { return !(a == b); }
+		public static implicit operator Vector2(Vector2Int v) { return new Vector2(v.x, v.y); }
+
+		public bool Equals(Vector2Int other) { return this == other; }
+		public override bool Equals(object other) { return other is Vector2Int && Equals((Vector2Int)other); }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 2); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0}, {1})", x, y); }
+	}
+
+	[Serializable]
+	public struct Vector3Int : IEquatable<Vector3Int>
+	{
+		public int x;
+		public int y;
+		public int z;
+
+		public Vector3Int(int x, int y, int z) { this.x = x; this.y = y; this.z = z; }
+
+		public static Vector3Int zero { get { return new Vector3Int(0, 0, 0); } }
+		public static Vector3Int one { get { return new Vector3Int(1, 1, 1); } }
+		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
+
+		public static Vector3Int RoundToInt(Vector3 v) { return new Vector3Int(Mathf.RoundToInt(v.x), Mathf.RoundToInt(v.y), Mathf.RoundToInt(v.z)); }
+
+		public static Vector3Int operator +(Vector3Int a, Vector3Int b) { return new Vector3Int(a.x + b.x, a.y + b.y, a.z + b.z); }
+		public static Vector3Int operator -(Vector3Int a, Vector3Int b) { return new Vector3Int(a.x - b.x, a.y - b.y, a.z - b.z); }
+		public static Vector3Int operator *(Vector3Int a, int d) { return new Vector3Int(a.x * d, a.y * d, a.z * d); }
+		public static bool operator ==(Vector3Int a, Vector3Int b) { return a.x == b.x && a.y == b.y && a.z == b.z; }
+		public static bool operator !=(Vector3Int a, Vector3Int b) { return !(a == b); }
+		public static implicit operator Vector3(Vector3Int v) { return new Vector3(v.x, v.y, v.z); }
+
+		public bool Equals(Vector3Int other) { return this == other; }
+		public override bool Equals(object other) { return other is Vector3Int && Equals((Vector3Int)other); }
+		public override int GetHashCode() { return x.GetHashCode() ^ (y.GetHashCode() << 4) ^ (z.GetHashCode() >> 4); }
+		public override string ToString() { return string.Format(CultureInfo.InvariantCulture, "({0}, {1}, {2})", x, y, z); }
+	}
+}
