@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using ServerStandIn;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -31,12 +32,10 @@ public static class Host
 	/// <summary>Starts the server stand-in (once a process) and a fresh engine whose persistent data lives in dataPath.</summary>
 	public static BackendServer Start(string dataPath, bool loadFirstScene = true)
 	{
-		if (Server == null)
-		{
-			Server = BackendServer.Start();
-			Config.RalrezoApiDomain = Server.Domain;
-		}
+		if (Server == null) Server = BackendServer.Start();
 		Engine.Reset();
+		ResetApp();
+		Config.RalrezoApiDomain = Server.Domain;
 		Directory.CreateDirectory(dataPath);
 		Engine.PersistentDataPath = dataPath;
 		Engine.Platform = RuntimePlatform.Android;
@@ -47,6 +46,18 @@ public static class Host
 		SceneManager.sceneLoaded += (scene, mode) => { LoadedScenes.Add(scene.name); Console.WriteLine("scene loaded: " + scene.name); };
 		if (loadFirstScene) SceneManager.LoadScene(FirstScene);
 		return Server;
+	}
+
+	/// <summary>A new launch of the app in this process: its static state goes back to how a fresh start finds it.</summary>
+	static void ResetApp()
+	{
+		foreach (Type t in typeof(Config).Assembly.GetTypes())
+		{
+			if (t.IsGenericTypeDefinition) continue;
+			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
+			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+		}
 	}
 
 	public static bool BuildScene(string name)

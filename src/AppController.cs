@@ -133,6 +133,8 @@ public class AppController : MonoBehaviour
 	{
 		if (function == null)
 			return;
+		// The instance listens for the Escape key.
+		GetInstance();
 		m_backStack.Add(function);
 	}
 

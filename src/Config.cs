@@ -42,6 +42,7 @@ public static class Config
 		public static StandaloneData standalone = new StandaloneData();
 
 		public string visibleAppName = "Bravetor";
+		public string appCode = string.Empty;
 		public string[] IAPProductsToCheck = new string[0];
 		public GoogleIAPData androidData = new GoogleIAPData();
 

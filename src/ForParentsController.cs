@@ -640,7 +640,7 @@ public class ForParentsController : MonoBehaviour
     /// </summary>
     public void OnBuyTry(RalrezoIAP.PurchaseStatus status, RalrezoIAP.ErrorResult error)
     {
-        if(status == RalrezoIAP.PurchaseStatus.Purchased)
+        if(status == RalrezoIAP.PurchaseStatus.Success)
         {
             ManageGalrotroView();
             SetupButtons();

@@ -129,10 +129,7 @@ public class KidsModeController : IHome
 
     private static bool activitiesAsked = false;
 
-    /// <summary>
-    /// 'new' hides a base member with the same name.
-    /// </summary>
-    private new const string FEATURE_KIDS_MODE = "kidsMode";
+    private const string FEATURE_KIDS_MODE = "kidsMode";
     private const string FEATURE_KEY_AUTOPLAY_TIME = "autoplayTime";
     private const string FEATURE_KEY_MIN_VIDEO_PLAYTIME_TO_HISTORY = "minVideoPlaytime";
     private const string FEATURE_KEY_SCROLL_THRESHOLD = "scrollThreshold";

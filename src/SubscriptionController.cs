@@ -309,7 +309,7 @@ public class SubscriptionController : MonoBehaviour
 	{
 		WaitScreen.Hide();
 
-		if(status == RalrezoIAP.PurchaseStatus.OK)
+		if(status == RalrezoIAP.PurchaseStatus.Success)
 		{
 			OnBuyOK();
 		}

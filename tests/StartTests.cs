@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -7,7 +6,7 @@ public class StartTests
 	[Fact]
 	public void FirstSceneLoads()
 	{
-		Host.Start(Path.Combine(Path.GetTempPath(), "bravetor-test-" + System.Guid.NewGuid().ToString("N")));
-		Assert.True(Engine.RunUntil(() => Host.LoadedScenes.Contains(Host.FirstScene), 5));
+		TestApp.Start();
+		Assert.True(TestApp.RunUntilScene(Host.FirstScene, 5));
 	}
 }

@@ -49,6 +49,10 @@ namespace UnityEngine
 		{
 			get { return m_Done ? new Dictionary<string, string>(m_Result.headers, StringComparer.OrdinalIgnoreCase) : new Dictionary<string, string>(); }
 		}
+		public Texture2D texture { get { Texture2D t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
+		public void LoadImageIntoTexture(Texture2D tex) { tex.LoadImage(bytes); }
+		// The stand-in decodes no audio: a clip named after the URL, one second long.
+		public AudioClip audioClip { get { AudioClip c = AudioClip.Create(System.IO.Path.GetFileNameWithoutExtension(m_Url), 44100, 1, 44100, false); return c; } }
 		public AssetBundle assetBundle
 		{
 			get

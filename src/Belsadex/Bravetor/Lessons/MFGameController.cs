@@ -50,7 +50,8 @@ namespace Belsadex.Bravetor.Lessons.MF
 			}
 			for (int i = 0; i < sceneObjectsToMove.Length; i++)
 			{
-				if (sceneObjectsToMove[i] != null && sceneObjectsToMove[i].objectToMove != null)
+				// An unset initial position is the object's place in the scene.
+				if (sceneObjectsToMove[i] != null && sceneObjectsToMove[i].objectToMove != null && sceneObjectsToMove[i].initialPosition == Vector3.zero)
 				{
 					sceneObjectsToMove[i].initialPosition = sceneObjectsToMove[i].objectToMove.transform.position;
 				}

@@ -10,7 +10,7 @@ namespace Belsadex.Bravetor.Model
         public static void LoadWords(){
             words = new Dictionary<string, Word>();
 
-            JSON[] allWords = remoteconfig.ConfigJSONReader.GetWords();
+            JSON[] allWords = ConfigJSONReader.GetWords();
 
             if(allWords != null)
             {

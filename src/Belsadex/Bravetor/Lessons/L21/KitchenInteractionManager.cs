@@ -121,15 +121,26 @@ namespace Belsadex.Bravetor.Lessons.L21
 
 		private void pick(Vector3 point)
 		{
-			Collider2D hit = Physics2D.OverlapPoint(point);
-			if (hit == null)
+			KitchenFridgeManager fridge = KitchenController.Components.FridgeManager;
+			GameObject target = null;
+			bool fromFridge = false;
+			Collider2D[] hits = Physics2D.OverlapPointAll(point);
+			for (int i = 0; i < hits.Length && target == null; i++)
+			{
+				if (fridge != null && fridge.IsFridgeFood(hits[i].gameObject))
+				{
+					target = hits[i].gameObject;
+					fromFridge = true;
+				}
+				else if (isFood(hits[i].gameObject))
+				{
+					target = hits[i].gameObject;
+				}
+			}
+			if (target == null)
 			{
 				return;
 			}
-
-			GameObject target = hit.gameObject;
-			KitchenFridgeManager fridge = KitchenController.Components.FridgeManager;
-			bool fromFridge = fridge != null && fridge.IsFridgeFood(target);
 			if (fromFridge)
 			{
 				target = fridge.TakeFood(target);
@@ -137,10 +148,6 @@ namespace Belsadex.Bravetor.Lessons.L21
 				{
 					return;
 				}
-			}
-			else if (!isFood(target))
-			{
-				return;
 			}
 
 			ObjectTouched = target;

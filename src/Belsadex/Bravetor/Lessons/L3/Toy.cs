@@ -1,7 +1,7 @@
-using Belsadex.Bravetor.Lessons.L3;
+using Belsadex.Bravetor.Lessons.SI;
 using UnityEngine;
 
-namespace Belsadex.Bravetor.Lessons.SI
+namespace Belsadex.Bravetor.Lessons.L3
 {
 	/// <summary>
 	/// A toy of the toy-drop lesson. restart sets it on the left or right platform; once its

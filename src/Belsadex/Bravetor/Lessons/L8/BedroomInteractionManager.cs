@@ -64,8 +64,16 @@ namespace Belsadex.Bravetor.Lessons.MH
 
 		private void pick(Vector3 point)
 		{
-			Collider2D hit = Physics2D.OverlapPoint(point);
-			if (hit == null || hit.tag != TOY_TAG)
+			Collider2D hit = null;
+			Collider2D[] hits = Physics2D.OverlapPointAll(point);
+			for (int i = 0; i < hits.Length && hit == null; i++)
+			{
+				if (hits[i].tag == TOY_TAG)
+				{
+					hit = hits[i];
+				}
+			}
+			if (hit == null)
 			{
 				return;
 			}
