@@ -18,12 +18,76 @@ public static class Host
 	// Scene name -> its objects, each "ObjectName: Component, Component" (types of the app, built in order).
 	public static readonly Dictionary<string, string[]> Scenes = new Dictionary<string, string[]>
 	{
-		{ "logoScene", new[] { "RalrezoManager: RalrezoManager, RalrezoIAP", "SplashScreenMgr: SplashScreenMgr", "OfflineModeController: OfflineModeController", "SplashVideo: VideoController, SplashVideo", "StartupManager: StartupManager" } },
+		{ "logoScene", new[] { "RalrezoManager: RalrezoManager, RalrezoIAP", "SplashScreenMgr: SplashScreenMgr", "OfflineModeController: OfflineModeController", "Localization: Localization", "VideoController: VideoController", "SplashVideo: SplashVideo", "StartupManager: StartupManager" } },
+		{ "Onboarding", new[] { "OnBoardingUser: Belsadex.Bravetor.OnBoarding.OnBoardingUser", "OnBoardingTriggers: Belsadex.Bravetor.OnBoarding.OnBoardingTriggers", "OnBoardingIntro: Belsadex.Bravetor.OnBoarding.OnBoardingIntro", "OnBoardingParentEducator: Belsadex.Bravetor.OnBoarding.OnBoardingParentEducator", "OnBoardingEducator: Belsadex.Bravetor.OnBoarding.OnBoardingEducator", "OnBoardingEducatorFormulary: Belsadex.Bravetor.OnBoarding.OnBoardingEducatorFormulary", "OnBoardingLevel: Belsadex.Bravetor.OnBoarding.OnBoardingLevel", "OnBoardingAge: Belsadex.Bravetor.OnBoarding.OnBoardingAge", "OnBoardingGender: Belsadex.Bravetor.OnBoarding.OnBoardingGender", "OnBoardingProfileCreated: Belsadex.Bravetor.OnBoarding.OnBoardingProfileCreated", "OnBoardingEmailPassword: Belsadex.Bravetor.OnBoarding.OnBoardingEmailPassword", "OnBoardingForgotPassword: Belsadex.Bravetor.OnBoarding.OnBoardingForgotPassword", "OnBoardingPostOnBoardingMethod: Belsadex.Bravetor.OnBoarding.OnBoardingPostOnBoardingMethod", "OnBoardingPostOnBoardingHelp: Belsadex.Bravetor.OnBoarding.OnBoardingPostOnBoardingHelp", "NameInput: Belsadex.Bravetor.Core.UI.InputField", "Name: OnBoardingName", "EID243PostOnboarding: EID243PostOnboarding", "EID243PostOnboardingHelp: EID243PostOnboardingHelp", "EID243PostOnboardingPaywall: EID243PostOnboardingPaywall", "OnBoardingManager: Belsadex.Bravetor.OnBoarding.OnBoardingManager" } },
+		{ "MH1", new[] { "GameManager: GameManager", "Game: Belsadex.Bravetor.Lessons.L5.MH1Controller", "Voices: Belsadex.Bravetor.Lessons.L5.MH1Voices", "Marker: Belsadex.Bravetor.Lessons.MarkerManager", "Balloon: Belsadex.Bravetor.Lessons.HintBubble", "Kitchen: Belsadex.Bravetor.Lessons.L21.KitchenController, Belsadex.Bravetor.Lessons.L21.KitchenRepositionScreen", "Interface: Belsadex.Bravetor.Lessons.L21.KitchenInterfaceManager", "Interaction: Belsadex.Bravetor.Lessons.L21.KitchenInteractionManager", "FoodConfig: Belsadex.Bravetor.Lessons.L21.FoodConfig", "Fridge: Belsadex.Bravetor.Lessons.L21.KitchenFridgeManager", "Character: Belsadex.Bravetor.Lessons.L21.KitchenCharacterManager", "Microwave: Belsadex.Bravetor.Lessons.L21.KitchenMicrowaveManager", "MicrowaveListener: Belsadex.Bravetor.Lessons.L21.MicrowaveListener", "Pan: Belsadex.Bravetor.Lessons.L21.KitchenPanManager", "PanListener: Belsadex.Bravetor.Lessons.L21.PanListener" } },
+		{ "MH2", new[] { "GameManager: GameManager", "Game: Belsadex.Bravetor.Lessons.L8.MH2Controller, Belsadex.Bravetor.Lessons.MH.BedroomInteractionManager", "Marker: Belsadex.Bravetor.Lessons.MarkerManager", "Shelves: Belsadex.Bravetor.Lessons.MH.BedroomShelfManager", "Radio: Belsadex.Bravetor.Lessons.MH.BedroomRadioManager", "Lamp: Belsadex.Bravetor.Lessons.MH.BedroomLampManager", "Blanket: Belsadex.Bravetor.Lessons.MH.BedroomBlanketManager", "Futon: Belsadex.Bravetor.Lessons.MH.BedroomFutonManager" } },
+		{ "MF1", new[] { "GameManager: GameManager", "Game: Belsadex.Bravetor.Lessons.L18.MF1Controller", "Paint: Belsadex.Bravetor.Lessons.MF.PaintState", "Box: Belsadex.Bravetor.Lessons.L18.OpenBoxState", "Present: Belsadex.Bravetor.Lessons.L18.PresentBox, UnityEngine.BoxCollider2D, UnityEngine.SpriteRenderer, Belsadex.Bravetor.Lessons.BouncingButton, PresentTimeout" } },
+		{ "Laundry", new[] { "Laundry: Belsadex.Bravetor.Lessons.L22.LaundryController", "Interaction: Belsadex.Bravetor.Lessons.L22.LaundryInteractionManager", "Machine: Belsadex.Bravetor.Lessons.L22.LaundryWashingMachineManager", "Rope: Belsadex.Bravetor.Lessons.L22.LaundryPinRopeManager", "MachineListener: Belsadex.Bravetor.Lessons.L22.WashingMachineListener, UnityEngine.BoxCollider2D" } },
+		{ "BP1", new[] { "GameManager: GameManager", "Marker: Belsadex.Bravetor.Lessons.MarkerManager", "Cowy: Belsadex.Bravetor.Lessons.L1.PinataAnimal", "Billy: Belsadex.Bravetor.Lessons.L1.PinataAnimal", "Lisa: Belsadex.Bravetor.Lessons.L1.PinataAnimal", "Game: Belsadex.Bravetor.Lessons.L1.BP1Controller, Belsadex.Bravetor.Lessons.L1.BreakPinataState, Belsadex.Bravetor.Lessons.L1.EatFoodState, Belsadex.Bravetor.Lessons.L1.PinataMover, Belsadex.Bravetor.Lessons.L1.ElementMover" } },
+		{ "HAS2", new[] { "GameManager: GameManager", "Game: Belsadex.Bravetor.Lessons.HAS2Controller, Belsadex.Bravetor.Lessons.Context.HAS2Voices" } },
+		{ "SI2", new[] { "GameManager: GameManager", "Marker: Belsadex.Bravetor.Lessons.MarkerManager", "Lisa: Belsadex.Bravetor.Lessons.L3.Game2Animal", "Billy: Belsadex.Bravetor.Lessons.L3.Game2Animal", "Cowy: Belsadex.Bravetor.Lessons.L3.Game2Animal", "Jai: Belsadex.Bravetor.Lessons.L3.Jai", "Stars: Belsadex.Bravetor.Lessons.SI.StarEffectController", "CameraMovement: Belsadex.Bravetor.Lessons.L3.CameraMovement", "Game: Belsadex.Bravetor.Lessons.L3.SI2Controller, Belsadex.Bravetor.Lessons.L3.RandomAnimalPosition, Belsadex.Bravetor.Lessons.L3.SI2Voices" } },
+		{ "KidsMode", new[] { "KidsMode: KidsModeController", "Actions: KidsModeActions", "View: KidsModeView", "Video: KidsVideoController", "Tutorial: KidsModeTutorial", "Animations: KidsModeAnimations", "LeftEye: EyeMovement", "RightEye: EyeMovement", "ChangeScroll: ChangeScrollButtonController", "Scroll: KidsModeScroll", "History: KidsHistoryCarousel", "Activities: KidsActivitiesCarousel" } },
+		{ "LoadingScreen", new[] { "LoadingScreen: LoadingScreenComponents, LoadingScreenController" } },
+		{ "Home", HomeScenes.HomeObjects },
+		{ "DiskManagement", HomeScenes.DiskObjects },
+		{ "ForParents", ParentsScenes.ForParentsObjects },
+		{ "Referral", ParentsScenes.ReferralObjects },
+		{ "Cards", new[] { "Cards: CardsController" } },
+		{ "StickerFree", new[] { "Components: StickerGameComponents", "Game: StickerFreeGameController" } },
+		{ "StickerObjectives", new[] { "Components: StickerGameComponents", "Game: StickerObjectivesGameController" } },
+		{ "Audiobook", new[] { "Audiobook: AudiobookController" } },
+		{ "VideoRaw", new[] { "Video: VideoController", "Controls: VideoControls", "AutoHide: VideoAutoHide", "Subtitles: VideoSubtitles" } },
 	};
 
-	// Resources path -> the app's component types of that prefab.
+	// Resources path -> the app's component types of that prefab; an entry "Child: Type, Type" puts those on a child object of its own.
 	public static readonly Dictionary<string, string[]> Prefabs = new Dictionary<string, string[]>
 	{
+		{ "UI/UI - Confirm Screen", new[] { "ConfirmScreen" } },
+		{ "Interface/LessonLevel/Learning Gear", new[] { "LessonLevelController" } },
+		{ "UI/UI - Text Screen", new[] { "TextScreen" } },
+		{ "UI/UI - Wait Screen", new[] { "WaitScreen" } },
+		{ "Interface/LoadingScreen/Word", new[] { "LoadingScreenElement" } },
+		{ "UI/UI - Parental Control", new[] { "ParentalControl" } },
+		{ "Interface/Teaser/UI - Teaser MultiProfile", new[] { "TeaserMgr", "TeaserActions" } },
+		{ "Interface/Teaser/UI - Teaser Reports", new[] { "TeaserMgr", "TeaserActions" } },
+		{ "Interface/Teaser/UI - Teaser Offline", new[] { "TeaserMgr", "TeaserActions" } },
+		{ "UI/UI - Reports", new[] { "ReportsController" } },
+		{ "UI/UI - Learning Gears", new[] { "LearningGearController" } },
+		{ "UI/UI - Rate Us", new[] { "RateUsController" } },
+		{ ParentsScenes.LKLIVE, new[] { "LKLiveTeaserController", "Scheduling: AcuitySchedulingWebview", "Video: VideoController", "TeaserScreen: UnityEngine.RectTransform", "LearnMoreScreen: UnityEngine.RectTransform", "SchedulingScreen: UnityEngine.RectTransform" } },
+		{ "Interface/Subscription/Subscription", new[] { "SubscriptionController", "SubscriptionComponents", "SubscriptionPayment", "SubscriptionShare", "GalrotroSubscriptionController", "GalrotroSubscriptionComponents", "PayMain: SubscriptionScreenPayMain", "PayOnBoarding: SubscriptionScreenPayOnBoarding", "Offer: SubscriptionScreenOffer", "Error: SubscriptionScreenError", "Feedback: SubscriptionScreenFeedback", "Thanks: SubscriptionScreenThanks", "Welcome: SubscriptionScreenWelcome", "StripeForm: SubscriptionScreenStripe, Belsadex.Bravetor.Core.UI.InputField", "Galrotro: SubscriptionScreenGalrotro", "DifferentPayment: SubscriptionScreenDifferentPayment", "EID243_PaywallStarter: EID243_PaywallStarter", "EID243_Welcome: EID243_WelcomeScreen" } },
+		{ "UI/UI - Manage Subscription", new[] { "Belsadex.Bravetor.UI.ManageSubscription.ManageSubscriptionController", "Basic: Belsadex.Bravetor.UI.ManageSubscription.MySubscriptionBasic", "Trial: Belsadex.Bravetor.UI.ManageSubscription.MySubscriptionTrial", "Premium: Belsadex.Bravetor.UI.ManageSubscription.MySubscriptionPremium", "TrialDetails: Belsadex.Bravetor.UI.ManageSubscription.MySubscriptionTrialDetails", "PremiumDetails: Belsadex.Bravetor.UI.ManageSubscription.MySubscriptionPremiumDetails", "Questionary: MSScreenQuestionary", "NotAllFeatures: MSScreenNotAllFeatures", "PreferFree: MSScreenPreferFree", "TechnicalProblem: MSScreenTechnicalProblem", "SaveMoney: MSScreenSaveMoney", "NotEngaged: MSScreenNotEngaged", "Other: MSScreenOther", "StepsGoogle: MSScreenStepsGoogle", "StepsApple: MSScreenStepsApple", "StepsAmazon: MSScreenStepsAmazon", "SuccessPremium: MSScreenCancellationSuccessPremium", "SuccessTrial: MSScreenCancellationSuccessTrial", "SuccessStripe: MSScreenCancellationSuccessStripe" } },
+		{ "Games/Card", new[] { "CardBehaviour" } },
+		{ "Interface/KidsMode/Activities/Activity", new[] { "KidsActivityController", "KidsActivityActions", "LazyloadingComponent", "UnityEngine.UI.Image" } },
+		{ "UI/UI - Notification", new[] { "NotificationController", "NotificationActions", "NotificationComponents" } },
+		{ "UI/UI - Offline Popup", new[] { "OfflinePopupController" } },
+		{ "UI/UI - New Content", new[] { "NewContentController", "UnityEngine.Canvas", "Star: NewContentStar, UnityEngine.UI.Image, UnityEngine.Rigidbody2D, UnityEngine.Animator", "Activity: NewContentActivity, UnityEngine.UI.Image, UnityEngine.Rigidbody2D, LazyloadingComponent" } },
+		{ "Games/Sticker", new[] { "StickerData", "StickerBehaviour" } },
+		{ "Interface/Home/TopicContent/TopicContent", new[] { "TopicContentController", "TopicContentComponents", "LazyloadingComponent", "UnityEngine.RectTransform" } },
+		{ "Interface/Home/Categories/Category", new[] { "CategoryItemController", "LazyloadingComponent", "UnityEngine.RectTransform" } },
+		{ "Interface/Home/Activities/Activity", new[] { "ActivityItemController", "ActivityItemComponents", "ActivityItemActions", "LazyloadingComponent", "UnityEngine.RectTransform" } },
+		// bundle "other" (the stand-in AssetBundle builds a GameObject entry named like a key here from it)
+		{ "ball", new[] { "Belsadex.Bravetor.Lessons.L3.Toy", "UnityEngine.Rigidbody2D", "UnityEngine.BoxCollider2D", "UnityEngine.SpriteRenderer", "UnityEngine.Animator", "Belsadex.Bravetor.Lessons.EnhacementBouncing" } },
+		{ "bike", new[] { "Belsadex.Bravetor.Lessons.L3.Toy", "UnityEngine.Rigidbody2D", "UnityEngine.BoxCollider2D", "UnityEngine.SpriteRenderer", "UnityEngine.Animator", "Belsadex.Bravetor.Lessons.EnhacementBouncing" } },
+		{ "doll", new[] { "Belsadex.Bravetor.Lessons.L3.Toy", "UnityEngine.Rigidbody2D", "UnityEngine.BoxCollider2D", "UnityEngine.SpriteRenderer", "UnityEngine.Animator", "Belsadex.Bravetor.Lessons.EnhacementBouncing" } },
+		{ "teddy", new[] { "Belsadex.Bravetor.Lessons.L3.Toy", "UnityEngine.Rigidbody2D", "UnityEngine.BoxCollider2D", "UnityEngine.SpriteRenderer", "UnityEngine.Animator", "Belsadex.Bravetor.Lessons.EnhacementBouncing" } },
+		{ "train", new[] { "Belsadex.Bravetor.Lessons.L3.Toy", "UnityEngine.Rigidbody2D", "UnityEngine.BoxCollider2D", "UnityEngine.SpriteRenderer", "UnityEngine.Animator", "Belsadex.Bravetor.Lessons.EnhacementBouncing" } },
+	};
+
+	// Scene name -> a setup run once its objects are built, before their Awake (tags, lists, children the table can't say).
+	public static readonly Dictionary<string, Action> SceneSetups = new Dictionary<string, Action>
+	{
+		{ "logoScene", () => { SplashVideo splash = UnityEngine.Object.FindObjectOfType<SplashVideo>(); splash.videoPath_169 = splash.videoPath_43 = "intro.mp4"; } },
+		{ "BP1", LessonScenes.BP1 },
+		{ "KidsMode", KidsScenes.KidsMode },
+		{ "HAS2", LessonScenes.HAS2 },
+		{ "SI2", LessonScenes.SI2 },
+		{ "Home", HomeScenes.Home },
+		{ "DiskManagement", HomeScenes.DiskManagement },
+		{ "ForParents", ParentsScenes.ForParents },
+		{ "Referral", ParentsScenes.Referral },
+		{ "LoadingScreen", () => { LoadingScreenComponents c = UnityEngine.Object.FindObjectOfType<LoadingScreenComponents>(); c.animationPieces = Enumerable.Range(0, 3).Select(i => new GameObject("Piece" + i, typeof(UnityEngine.UI.Image))).ToArray(); foreach (GameObject p in c.animationPieces) p.transform.SetParent(c.animation.transform, false); c.levelBackground = new GameObject("levelBackground", typeof(SVGImporter.SVGImage)).GetComponent<SVGImporter.SVGImage>(); } },
 	};
 
 	public static BackendServer Server;
@@ -40,7 +104,8 @@ public static class Host
 		Engine.PersistentDataPath = dataPath;
 		Engine.Platform = RuntimePlatform.Android;
 		Config.platform = Config.Platform.Google;
-		Engine.Prefabs = Prefabs.ToDictionary(p => p.Key, p => p.Value.Select(FindType).Where(t => t != null).ToArray());
+		Engine.Prefabs = Prefabs.ToDictionary(p => p.Key, p => p.Value.Where(e => !e.Contains(':')).Select(FindType).Where(t => t != null).ToArray());
+		foreach (KeyValuePair<string, string[]> p in Prefabs.Where(p => p.Value.Any(e => e.Contains(':')))) AddPrefabChildren(p.Key, p.Value.Where(e => e.Contains(':')));
 		Engine.SceneBuilder = BuildScene;
 		LoadedScenes.Clear();
 		SceneManager.sceneLoaded += (scene, mode) => { LoadedScenes.Add(scene.name); Console.WriteLine("scene loaded: " + scene.name); };
@@ -48,16 +113,44 @@ public static class Host
 		return Server;
 	}
 
+	/// <summary>
+	/// A returning user's launch: a user with a child and an open session on the server stand-in, its session cookie saved
+	/// in dataPath as the app saves it (RalrezoAPI: name, value, path, domain lines), then the start (to the home scene).
+	/// </summary>
+	public static ServerUser StartReturningUser(string dataPath, bool loadFirstScene = true)
+	{
+		if (Server == null) Server = BackendServer.Start();
+		ServerUser user = Server.AddUser("parent" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com", "secret");
+		Server.AddChild(user, "Kid", 4, 1);
+		Directory.CreateDirectory(dataPath);
+		File.WriteAllText(Path.Combine(dataPath, "cookie"), BackendServer.SESSION_COOKIE + "\n" + Server.OpenSession(user) + "\n/\n127.0.0.1\n");
+		Start(dataPath, loadFirstScene);
+		return user;
+	}
+
 	/// <summary>A new launch of the app in this process: its static state goes back to how a fresh start finds it.</summary>
 	static void ResetApp()
 	{
-		foreach (Type t in typeof(Config).Assembly.GetTypes())
-		{
-			if (t.IsGenericTypeDefinition) continue;
+		// Config first, so that the initializers that build URLs from its domain see the server's.
+		List<Type> types = typeof(Config).Assembly.GetTypes().Where(t => !t.IsGenericTypeDefinition).OrderBy(t => t == typeof(Config) ? 0 : 1).ToList();
+		foreach (Type t in types)
 			foreach (FieldInfo f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
 				if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-			if (t.TypeInitializer != null) t.TypeInitializer.Invoke(null, null);
+		foreach (Type t in types)
+		{
+			if (t.TypeInitializer != null) RunTypeInitializer(t);
+			if (t == typeof(Config)) Config.RalrezoApiDomain = Server.Domain;
 		}
+	}
+
+	// TypeInitializer.Invoke does not run a static constructor twice; a call to it from IL does.
+	static void RunTypeInitializer(Type t)
+	{
+		System.Reflection.Emit.DynamicMethod dm = new System.Reflection.Emit.DynamicMethod("cctor_" + t.Name, null, Type.EmptyTypes, t.Module, true);
+		System.Reflection.Emit.ILGenerator il = dm.GetILGenerator();
+		il.Emit(System.Reflection.Emit.OpCodes.Call, t.TypeInitializer);
+		il.Emit(System.Reflection.Emit.OpCodes.Ret);
+		((Action)dm.CreateDelegate(typeof(Action)))();
 	}
 
 	public static bool BuildScene(string name)
@@ -74,12 +167,34 @@ public static class Host
 				else first.gameObject.AddComponent(t);
 			}
 		}
+		Action setup;
+		if (SceneSetups.TryGetValue(name, out setup)) setup();
 		return true;
+	}
+
+	/// <summary>
+	/// Builds each "Child: Type, Type" entry of a prefab as a template of its own (path/Child) under the prefab's template;
+	/// then each still null field of an app component type gets the one in the prefab, and each still empty list field of the
+	/// prefab's root components gets the children's components of its element type.
+	/// </summary>
+	static void AddPrefabChildren(string path, IEnumerable<string> children)
+	{
+		GameObject root = Resources.Load<GameObject>(path);
+		foreach (string[] parts in children.Select(e => e.Split(':')))
+		{
+			Engine.Prefabs[path + "/" + parts[0].Trim()] = parts[1].Split(',').Select(s => FindType(s.Trim())).Where(t => t != null).ToArray();
+			Resources.Load<GameObject>(path + "/" + parts[0].Trim()).transform.SetParent(root.transform, false);
+		}
+		foreach (Component c in root.GetComponentsInChildren<Component>(true))
+			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+				if (f.GetValue(c) == null && typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly == typeof(Config).Assembly) f.SetValue(c, root.GetComponentInChildren(f.FieldType, true));
+				else if (c.gameObject == root && f.GetValue(c) is System.Collections.IList list && list.Count == 0 && f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
+					foreach (Component child in root.GetComponentsInChildren(f.FieldType.GetGenericArguments()[0], true)) if (child.gameObject != root) list.Add(child);
 	}
 
 	static Type FindType(string name)
 	{
-		Type t = typeof(Config).Assembly.GetType(name);
+		Type t = typeof(Config).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType(name);
 		if (t == null) Console.WriteLine("host: no type " + name + " in the build");
 		return t;
 	}

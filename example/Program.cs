@@ -2,7 +2,8 @@ using System;
 using System.IO;
 using UnityEngine;
 
-/// <summary>Starts the app as the Unity player would and runs frames: `--frames N` stops after N frames, else a key press stops it.</summary>
+/// <summary>Starts the app as the Unity player would and runs frames: `--frames N` stops after N frames, else a key press stops it;
+/// `--returning` starts as a returning user (signed up, session saved), `--data PATH` keeps the app's data there.</summary>
 public static class Program
 {
 	public static int Main(string[] args)
@@ -14,7 +15,8 @@ public static class Program
 			if (args[i] == "--frames") frames = int.Parse(args[i + 1]);
 			if (args[i] == "--data") data = args[i + 1];
 		}
-		Host.Start(data);
+		if (Array.IndexOf(args, "--returning") >= 0) Host.StartReturningUser(data);
+		else Host.Start(data);
 		for (int n = 0; frames == 0 || n < frames; n++)
 		{
 			Engine.Frame();

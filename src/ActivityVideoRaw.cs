@@ -82,9 +82,8 @@ public class ActivityVideoRaw : ActivityInterface
 
             obj.key = subtitlesArray[i].ToString("key");
 
-            // The key is TimeSpan.Seconds, only 0 to 59, so 0:05 and 1:05 collide and Add throws
-            // on the duplicate.
-            subtitles.Add(time.Seconds, obj);
+            // Keyed by total seconds, as VideoSubtitles looks them up by the playback second.
+            subtitles.Add((int)time.TotalSeconds, obj);
         }
     }
 

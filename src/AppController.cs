@@ -99,6 +99,7 @@ public class AppController : MonoBehaviour
 		}
 		m_instance = this;
 		DontDestroyOnLoad(gameObject);
+		Belsadex.Bravetor.Activities.Games.GameController.OnFinish += game => ExitGame(true);
 	}
 
 	private void OnDestroy()
@@ -397,6 +398,15 @@ public class AppController : MonoBehaviour
 		bool completed = ActivityRuntimeData.instance != null && ActivityRuntimeData.instance.completed;
 		double timePlayed = Mathf.Max(0f, Time.time - m_activityStartTime);
 		m_activityStartTime = Time.time;
+
+		// lesson_play: how the activity went, from what GameManager.Exit (or the video or tracing screen) left in ActivityRuntimeData.
+		ActivityInterface activity = CurrentActivity;
+		if (activity != null && ActivityRuntimeData.instance != null)
+		{
+			Child child = RalrezoManager.User().getCurrentChild();
+			ActivityRuntimeData data = ActivityRuntimeData.instance;
+			Belsadex.Bravetor.Analytics.Events.SendLessonPlay(timePlayed.ToString(), child == null ? "-1" : child.GetLevelForTopic(activity.GetTopicName()).ToString(), completed.ToString(), data.totalObjectives, data.loadTime.ToString(), activity.ID, (SceneManager.GetActiveScene().name != "LoadingScreen").ToString(), data.objectives);
+		}
 
 		if (OnExitActivity != null)
 			OnExitActivity(completed, timePlayed, fullScreen);

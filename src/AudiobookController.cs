@@ -58,15 +58,13 @@ public class AudiobookController : MonoBehaviour
         props.serialized = ta.text;
         m_activity.FillJson(props);
 
-        // The page count is read from the "easy" default before GetLevel picks the child's level,
-        // so a level with a different number of pages is not reflected here.
-        m_maxPages = m_activity.NumPages(m_currentLevel);
         Title.text = m_activity.Title;
         Subtitle.text = m_activity.Subtitle;
         Description.text = m_activity.InfoDescription;
 
         m_assetBundle = ResourcesMgr.instance.GetBundle(m_activity.ID);
         GetLevel();
+        m_maxPages = m_activity.NumPages(m_currentLevel);
         
         m_imagesPath = "Assets/Audiobooks/" + m_activity.ID + "/Images/";
         m_soundsPath = "Assets/Audiobooks/" + m_activity.ID + "/Audio/";
@@ -177,7 +175,7 @@ public class AudiobookController : MonoBehaviour
         string listenStr = string.Empty;
         if(m_listenActive){
             listenStr = "audio";
-            ListenPage();
+            if (m_currentPage > 0 && m_currentPage <= m_maxPages) ListenPage();
         }else{
             listenStr = "mute";
             AudioEngine.StopAllSounds();

@@ -186,8 +186,8 @@ public class CardsController : Belsadex.Bravetor.Activities.Games.GameController
     {
         card.button.interactable = false;
         OnTouchCard();
-        // The touched card is disabled so it cannot be picked twice as a pair; both are re-enabled
-        // after comparing.
+        // The touched card is disabled so it cannot be picked twice as a pair; after comparing,
+        // a wrong pair is re-enabled and a matched pair stays out of play.
         if (m_firstCard == null)
         {
             m_firstCard = card;
@@ -197,8 +197,9 @@ public class CardsController : Belsadex.Bravetor.Activities.Games.GameController
         {
             m_secondCard = card;
             CompareCards();
-            m_firstCard.button.interactable = true;
-            m_secondCard.button.interactable = true;
+            bool again = m_firstCard.GetSpriteName() != m_secondCard.GetSpriteName();
+            m_firstCard.button.interactable = again;
+            m_secondCard.button.interactable = again;
         }
     }
 

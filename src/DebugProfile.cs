@@ -41,7 +41,7 @@ public class DebugProfile : MonoBehaviour
         UIMgr.GetInstance().GetController<IHome>().Destroy();
         PlayerPrefs.DeleteKey("APP_STATE");
         PlayerPrefs.DeleteKey("APP_STATE_CHANGE_TS");
-        SceneManager.LoadScene("OnBoarding");
+        SceneManager.LoadScene("Onboarding");
 
     }
 

@@ -170,6 +170,8 @@ public class DownloadableObject
             }
             else
             {
+                // The sender, not m_client: a Cancel on the main thread may have cleared m_client meanwhile.
+                WebClient m_client = (WebClient)sender;
                 m_totalSize = Convert.ToInt64(m_client.ResponseHeaders["Content-Length"]);
                 m_etag = m_client.ResponseHeaders["ETAG"].ToString().Replace("\"", string.Empty);
 

@@ -11,7 +11,7 @@ public class EducatorsModeActions : MonoBehaviour
     /// </summary>
     public void OnClickForParents ()
     {
-        controller.OpenForParents(ExperimentMgr.GetInstance().inExperiment(ExperimentMgr.REMOVE_PARENTAL_CONTROL_KIDSMODE));
+        controller.OpenForParents(!ExperimentMgr.GetInstance().inExperiment(ExperimentMgr.REMOVE_PARENTAL_CONTROL_KIDSMODE));
     }
 
     public void OnClickFavorites()

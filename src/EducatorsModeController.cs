@@ -61,6 +61,9 @@ public class EducatorsModeController : IHome
 
         view.DrawTopics();
 
+        // Read before the content scroll's Init, whose first ChangeTopic saves the topic at its centre.
+        TopicMgr lastTopicStored = AppController.GetInstance().GetLastTopic();
+
         // Both scrolls must be initialised after the topics are drawn and before the first
         // ChangeTopic, because ChangeTopic moves both of them.
         components.contentScroll.Init();
@@ -70,7 +73,6 @@ public class EducatorsModeController : IHome
         components.topicScrollSnap.onPageChange += OnTopicScrollChange;
         components.topicScrollSnap.onScrollStop += OnTopicScrollStop;
 
-        TopicMgr lastTopicStored = AppController.GetInstance().GetLastTopic();
         if (lastTopicStored != null)
         {
             // The scroll starts at the top for a stored topic and at the bottom otherwise.
@@ -383,7 +385,7 @@ public class EducatorsModeController : IHome
 
     public void OpenDownloaderMgr()
     {
-        DiskMgrController.Open("laucher");
+        DiskMgrController.Open("launcher");
     }
 
     public override void RefreshUI()

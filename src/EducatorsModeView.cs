@@ -133,7 +133,9 @@ public class EducatorsModeView : MonoBehaviour
 
         MoveTopicScroll(index, true, true);
 
-        controller.components.topicScrollSnap.Enable();
+        // A running transition keeps snapping off; its OnComplete enables it.
+        if (!DOTween.IsTweening("scrollTransition"))
+            controller.components.topicScrollSnap.Enable();
 
         controller.components.contentScroll.RefreshUI();
 

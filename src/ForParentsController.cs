@@ -228,7 +228,8 @@ public class ForParentsController : MonoBehaviour
         RalrezoIAP.GetInstance().OnBuyTryEvent += OnBuyTry;
         RateUsController.OnDestroy += OnCloseSubscreen;
         LearningGearController.OnDestroy += OnCloseSubscreen;
-        ReferralControllerOld.OnDestroy += OnCloseSubscreen;
+        ReferralController.OnDestroy += OnCloseSubscreen;
+        ManageSubscriptionController.OnClose += OnCloseSubscreen;
         MultiprofileWebview.OnDestroy += OnCloseSubscreen;
         ReportsController.OnClose += OnCloseSubscreen;
         TeaserMgr.OnDestroy += OnCloseSubscreen;
@@ -240,7 +241,8 @@ public class ForParentsController : MonoBehaviour
         RalrezoIAP.GetInstance().OnBuyTryEvent -= OnBuyTry;
         RateUsController.OnDestroy -= OnCloseSubscreen;
         LearningGearController.OnDestroy -= OnCloseSubscreen;
-        ReferralControllerOld.OnDestroy -= OnCloseSubscreen;
+        ReferralController.OnDestroy -= OnCloseSubscreen;
+        ManageSubscriptionController.OnClose -= OnCloseSubscreen;
         MultiprofileWebview.OnDestroy -= OnCloseSubscreen;
         ReportsController.OnClose -= OnCloseSubscreen;
         TeaserMgr.OnDestroy -= OnCloseSubscreen;
@@ -451,7 +453,7 @@ public class ForParentsController : MonoBehaviour
 
         if(hasConnection)
         {
-            ZendeskWebViewController.Create().Show(ZendeskWebViewController.GetZendeskURL(), null);
+            ZendeskWebViewController.Create().Show(ZendeskWebViewController.GetZendeskURL(), OnCloseSubscreen);
 
             Events.ForParents.SendSupportEnter("parents");
             subscreen = SubScreen.HelpSupport;
@@ -529,7 +531,7 @@ public class ForParentsController : MonoBehaviour
 
     private void CloseInviteFriend()
     {
-        ReferralControllerOld.Destroy();
+        UIMgr.GetInstance().GetController<ReferralController>().OnBackClick();
     }
 
     private void CloseDiskManagement()
@@ -615,7 +617,7 @@ public class ForParentsController : MonoBehaviour
     }
 
     /// <summary>
-    /// Our method and help support open outside the app, with no close callback, so returning focus
+    /// Our method and printables open outside the app, with no close callback, so returning focus
     /// is taken as their end.
     /// </summary>
     private void OnApplicationFocus(bool focus)
@@ -625,6 +627,7 @@ public class ForParentsController : MonoBehaviour
             switch(subscreen)
             {
                 case SubScreen.OurMethod:
+                case SubScreen.Printables:
                     subscreen = SubScreen.None;
                     break;
 

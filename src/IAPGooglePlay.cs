@@ -124,7 +124,6 @@ public class IAPGooglePlay : IAPBase {
         var iapManager = RalrezoIAP.GetInstance();
         var manager = RalrezoManager.GetInstance();
         var api = RalrezoAPI.getInstance();
-        manager.user.Subscribed = true;
 
         var product = iapManager.GetStoreProduct(ProductPlatform, purchase.productId);
         if (product == null)
@@ -156,6 +155,7 @@ public class IAPGooglePlay : IAPBase {
                 return;
             }
 
+            manager.user.Subscribed = true;
             iapManager.DispatchOnBuy(RalrezoIAP.PurchaseStatus.Success, iapManager.GetStoreProduct(ProductPlatform, purchase.productId));
         });
     }

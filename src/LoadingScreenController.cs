@@ -39,6 +39,7 @@ public class LoadingScreenController : MonoBehaviour
 	{
 		// LoadMinigame must run before the Set* calls, because it assigns currentActivity, which
 		// SetLevel, SetWords and SetActivityGraphics read.
+		this.components = base.GetComponent<LoadingScreenComponents>();
 		AppController.GetInstance().HideHomeMode();
 		AppController.SetInputBlocked(true);
 		UIMgr.GetInstance().GetController<IHome>().ShowButtonAnimation(0f, 0f);

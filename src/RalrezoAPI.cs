@@ -305,6 +305,7 @@ public class RalrezoAPI
     {
         JSON suscriber = getUserInfoToSend();
         suscriber[EMAIL] = email;
+        suscriber[PASSWORD] = password;
         suscriber[FULLNAME] = name;
         suscriber[ANONYMOUSID] = anonymousID;
 
@@ -356,6 +357,7 @@ public class RalrezoAPI
     {
         JSON suscriber = getUserInfoToSend();
         suscriber[EMAIL] = email;
+        suscriber[PASSWORD] = password;
         suscriber[FULLNAME] = name;
         suscriber[ANONYMOUSID] = anonymousID;
         JSON childJson = new JSON();

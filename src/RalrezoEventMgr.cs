@@ -223,8 +223,7 @@ public class RalrezoEventMgr
 					m_oldEventsQueue.Enqueue(json);
 				}
 				
-				// The file is deleted once read, before the send result is known; the events then
-				// live only in memory queues.
+				// The file is deleted once read; a failed send writes its events back.
 				System.IO.File.Delete(files[0]);
 			}
 
@@ -235,12 +234,13 @@ public class RalrezoEventMgr
 	}
 	
 	/// <summary>
-	/// On failure the in-flight events stay in m_queueSending, so the next StoreEvents writes them
-	/// to disk.
+	/// On failure the in-flight events are written to disk with the queue, to be sent from the file
+	/// later.
 	/// </summary>
 	private static void EventSent(bool result, string response, int[] errors){
 		m_sendingEvents = false;
 		if(!result){
+			StoreEvents();
 			return;
 		}
 		if(m_queueSending.Count > 0){

@@ -53,6 +53,7 @@ public class RalrezoManager : MonoBehaviour {
 			DontDestroyOnLoad(m_manager.gameObject);
 			Application.targetFrameRate = 60;
 			
+			ContextAPI.Init();
 			RalrezoAPI.Initialize();
 			user = new User ();
 			RalrezoEventMgr.Initialize ();
@@ -82,6 +83,8 @@ public class RalrezoManager : MonoBehaviour {
 	}
 
 	public static void RunOnMainThread(Action cb){
+		// A thread that answers after the manager is gone (the app shut down) has no queue to reach.
+		if (m_manager == null) return;
 		BaseCallback cbk = new BaseCallback(cb);
 		m_manager.ralrezoRequestMgr.AddCallback(cbk);
 	}
@@ -152,7 +155,7 @@ public class RalrezoManager : MonoBehaviour {
 			OfflineModeController.GetInstance().Show(delegate(bool success) {
 				// We lost the internet connection and the session is no longer valid? Back to the login screen.
 				if (!renovated && NetworkMgr.GetInstance().HasInternetConnection()) {
-					SceneManager.LoadScene("OnBoarding");
+					SceneManager.LoadScene("Onboarding");
 				}
 			});
 		}
@@ -160,7 +163,7 @@ public class RalrezoManager : MonoBehaviour {
 		// Only a failed renewal while online sends the user back to onboarding; while offline, the
 		// offline screen callback repeats the check once connection returns.
 		if (!renovated && NetworkMgr.GetInstance().HasInternetConnection()) {
-			SceneManager.LoadScene("OnBoarding");
+			SceneManager.LoadScene("Onboarding");
 		}
 	}
 	

@@ -1,15 +1,13 @@
 using System;
 using System.Collections.Generic;
 using System.Net;
-using System.Net.Http;
-using System.Net.Http.Headers;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
+using UnityEngine.Networking;
 
 /// <summary>
-/// One HTTP request to the server, fired by the constructor on a worker thread. The answer comes
-/// back on the main thread (RalrezoManager.RunOnMainThread): ok(body, cb) on a 2xx status, else
+/// One HTTP request to the server, fired by the constructor through the engine's web request. The
+/// answer comes back on the main thread: ok(body, cb) on a 2xx status, else
 /// fail(body or "", cb). With an api, its session cookies go out (unless
 /// RalrezoAPI.ShouldIgnoreSendCookie) and the answer's cookies are stored (unless
 /// RalrezoAPI.ShouldIgnoreReceivedCookie), both only for the API's host and RalrezoAPI.validDomains.
@@ -23,12 +21,6 @@ public class RalrezoRequest
 	public static int TimeoutMs = 5000;
 	/// <summary>Wait before a new attempt, in milliseconds (times the attempt number).</summary>
 	public static int RetryDelayMs = 300;
-
-	private static readonly HttpClient s_client = new HttpClient(new SocketsHttpHandler
-	{
-		UseCookies = false,
-		AllowAutoRedirect = true
-	}) { Timeout = Timeout.InfiniteTimeSpan };
 
 	private readonly RalrezoAPI m_api;
 	private readonly string m_url;
@@ -68,7 +60,7 @@ public class RalrezoRequest
 		m_cookieHeader = CookiesToSend();
 
 		DebugSystem.Log("RalrezoRequest " + m_method + " " + m_url);
-		Task.Run(Send);
+		Send();
 	}
 
 	private bool IsCookieHost(Uri uri)
@@ -100,74 +92,62 @@ public class RalrezoRequest
 		return pairs.Count > 0 ? string.Join("; ", pairs) : null;
 	}
 
-	private async Task Send()
+	private void Send()
 	{
-		RalrezoRequestState state = new RalrezoRequestState();
-		int status = 0;
-		string headers = "{}";
-		List<string> setCookies = new List<string>();
-		for (int attempt = 1; attempt <= m_attempts; attempt++)
-		{
-			status = 0;
-			state.Message = string.Empty;
-			setCookies.Clear();
-			try
-			{
-				using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(m_method), m_url))
-				using (CancellationTokenSource timeout = new CancellationTokenSource(TimeoutMs))
-				{
-					if (m_body != null)
-						request.Content = new StringContent(m_body, Encoding.UTF8, "application/json");
-					if (m_json)
-						request.Headers.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-					if (m_cookieHeader != null)
-						request.Headers.TryAddWithoutValidation("Cookie", m_cookieHeader);
-
-					using (HttpResponseMessage response = await s_client.SendAsync(request, timeout.Token))
-					{
-						status = (int)response.StatusCode;
-						state.data = await response.Content.ReadAsByteArrayAsync(timeout.Token);
-						state.Message = Encoding.UTF8.GetString(state.data);
-						IEnumerable<string> values;
-						if (response.Headers.TryGetValues("Set-Cookie", out values))
-							setCookies.AddRange(values);
-						headers = HeadersToJSON(response);
-					}
-				}
-			}
-			catch (Exception e)
-			{
-				DebugSystem.LogWarning("RalrezoRequest " + m_method + " " + m_url + " attempt " + attempt + " failed: " + e.Message);
-			}
-			// A client error (4xx) is the server's answer and is not tried again.
-			if (status != 0 && status < 500)
-				break;
-			if (attempt < m_attempts)
-				await Task.Delay(RetryDelayMs * attempt);
-		}
-
-		state.Result = status >= 200 && status < 300;
-		state.ErrorCodes = state.Result ? new int[0] : new int[] { status };
-		string answerHeaders = headers;
-		try
-		{
-			RalrezoManager.RunOnMainThread(() => Answer(state, setCookies, answerHeaders));
-		}
-		catch (Exception e)
-		{
-			// No RalrezoManager in the scene: there is no main-thread queue to answer through.
-			DebugSystem.LogError("RalrezoRequest", "No main-thread queue for " + m_url + ": " + e.Message);
-		}
+		Attempt(1);
 	}
 
-	private static string HeadersToJSON(HttpResponseMessage response)
+	/// <summary>
+	/// One attempt through the engine's web request; its answer comes back on the main thread.
+	/// </summary>
+	private void Attempt(int attempt)
 	{
-		JSON json = new JSON();
-		foreach (KeyValuePair<string, IEnumerable<string>> header in response.Headers)
-			json[header.Key] = string.Join(", ", header.Value);
-		foreach (KeyValuePair<string, IEnumerable<string>> header in response.Content.Headers)
-			json[header.Key] = string.Join(", ", header.Value);
-		return json.serialized;
+		UnityWebRequest request = new UnityWebRequest(m_url, m_method, new DownloadHandlerBuffer(), null);
+		if (m_body != null)
+			request.uploadHandler = new UploadHandlerRaw(Encoding.UTF8.GetBytes(m_body)) { contentType = "application/json" };
+		request.timeout = Math.Max(1, TimeoutMs / 1000);
+		if (m_json)
+			request.SetRequestHeader("Accept", "application/json");
+		if (m_cookieHeader != null)
+			request.SetRequestHeader("Cookie", m_cookieHeader);
+		request.SendWebRequest().completed += (op) => Answered(request, attempt);
+	}
+
+	private void Answered(UnityWebRequest request, int attempt)
+	{
+		int status = request.isNetworkError ? 0 : (int)request.responseCode;
+		if (status == 0)
+			DebugSystem.LogWarning("RalrezoRequest " + m_method + " " + m_url + " attempt " + attempt + " failed: " + request.error);
+		// A client error (4xx) is the server's answer and is not tried again.
+		if ((status == 0 || status >= 500) && attempt < m_attempts)
+		{
+			if (RetryDelayMs <= 0)
+				Attempt(attempt + 1);
+			else
+				Task.Delay(RetryDelayMs * attempt).ContinueWith(t => RalrezoManager.RunOnMainThread(() => Attempt(attempt + 1)));
+			return;
+		}
+
+		RalrezoRequestState state = new RalrezoRequestState();
+		state.data = request.downloadHandler.data ?? new byte[0];
+		state.Message = Encoding.UTF8.GetString(state.data);
+		state.Result = status >= 200 && status < 300;
+		state.ErrorCodes = state.Result ? new int[0] : new int[] { status };
+		JSON headers = new JSON();
+		List<string> setCookies = new List<string>();
+		Dictionary<string, string> received = request.GetResponseHeaders();
+		if (received != null)
+		{
+			foreach (KeyValuePair<string, string> header in received)
+			{
+				if (header.Key == "STATUS")
+					continue;
+				headers[header.Key] = header.Value;
+				if (header.Key.Equals("Set-Cookie", StringComparison.OrdinalIgnoreCase))
+					setCookies.Add(header.Value);
+			}
+		}
+		Answer(state, setCookies, headers.serialized);
 	}
 
 	/// <summary>

@@ -518,15 +518,19 @@ public class ResourcesMgr : MonoBehaviour
 			yield return null;
 		}
 
-		// Success means the count matches. Groups already cached, or duplicate group names, can
-		// make this false even if every load worked.
-		bool success = bundles.Count == bundleList.Count;
+		// Success means every group of the list is loaded.
+		bool success = bundleList.TrueForAll(b => bundles.ContainsKey(b.group));
 		onEnd(success);
 	}
 
 	IEnumerator IE_LoadBundle(Bundle bundle)
 	{
 		string url = string.Empty;
+		if (bundles.ContainsKey(bundle.group)) {
+			// Already loaded (the same activity played again): nothing to load.
+			bundlesToLoad--;
+			yield break;
+		}
 
 		url = DownloaderMgr.GetInstance().GetFilePath(bundle.GetURL(),true);
 
@@ -536,9 +540,7 @@ public class ResourcesMgr : MonoBehaviour
 		yield return www;
 		AssetBundle tempBundle = string.IsNullOrEmpty(www.error) ? www.assetBundle : null;
 		if (tempBundle != null) {
-			// Dictionary.Add throws if the group is already loaded, and then the counter below is
-			// never decremented.
-			bundles.Add(bundle.group,tempBundle);
+			bundles[bundle.group] = tempBundle;
 		} else {
 			DebugSystem.LogError("ResourcesMgr._LoadBundle", string.Format("Couldn't load bundle {0} - error={1}", bundle.name, www.error));
 		}

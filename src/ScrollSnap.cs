@@ -24,6 +24,12 @@ public class ScrollSnap : MonoBehaviour
     private bool m_snapping = false;
     private int m_currentPage = 0;
 
+    // The scroll is taken at Awake: the home's content list can move the topic scroll before Init.
+    private void Awake()
+    {
+        m_scroll = GetComponent<ScrollRect>();
+    }
+
     public void Init()
     {
         m_scroll = GetComponent<ScrollRect>();

@@ -201,6 +201,7 @@ public class StartupManager : MonoBehaviour
 	void InitializePlugins()
 	{
 		DebugSystem.Init();
+		FBManager.Init();
 		Fabric.Crashlytics.Crashlytics.SetDebugMode(Config.DevEnv());
 	}
 

@@ -3,7 +3,6 @@
 /// storeId the store's sku. The price fields start from the config and are replaced by the
 /// store's answer.
 /// </summary>
-[System.Serializable]
 public class StoreProduct
 {
 	public string title = string.Empty;

@@ -246,7 +246,7 @@ public class VideoController : MonoBehaviour
 		VideoModule[] all = FindObjectsOfType<VideoModule>();
 		for (int i = 0; i < all.Length; i++)
 		{
-			if (all[i].controller == null && all[i].gameObject.scene == gameObject.scene)
+			if ((all[i].controller == null || all[i].controller == this) && all[i].gameObject.scene == gameObject.scene)
 				found.Add(all[i]);
 		}
 		return found;

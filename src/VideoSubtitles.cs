@@ -53,7 +53,7 @@ public class VideoSubtitles : VideoModule
     private void SyncSubtitles ()
     {
         // Only times that exactly match a key act. An empty key or missing text clears the
-        // display, and any other match leaves the UI as it is.
+        // display, and any other match shows its text.
         if (m_subtitles.TryGetValue(controller.currentTime, out currentSubtitle))
         {
             if (string.IsNullOrEmpty(currentSubtitle.key))
@@ -69,6 +69,8 @@ public class VideoSubtitles : VideoModule
                 ResetUI();
                 return;
             }
+            subtitlesText.text = newSubtitle;
+            subtitleCanvas.alpha = 1f;
         }
 	}
 }

@@ -20,7 +20,6 @@ public class WaitScreen : MonoBehaviour
 	{
 		if (instance == null)
 		{
-			// Input is blocked here but never unblocked in this class.
 			AppController.SetInputBlocked(true);
 			WaitScreen _script = ResourcesMgr.instance.LoadFromResources<WaitScreen>("UI/UI - Wait Screen");
 			instance = Instantiate(_script);
@@ -32,6 +31,7 @@ public class WaitScreen : MonoBehaviour
 	{
 		if (instance != null)
 		{
+			AppController.SetInputBlocked(false);
 			instance.Destroy(instant);
 			instance = null;
 		}

@@ -395,8 +395,8 @@ namespace ServerStandIn
 					return Error(404, MCODE_UNKNOWN_USER);
 				string password = Str(ju, "password") ?? string.Empty;
 				string idfa = Str(ju, "idfa") ?? string.Empty;
-				// A user with a password needs it, or (an e-mail-only login) this device's idfa.
-				bool ok = string.IsNullOrEmpty(user.Password) || password == user.Password
+				// The user's password, or (an e-mail-only login) this device's idfa.
+				bool ok = (password.Length > 0 && password == user.Password)
 					|| (password.Length == 0 && idfa.Length > 0 && user.Idfas.Contains(idfa));
 				if (!ok)
 					return Error(401, MCODE_WRONG_PASSWORD);
@@ -439,12 +439,10 @@ namespace ServerStandIn
 			qs.TryGetValue("email", out email);
 			if (string.IsNullOrEmpty(email))
 				return Error(400, MCODE_BAD_REQUEST);
-			lock (Users)
-			{
-				if (FindByEmail(email) == null)
-					return Error(404, MCODE_UNKNOWN_USER);
-			}
-			return Ok(new JsonObject { ["email"] = email, ["exists"] = true }.ToJsonString());
+			bool exists;
+			lock (Users) exists = FindByEmail(email) != null;
+			// The app hands the body to its caller on success: the answer is in it, not in the status.
+			return Ok(new JsonObject { ["email"] = email, ["exists"] = exists }.ToJsonString());
 		}
 
 		private Reply PasswordReset(Received r)
@@ -564,6 +562,25 @@ namespace ServerStandIn
 			}
 		}
 
+		/// <summary>Adds a child to a user (for a test's set-up).</summary>
+		public ServerChild AddChild(ServerUser user, string name, int age, int level)
+		{
+			lock (Users)
+			{
+				ServerChild c = new ServerChild { Id = ++m_nextChildId, Name = name ?? string.Empty, Age = age, Level = level };
+				user.Children.Add(c);
+				return c;
+			}
+		}
+
+		/// <summary>Opens a session for a user (for a test's set-up) and returns its cookie's value.</summary>
+		public string OpenSession(ServerUser user)
+		{
+			string token = Guid.NewGuid().ToString("N");
+			lock (m_lock) { m_sessions[token] = user.Id; }
+			return token;
+		}
+
 		private ServerUser NewUser()
 		{
 			ServerUser u = new ServerUser { Id = (++m_nextUserId).ToString() };
@@ -615,7 +632,7 @@ namespace ServerStandIn
 				["change_app_state_date"] = u.ChangeAppStateDate,
 				["referral_user_id"] = u.ReferralUserId,
 				["promotion_campaign"] = u.PromotionCampaign,
-				["rewards"] = new JsonArray(),
+				["rewards"] = new JsonArray(u.Rewards.Select(w => JsonNode.Parse(w)).ToArray()),
 				["trial_enjoyed"] = u.TrialEnjoyed,
 				["subscription_platform"] = u.SubscriptionPlatform,
 				["subscription_status"] = u.SubscriptionStatus,

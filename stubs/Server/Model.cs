@@ -30,7 +30,7 @@ namespace ServerStandIn
 	{
 		public string Id;
 		public string Email = string.Empty;
-		public string Password = string.Empty;   // empty: signed up without one (the app's e-mail sign-up sends none)
+		public string Password = string.Empty;   // empty: no password (Facebook, anonymous); logs in by its device's idfa only
 		public string FullName = string.Empty;
 		public string Provider = "email";        // email | facebook | anonymous
 		public string AnonymousId = string.Empty;
@@ -46,6 +46,7 @@ namespace ServerStandIn
 		public Dictionary<string, string> Attribution = new Dictionary<string, string>();   // tracker_token, network, adgroup, ...
 		public string ReferralUserId = string.Empty;
 		public string PromotionCampaign = string.Empty;
+		public List<string> Rewards = new List<string>();   // each a reward as its JSON {id, promotion_id, expiration_at}
 		public bool TrialEnjoyed;
 
 		// Subscription: set only by an accepted receipt (POST /receipts) or by a test.

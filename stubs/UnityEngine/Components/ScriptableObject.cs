@@ -28,7 +28,7 @@ namespace UnityEngine
 			return o;
 		}
 
-		static void Call(object o, string method)
+		internal static void Call(object o, string method)
 		{
 			for (Type t = o.GetType(); t != null && t != typeof(ScriptableObject); t = t.BaseType)
 			{

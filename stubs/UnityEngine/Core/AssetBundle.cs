@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AssetBundle and Caching: the stand-in bundle format is a plain zip of named entries.
+// Stand-in for UnityEngine.AssetBundle and Caching: the stand-in bundle format is a plain zip of named entries; a GameObject entry named like a key of Engine.Prefabs is that prefab.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -84,6 +84,7 @@ namespace UnityEngine
 			if (m_Loaded.TryGetValue(cacheKey, out o)) return o;
 			string shortName = Path.GetFileNameWithoutExtension(key);
 			if (type == typeof(TextAsset)) o = new TextAsset(shortName, m_Entries[key]);
+			else if (Engine.Prefabs != null && Engine.Prefabs.ContainsKey(shortName) && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) o = Resources.Load(shortName, type);
 			else o = Resources.Placeholder(type, shortName);
 			if (o != null) m_Loaded[cacheKey] = o;
 			return o;

@@ -765,6 +765,14 @@ namespace UnityEngine
 			{
 				Object o = original.CloneRaw();
 				o.name = original.name + "(Clone)";
+				// A ScriptableObject copy owns its lists (Unity copies the serialized data) and runs its Awake and OnEnable.
+				if (o is ScriptableObject)
+				{
+					foreach (FieldInfo f in AppFields(o.GetType()))
+						if (f.GetValue(o) is IList l && f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(o, Activator.CreateInstance(f.FieldType, l));
+					ScriptableObject.Call(o, "Awake");
+					ScriptableObject.Call(o, "OnEnable");
+				}
 				return o;
 			}
 			Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Resources and TextAsset: text files from Engine.ResourcesFolder, prefabs from Engine.Prefabs, other assets blank placeholders.
+// Stand-in for UnityEngine.Resources and TextAsset: text files from Engine.ResourcesFolder, prefabs from Engine.Prefabs, ScriptableObjects from JSON data files, other assets blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -106,7 +106,17 @@ namespace UnityEngine
 				return null;
 			}
 			if (wantPrefab) return null;
-			return Placeholder(type, path.Contains("/") ? path.Substring(path.LastIndexOf('/') + 1) : path);
+			string assetName = path.Contains("/") ? path.Substring(path.LastIndexOf('/') + 1) : path;
+			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)
+			{
+				// An asset of a ScriptableObject type: a new instance (Awake runs) with its serialized fields from the JSON data file, if any.
+				ScriptableObject so = ScriptableObject.CreateInstance(type);
+				string file = FindFile(path);
+				if (file != null) JsonUtility.FromJsonOverwrite(DecodeText(File.ReadAllBytes(file)), so);
+				so.name = assetName;
+				return so;
+			}
+			return Placeholder(type, assetName);
 		}
 
 		public static T[] LoadAll<T>(string path) where T : Object

@@ -110,6 +110,10 @@ namespace Belsadex.Bravetor.Lessons.MF
 				paintState.ShowReward(false);
 			}
 			round++;
+			if (round == totalObjectives && _gameManager != null)
+			{
+				_gameManager.SendMessage("FinishLesson");
+			}
 			yield return StartCoroutine(NextObjective());
 		}
 	}

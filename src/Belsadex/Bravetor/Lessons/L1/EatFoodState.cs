@@ -56,9 +56,8 @@ namespace Belsadex.Bravetor.Lessons.L1 {
 				{Character.Cowy, pc.cowy}, 
 				{Character.Billy, pc.billy}
 			};
-			// Registers for the exit phase so the game manager can call back into this state when
-			// the lesson ends.
-			Register((int)GameControllerPhase.ExitState);
+			// One objective per food piece: each piece eaten ends one.
+			Register(GetComponentsInChildren<Food>(true).Length);
 		}
 		
 		public void Exit() {

@@ -160,6 +160,12 @@ namespace Belsadex.Bravetor.Lessons.L21
 			_grabOffset = fromFridge ? Vector3.zero : target.transform.position - point;
 			_grabOffset.z = 0f;
 
+			KitchenMicrowaveManager microwave = KitchenController.Components.MicrowaveManager;
+			if (microwave != null && microwave.MicrowaveListener != null && target == microwave.MicrowaveListener.FoodToCook)
+			{
+				// Taken out of the oven: the microwave is free for the next food.
+				microwave.EnableFoodInteraction();
+			}
 			Rigidbody2D body = target.GetComponent<Rigidbody2D>();
 			if (body != null)
 			{

@@ -1,0 +1,185 @@
+using System;
+using System.Linq;
+using Belsadex.Bravetor.Lessons.L5;
+using Belsadex.Bravetor.Lessons.L21;
+using Belsadex.Bravetor.Lessons.MH;
+using Belsadex.Bravetor.Lessons.L8;
+using Belsadex.Bravetor.Lessons.L18;
+using Belsadex.Bravetor.Lessons.MF;
+using Belsadex.Bravetor.Lessons.L22;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class LessonTests2
+{
+	static T Get<T>() where T : Component { return UnityEngine.Object.FindObjectOfType<T>(); }
+
+	/// The lesson scene of an entered activity, run until its first objective is asked.
+	static GameManager Open(string scene)
+	{
+		if (!Host.Prefabs.ContainsKey("Interface/LessonLevel/Learning Gear")) Host.Prefabs["Interface/LessonLevel/Learning Gear"] = new[] { "LessonLevelController" };
+		TestApp.Start(loadFirstScene: false);
+		LessonScenes2.Enter(scene);
+		SceneManager.LoadScene(scene);
+		Assert.True(Engine.RunUntil(() => GameManager.instance != null && GameManager.instance.IsObjectiveInProgress(), 3000));
+		return GameManager.instance;
+	}
+
+	/// A finger pressed at one world point, moved to another and lifted.
+	static void Drag(Vector3 from, Vector3 to)
+	{
+		Input.SetMouse(Camera.main.WorldToScreenPoint(from), true);
+		Engine.RunFrames(2);
+		Input.SetMouse(Camera.main.WorldToScreenPoint(to), true);
+		Engine.RunFrames(2);
+		Input.SetMouse(Camera.main.WorldToScreenPoint(to), false);
+		Engine.RunFrames(2);
+	}
+
+	static int Right(GameManager gm) { return gm.GetObjectivesInfo().Values.Cast<string[]>().Sum(v => int.Parse(v[0])); }
+	static int Wrong(GameManager gm) { return gm.GetObjectivesInfo().Values.Cast<string[]>().Sum(v => int.Parse(v[1])); }
+
+	[Fact]
+	public void KitchenCooksFiveFoodsAsAskedAndEnds()
+	{
+		GameManager gm = Open("MH1");
+		MH1Controller lesson = Get<MH1Controller>();
+		Func<bool, GameObject> serve = cook =>
+		{
+			// fridge food to the microwave (then its power button) or to the pan, and wait for it
+			Vector3 shelf = Get<KitchenFridgeManager>().food.First(f => f.name == lesson.wantedFood.ToString()).transform.position;
+			Drag(shelf, new Vector3(6, cook ? 2 : -2, 0));
+			if (cook) Get<KitchenMicrowaveManager>().PowerMicrowave();
+			string tag = cook ? "KitchenFoodCooked" : "KitchenFoodFried";
+			Func<GameObject> food = () => GameObject.FindGameObjectsWithTag(tag).FirstOrDefault(g => g.name == lesson.wantedFood.ToString());
+			Assert.True(Engine.RunUntil(() => food() != null && !Get<KitchenPanManager>().Frying, 900));
+			Engine.RunFrames(60);
+			return food();
+		};
+		for (int round = 0; round < 5; round++)
+		{
+			Assert.True(Engine.RunUntil(() => gm.IsObjectiveInProgress(), 600));
+			bool cook = lesson.cookType == CookType.Cooked;
+			Console.WriteLine("ROUND " + round + " " + lesson.wantedFood + " " + lesson.cookType);
+			if (round == 0)
+			{
+				Drag(serve(!cook).transform.position, Mouth);
+				Assert.Equal(1, Wrong(gm));
+			}
+			Drag(serve(cook).transform.position, Mouth);
+			Assert.Equal(round + 1, Right(gm));
+		}
+		Assert.True(Engine.RunUntil(() => PlayerPrefs.GetInt("Game1Wins") == 1 && ActivityRuntimeData.instance.completed, 900));
+		Console.WriteLine("EVENTS " + string.Join("\n", Host.Server.Events));
+	}
+
+	static readonly Vector3 Mouth = new Vector3(-3, -2, 0);
+
+	[Fact]
+	public void BedroomPutsThreeToyPairsOnTheShelvesThenTheRadioPlays()
+	{
+		GameManager gm = Open("MH2");
+		MH2Controller lesson = Get<MH2Controller>();
+		Func<bool, Vector3> shelf = right => new Vector3(right ? 6 : -6, 5, 0);
+		Func<string, Vector3> toy = name => lesson.toys.Select(t => t.transform.Find(name)).First(t => t != null).position;
+		for (int objective = 0; objective < 6; objective++)
+		{
+			Assert.True(Engine.RunUntil(() => gm.IsObjectiveInProgress(), 600));
+			string asked = lesson.toyType;
+			if (objective == 0)
+			{
+				// the other toy of the pair, then the asked toy on the other animal's shelf
+				string other = lesson.toys.First(t => t.activeSelf).transform.Cast<Transform>().First(t => t.name != asked).name;
+				Drag(toy(other), shelf(lesson.isRight));
+				Drag(toy(asked), shelf(!lesson.isRight));
+				Assert.Equal(2, Wrong(gm));
+			}
+			Drag(toy(asked), shelf(lesson.isRight));
+			Assert.Equal(objective + 1, Right(gm));
+		}
+		Assert.True(Engine.RunUntil(() => Get<Belsadex.Bravetor.Lessons.MH.BedroomRadioManager>().on, 300));
+		Assert.True(gm.IsLevelCompleted());
+	}
+
+	/// A finger drawing across the screen's middle until the paint stage ends.
+	static void Paint(PaintState paint)
+	{
+		Assert.True(Engine.RunUntil(() => paint.Painting, 300));
+		for (int i = 0; paint.Painting && i < 200; i++)
+		{
+			Input.SetMouse(Camera.main.WorldToScreenPoint(new Vector3(-5 + (i % 40) * 0.3f, 0, 0)), true);
+			Engine.Frame();
+		}
+		Input.SetMouse(Vector3.zero, false);
+		Assert.False(paint.Painting);
+	}
+
+	[Fact]
+	public void FamilyRoundsOpenThePresentAndPaintTheLetter()
+	{
+		GameManager gm = Open("MF1");
+		MF1Controller lesson = Get<MF1Controller>();
+		Transform family = GameObject.Find("Family").transform;
+		var seen = new System.Collections.Generic.List<string>();
+		for (int round = 0; round < 4; round++)
+		{
+			Assert.True(Engine.RunUntil(() => gm.IsObjectiveInProgress() && lesson.round == round, 1500));
+			Engine.RunFrames(30);
+			// each round asks a member not asked before
+			GameObject asked = family.Find(gm.GetObjectivesInfo().Keys.Cast<string>().Except(seen).Single()).gameObject;
+			seen.Add(asked.name);
+			if (round == 0)
+			{
+				GameObject other = family.Cast<Transform>().First(t => t.gameObject != asked && t.GetComponent<Renderer>().enabled).gameObject;
+				lesson.AnimalClickNotification(other);
+				Assert.Equal(1, Wrong(gm));
+				Engine.RunFrames(150);
+			}
+			lesson.AnimalClickNotification(asked);
+			Assert.Equal(round + 1, Right(gm));
+			PresentBox present = Get<PresentBox>();
+			Assert.True(Engine.RunUntil(() => present.GetComponent<Belsadex.Bravetor.Lessons.BouncingButton>().enabled, 600));
+			present.SendMessage("buttonDown");
+			Paint(Get<PaintState>());
+			Assert.True(Engine.RunUntil(() => Get<PaintState>().letters[round].activeSelf, 300));
+		}
+		Assert.True(Engine.RunUntil(() => ActivityRuntimeData.instance.completed, 1500));
+	}
+
+	/// A finger holding an object at a point while the physics engine reports it inside a trigger, then lifted.
+	static void DropInto(Component trigger, GameObject item, Vector3 at)
+	{
+		Input.SetMouse(Camera.main.WorldToScreenPoint(item.transform.position), true);
+		Engine.RunFrames(2);
+		Input.SetMouse(Camera.main.WorldToScreenPoint(at), true);
+		Engine.RunFrames(2);
+		trigger.SendMessage("OnTriggerStay2D", item.GetComponent<Collider2D>());
+		Input.SetMouse(Camera.main.WorldToScreenPoint(at), false);
+		Engine.RunFrames(60);
+	}
+
+	[Fact]
+	public void LaundryWashesTheClothesAndPinsThemOnTheRope()
+	{
+		TestApp.Start(loadFirstScene: false);
+		LessonScenes2.Enter("Laundry");
+		SceneManager.LoadScene("Laundry");
+		Engine.RunFrames(5);
+		LaundryWashingMachineManager machine = Get<LaundryWashingMachineManager>();
+		WashingMachineListener door = Get<WashingMachineListener>();
+		foreach (string item in new[] { "Shirt", "Sock", "Soap" }) DropInto(door, GameObject.Find(item), Vector3.zero);
+		Assert.Equal(2, machine.ClothesInside);
+		Assert.True(machine.DoorClosed);
+		machine.SendMessage("PowerOn");
+		Assert.True(Engine.RunUntil(() => machine.Washed, 600));
+		foreach (PinListener pin in UnityEngine.Object.FindObjectsOfType<PinListener>())
+		{
+			GameObject washed = GameObject.FindGameObjectWithTag("LaundryWashedCloth");
+			DropInto(pin, washed, pin.transform.position);
+			Assert.Equal("LaundryPinnedCloth", washed.tag);
+		}
+		Assert.True(Get<LaundryController>().Finished);
+		Assert.True(TestApp.RunUntilScene("KidsMode", 600));
+	}
+}

@@ -1,0 +1,263 @@
+using System;
+using System.Linq;
+using Belsadex.Bravetor.UI.ManageSubscription;
+using com.amazon.device.iap.cpt;
+using Prime31;
+using ServerStandIn;
+using UnityEngine;
+using Xunit;
+
+public class SubscriptionTests
+{
+	static BackendServer server;
+	static int receiptsBefore;
+
+	// The start's state built directly: config and texts downloaded, a user signed up on the server stand-in, the store hub ready, the paywall created.
+	static SubscriptionController Paywall(Config.Platform platform = Config.Platform.Google, string cohort = null)
+	{
+		server = TestApp.Start(loadFirstScene: false);
+		server.AcceptReceipts = true;
+		receiptsBefore = server.Receipts.Count;
+		GoogleIAB.StandIn_Reset();
+		AmazonIapV2Impl.StandIn_Reset();
+		Config.platform = platform;
+		Engine.Build<RalrezoManager>("RalrezoManager").gameObject.AddComponent<RalrezoIAP>();
+		Engine.Build<Localization>("Localization");
+		Engine.RunFrames(1);
+		int ready = 0;
+		ConfigJSONReader.getInstance().DownloadFile((ok, txt, e) => ready++, true);
+		LocalizationJSONReader.getInstance().DownloadFile((ok, txt, e) => ready++, true);
+		Assert.True(Engine.RunUntil(() => ready == 2, 1000));
+		RalrezoAPI.getInstance().CreateAndLoginUser("sub" + Guid.NewGuid().ToString("N") + "@test.io", "secret", "Sub", "anon", (ok, txt, e) => ready += ok ? 1 : 0);
+		Assert.True(Engine.RunUntil(() => ready == 3, 1000));
+		if (cohort != null) RalrezoManager.GetInstance().user.cohort = cohort;
+		RalrezoIAP.GetInstance().Init();
+		RalrezoIAP.GetInstance().InitOnline();
+		SubscriptionController.Create();
+		Engine.RunFrames(5);
+		return SubscriptionController.GetInstance();
+	}
+
+	static T Screen<T>() where T : Component { return UnityEngine.Object.FindObjectsOfType<T>().FirstOrDefault(); }
+
+	static bool Shown<T>() where T : Component { return Screen<T>() != null; }
+
+	// A grown-up answers the parental gate's multiplication.
+	static void AnswerGate()
+	{
+		ParentalControl gate = Screen<ParentalControl>();
+		int[] n = gate.question.text.Split(' ', '=', '?').Where(s => s.Length > 0 && char.IsDigit(s[0])).Select(int.Parse).ToArray();
+		foreach (char c in (n[0] * n[1]).ToString()) gate.ON_CLICK_NUMBER(c - '0');
+	}
+
+	static string[] Receipts() { return server.Receipts.Skip(receiptsBefore).ToArray(); }
+
+	static ServerUser Me() { return server.Users.First(u => u.Id == RalrezoManager.GetInstance().user.id); }
+
+	static void Run(int frames = 30) { Engine.RunFrames(frames); }
+
+	[Fact]
+	public void PaywallShowsPricesAndUnpaidBuyShowsError()
+	{
+		SubscriptionController paywall = Paywall();
+		paywall.Show(true);
+		Run(5);
+		Assert.True(Shown<SubscriptionScreenPayMain>());
+		Assert.Equal("monthly", paywall.payment.GetProductToBuy().InternalID);
+		Assert.Equal("$4.99", paywall.payment.GetProductToBuy().formattedPrice);
+		Screen<SubscriptionScreenPayMain>().ON_CLICK_PREMIUM();
+		AnswerGate();
+		Run();
+		Assert.Contains("purchaseProduct sub_monthly", GoogleIAB.StandIn_Calls);
+		Assert.True(Shown<SubscriptionScreenError>());
+		Assert.False(RalrezoManager.GetInstance().user.Subscribed);
+		Assert.Empty(Receipts());
+	}
+
+	[Fact]
+	public void PaidPurchaseBecomesSubscriptionThroughReceipts()
+	{
+		SubscriptionController paywall = Paywall();
+		bool homesHeard = false;
+		SubscriptionController.OnFinishSuccessful += () => homesHeard = true;
+		paywall.Show(false);
+		GoogleIAB.StandIn_CompleteNextPurchase("GPA.1", "tok-1");
+		Screen<SubscriptionScreenPayMain>().ON_CLICK_PREMIUM();
+		Assert.True(Engine.RunUntil(() => Shown<SubscriptionScreenWelcome>() && Me().Customer, 300));
+		Assert.Contains("tok-1", Receipts().Single());
+		Assert.True(Engine.RunUntil(() => RalrezoManager.GetInstance().user.Subscribed, 300));
+		Screen<SubscriptionScreenWelcome>().ON_CLICK_SKIP();
+		Assert.True(homesHeard);
+	}
+
+	[Fact]
+	public void RefusedReceiptGrantsNothing()
+	{
+		SubscriptionController paywall = Paywall(Config.Platform.Amazon);
+		server.AcceptReceipts = false;
+		paywall.Show(false);
+		AmazonIapV2Impl.StandIn_CompleteNextPurchase("amz-1");
+		Screen<SubscriptionScreenPayMain>().ON_CLICK_PREMIUM();
+		Assert.True(Engine.RunUntil(() => Shown<SubscriptionScreenError>(), 300));
+		Assert.Contains("amz-1", Receipts().Single());
+		Assert.False(RalrezoManager.GetInstance().user.Subscribed);
+		Assert.False(Me().Customer);
+		Assert.Single(RalrezoIAP.GetInstance().pendingReceipts);
+		server.AcceptReceipts = true;
+	}
+
+	[Fact]
+	public void ErrorScreenRetryCancelFeedbackOfferAndThanks()
+	{
+		SubscriptionController paywall = Paywall();
+		bool cancelled = false;
+		SubscriptionController.OnFinishCancel += () => cancelled = true;
+		paywall.Show(false);
+		Screen<SubscriptionScreenPayMain>().ON_CLICK_PREMIUM();
+		Run();
+		Screen<SubscriptionScreenError>().ON_CLICK_RETRY();
+		Run();
+		Assert.Equal(2, GoogleIAB.StandIn_Calls.Count(c => c.StartsWith("purchaseProduct")));
+		Screen<SubscriptionScreenError>().ON_CLICK_CANCEL();
+		Screen<SubscriptionScreenFeedback>().ON_CLICK_FEEDBACK(3);
+		Assert.True(Shown<SubscriptionScreenOffer>());
+		Assert.Equal("yearly", paywall.payment.GetProductToBuy().InternalID);
+		Screen<SubscriptionScreenOffer>().ON_CLICK_BUY();
+		Run();
+		Assert.Contains("purchaseProduct sub_yearly", GoogleIAB.StandIn_Calls);
+		Screen<SubscriptionScreenError>().ON_CLICK_CANCEL();
+		Assert.False(paywall.components.canvas.enabled);
+		paywall.Show(false);
+		paywall.GoTo(SubscriptionScreen.Name.Feedback);
+		Screen<SubscriptionScreenFeedback>().ON_CLICK_FEEDBACK(2);
+		Assert.True(Shown<SubscriptionScreenDifferentPayment>());
+		paywall.GoTo(SubscriptionScreen.Name.Thanks);
+		Screen<SubscriptionScreenThanks>().ON_CLICK_OK();
+		Assert.True(cancelled);
+		Assert.False(RalrezoManager.GetInstance().user.Subscribed);
+	}
+
+	class Home : IHome
+	{
+		public override void RefreshUI() { }
+		public override ActivityInterface GetCurrentActivity() { return null; }
+		protected override void Setup() { }
+		protected override void SendEnterEvent() { }
+		protected override void RunDeepLink() { }
+		public bool Check() { return TryToCheckPurchases(); }
+	}
+
+	[Fact]
+	public void RestorePromptShowsOnceAndFindsNothing()
+	{
+		Paywall();
+		Config.StandaloneData.standalone.IAPProductsToCheck = new[] { "old_lessons" };
+		Home home = new GameObject("Home").AddComponent<Home>();
+		Assert.True(home.Check());
+		Screen<ConfirmScreen>().OnClick(true);
+		Run();
+		Assert.False(home.Check());
+		Assert.Null(WaitScreen.instance);
+		Assert.Empty(RalrezoIAP.GetInstance().purchases);
+		Assert.Equal(0, PlayerPrefs.GetInt(RalrezoIAP.PLAYERPREFS_KEY_OLD_PURCHASE, 0));
+		Assert.False(RalrezoManager.GetInstance().user.Subscribed);
+	}
+
+	[Fact]
+	public void StripeCardTokenPostsReceiptAndCardErrorShowsMessage()
+	{
+		SubscriptionController paywall = Paywall(cohort: "A");
+		paywall.Show(false, SubscriptionScreen.Name.EID243_PaywallStarter);
+		Screen<EID243_PaywallStarter>().ON_CLICK_BUY();
+		SubscriptionScreenStripe form = Screen<SubscriptionScreenStripe>();
+		form.cardNumber.text = "4242424242424242";
+		form.ON_CLICK_BUY();
+		GameObject.Find("StripeListener").SendMessage("OnCreateToken", "{\"error\":{\"code\":\"70\",\"description\":\"declined\",\"cardErrorCode\":\"card_declined\"}}");
+		Assert.True(form.errorPopup.activeSelf);
+		Assert.Equal("Payment error (card_declined)", form.errorPopupText.text);
+		form.ON_CLICK_ERROR_POPUP_OK();
+		form.ON_CLICK_BUY();
+		GameObject.Find("StripeListener").SendMessage("OnCreateToken", "{\"token\":\"tok_standin\"}");
+		Assert.True(Engine.RunUntil(() => Me().Customer, 300));
+		Assert.Contains("tok_standin", Receipts().Single());
+		Assert.Equal("stripe", Me().SubscriptionPlatform);
+		Assert.Equal("plan_yearly", Me().SubscriptionProduct);
+	}
+
+	[Fact]
+	public void GalrotroBuyOpensPartnerPageAndFailureReturnsToPaywall()
+	{
+		SubscriptionController paywall = Paywall(Config.Platform.Galrotro);
+		paywall.Show(true, SubscriptionScreen.Name.Galrotro);
+		Screen<SubscriptionScreenGalrotro>().ON_CLICK_BUY_OPTION(0);
+		AnswerGate();
+		UniWebView view = null;
+		Assert.True(Engine.RunUntil(() => (view = Screen<UniWebView>()) != null && view.StandIn_Shown, 300));
+		Assert.Contains("/partners/galrotro/page?id_store=galrotro_monthly", view.currentUrl);
+		view.StandIn_Navigate(server.Domain + "/partners/galrotro/fail?status=denied");
+		Run(5);
+		Assert.Null(Screen<UniWebView>());
+		Assert.True(Shown<SubscriptionScreenGalrotro>());
+		Assert.False(RalrezoManager.GetInstance().user.Subscribed);
+	}
+
+	// A subscription the server stand-in holds, made through /receipts.
+	static void Subscribe(string platform)
+	{
+		bool done = false;
+		RalrezoAPI api = RalrezoAPI.getInstance();
+		JSON receipt = platform == "stripe" ? api.createReceiptForStripe("tok", "plan_monthly", "stripe_sub_monthly") : api.createReceipt(1, "tok", "order", "sub_monthly", 4.99, platform);
+		api.sendReceipt(receipt, (ok, txt, e) => done = ok);
+		Assert.True(Engine.RunUntil(() => done, 300));
+	}
+
+	static MSScreen OpenManage()
+	{
+		ManageSubscriptionController.Open();
+		Assert.True(Engine.RunUntil(() => ManageSubscriptionController.GetInstance().canvas.enabled, 300));
+		return Screen<MSScreen>();
+	}
+
+	[Fact]
+	public void ManageSubscriptionOpensOnStatusAndCancelsByPlatform()
+	{
+		SubscriptionController paywall = Paywall();
+		((MySubscriptionBasic)OpenManage()).ON_CLICK_GO_PREMIUM();
+		Run(2);
+		Assert.Null(ManageSubscriptionController.GetInstance());
+		Assert.True(paywall.components.canvas.enabled && Shown<SubscriptionScreenPayMain>());
+		paywall.Hide();
+		Subscribe("stripe");
+		((MySubscriptionPremium)OpenManage()).ON_CLICK_SEE_DETAILS();
+		Screen<MySubscriptionPremiumDetails>().ON_CLICK_CANCEL();
+		Screen<MSScreenQuestionary>().ON_CLICK_OPTION(6);
+		Screen<MSScreenQuestionary>().ON_CLICK_CONTINUE();
+		Screen<MSScreenOther>().ON_CLICK_CANCEL();
+		Assert.True(Engine.RunUntil(() => Shown<MSScreenCancellationSuccessStripe>(), 300));
+		Assert.Equal("canceled", Me().SubscriptionStatus);
+		ManageSubscriptionController.Close();
+		Run(2);
+		Assert.IsType<MSScreenCancellationSuccessPremium>(OpenManage());
+	}
+
+	[Fact]
+	public void ManageSubscriptionCancelGoesToStoreStepsOrTicket()
+	{
+		Paywall();
+		Subscribe("google");
+		((MySubscriptionPremium)OpenManage()).ON_CLICK_SEE_DETAILS();
+		Screen<MySubscriptionPremiumDetails>().ON_CLICK_CANCEL();
+		Screen<MSScreenQuestionary>().ON_CLICK_CONTINUE();
+		Screen<MSScreenOther>().ON_CLICK_CANCEL();
+		Assert.True(Shown<MSScreenStepsGoogle>());
+		ManageSubscriptionController.Close();
+		Run(2);
+		Subscribe("galrotro");
+		((MySubscriptionPremium)OpenManage()).ON_CLICK_SEE_DETAILS();
+		Screen<MySubscriptionPremiumDetails>().ON_CLICK_CANCEL();
+		Screen<MSScreenQuestionary>().ON_CLICK_CONTINUE();
+		Screen<MSScreenOther>().ON_CLICK_CANCEL();
+		Assert.True(Engine.RunUntil(() => server.Tickets.Count > 0 && Shown<TextScreen>(), 300));
+		Assert.Contains("galrotro", server.Tickets.Last());
+	}
+}
