@@ -400,7 +400,8 @@ public class AppController : MonoBehaviour
 		m_activityStartTime = Time.time;
 
 		// lesson_play: how the activity went, from what GameManager.Exit (or the video or tracing screen) left in ActivityRuntimeData.
-		ActivityInterface activity = CurrentActivity;
+		// Only a started playlist (it listens to OnExitActivity) plays an activity; asking it otherwise would start one.
+		ActivityInterface activity = OnExitActivity != null ? CurrentActivity : null;
 		if (activity != null && ActivityRuntimeData.instance != null)
 		{
 			Child child = RalrezoManager.User().getCurrentChild();

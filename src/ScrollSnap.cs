@@ -41,9 +41,14 @@ public class ScrollSnap : MonoBehaviour
         return m_scroll;
     }
 
+    /// <summary>
+    /// The page a scripted move reached while disabled is taken as current without a page change.
+    /// </summary>
     public void Enable()
     {
         m_enabled = true;
+        if (m_scroll != null)
+            m_currentPage = GetPageFromNormalizedValue(GetScrollNormalizedPosition());
     }
 
     /// <summary>
