@@ -20,14 +20,15 @@ public static class Host
 	{
 		{ "logoScene", new[] { "RalrezoManager: RalrezoManager, RalrezoIAP", "SplashScreenMgr: SplashScreenMgr", "OfflineModeController: OfflineModeController", "Localization: Localization", "VideoController: VideoController", "SplashVideo: SplashVideo", "StartupManager: StartupManager" } },
 		{ "Onboarding", new[] { "OnBoardingUser: Belsadex.Bravetor.OnBoarding.OnBoardingUser", "OnBoardingTriggers: Belsadex.Bravetor.OnBoarding.OnBoardingTriggers", "OnBoardingIntro: Belsadex.Bravetor.OnBoarding.OnBoardingIntro", "OnBoardingParentEducator: Belsadex.Bravetor.OnBoarding.OnBoardingParentEducator", "OnBoardingEducator: Belsadex.Bravetor.OnBoarding.OnBoardingEducator", "OnBoardingEducatorFormulary: Belsadex.Bravetor.OnBoarding.OnBoardingEducatorFormulary", "OnBoardingLevel: Belsadex.Bravetor.OnBoarding.OnBoardingLevel", "OnBoardingAge: Belsadex.Bravetor.OnBoarding.OnBoardingAge", "OnBoardingGender: Belsadex.Bravetor.OnBoarding.OnBoardingGender", "OnBoardingProfileCreated: Belsadex.Bravetor.OnBoarding.OnBoardingProfileCreated", "OnBoardingEmailPassword: Belsadex.Bravetor.OnBoarding.OnBoardingEmailPassword", "OnBoardingForgotPassword: Belsadex.Bravetor.OnBoarding.OnBoardingForgotPassword", "OnBoardingPostOnBoardingMethod: Belsadex.Bravetor.OnBoarding.OnBoardingPostOnBoardingMethod", "OnBoardingPostOnBoardingHelp: Belsadex.Bravetor.OnBoarding.OnBoardingPostOnBoardingHelp", "NameInput: Belsadex.Bravetor.Core.UI.InputField", "Name: OnBoardingName", "EID243PostOnboarding: EID243PostOnboarding", "EID243PostOnboardingHelp: EID243PostOnboardingHelp", "EID243PostOnboardingPaywall: EID243PostOnboardingPaywall", "OnBoardingManager: Belsadex.Bravetor.OnBoarding.OnBoardingManager" } },
-		{ "MH1", new[] { "GameManager: GameManager", "Game: Belsadex.Bravetor.Lessons.L5.MH1Controller", "Voices: Belsadex.Bravetor.Lessons.L5.MH1Voices", "Marker: Belsadex.Bravetor.Lessons.MarkerManager", "Balloon: Belsadex.Bravetor.Lessons.HintBubble", "Kitchen: Belsadex.Bravetor.Lessons.L21.KitchenController, Belsadex.Bravetor.Lessons.L21.KitchenRepositionScreen", "Interface: Belsadex.Bravetor.Lessons.L21.KitchenInterfaceManager", "Interaction: Belsadex.Bravetor.Lessons.L21.KitchenInteractionManager", "FoodConfig: Belsadex.Bravetor.Lessons.L21.FoodConfig", "Fridge: Belsadex.Bravetor.Lessons.L21.KitchenFridgeManager", "Character: Belsadex.Bravetor.Lessons.L21.KitchenCharacterManager", "Microwave: Belsadex.Bravetor.Lessons.L21.KitchenMicrowaveManager", "MicrowaveListener: Belsadex.Bravetor.Lessons.L21.MicrowaveListener", "Pan: Belsadex.Bravetor.Lessons.L21.KitchenPanManager", "PanListener: Belsadex.Bravetor.Lessons.L21.PanListener" } },
-		{ "MH2", new[] { "GameManager: GameManager", "Game: Belsadex.Bravetor.Lessons.L8.MH2Controller, Belsadex.Bravetor.Lessons.MH.BedroomInteractionManager", "Marker: Belsadex.Bravetor.Lessons.MarkerManager", "Shelves: Belsadex.Bravetor.Lessons.MH.BedroomShelfManager", "Radio: Belsadex.Bravetor.Lessons.MH.BedroomRadioManager", "Lamp: Belsadex.Bravetor.Lessons.MH.BedroomLampManager", "Blanket: Belsadex.Bravetor.Lessons.MH.BedroomBlanketManager", "Futon: Belsadex.Bravetor.Lessons.MH.BedroomFutonManager" } },
-		{ "MF1", new[] { "GameManager: GameManager", "Game: Belsadex.Bravetor.Lessons.L18.MF1Controller", "Paint: Belsadex.Bravetor.Lessons.MF.PaintState", "Box: Belsadex.Bravetor.Lessons.L18.OpenBoxState", "Present: Belsadex.Bravetor.Lessons.L18.PresentBox, UnityEngine.BoxCollider2D, UnityEngine.SpriteRenderer, Belsadex.Bravetor.Lessons.BouncingButton, PresentTimeout" } },
+		{ "MH1", new[] { "UtilSound: UnityEngine.AudioSource, UtilSound", "GameManager: GameManager", "Game: Belsadex.Bravetor.Lessons.L5.MH1Controller", "Voices: Belsadex.Bravetor.Lessons.L5.MH1Voices", "Marker: Belsadex.Bravetor.Lessons.MarkerManager", "Balloon: Belsadex.Bravetor.Lessons.HintBubble", "Kitchen: Belsadex.Bravetor.Lessons.L21.KitchenController, Belsadex.Bravetor.Lessons.L21.KitchenRepositionScreen", "Interface: Belsadex.Bravetor.Lessons.L21.KitchenInterfaceManager", "Interaction: Belsadex.Bravetor.Lessons.L21.KitchenInteractionManager", "FoodConfig: Belsadex.Bravetor.Lessons.L21.FoodConfig", "Fridge: Belsadex.Bravetor.Lessons.L21.KitchenFridgeManager", "Character: Belsadex.Bravetor.Lessons.L21.KitchenCharacterManager", "Microwave: Belsadex.Bravetor.Lessons.L21.KitchenMicrowaveManager", "MicrowaveListener: Belsadex.Bravetor.Lessons.L21.MicrowaveListener", "Pan: Belsadex.Bravetor.Lessons.L21.KitchenPanManager", "PanListener: Belsadex.Bravetor.Lessons.L21.PanListener" } },
+		{ "MH2", new[] { "UtilSound: UnityEngine.AudioSource, UtilSound", "GameManager: GameManager", "Game: Belsadex.Bravetor.Lessons.L8.MH2Controller, Belsadex.Bravetor.Lessons.MH.BedroomInteractionManager", "Marker: Belsadex.Bravetor.Lessons.MarkerManager", "Shelves: Belsadex.Bravetor.Lessons.MH.BedroomShelfManager", "Radio: Belsadex.Bravetor.Lessons.MH.BedroomRadioManager", "Lamp: Belsadex.Bravetor.Lessons.MH.BedroomLampManager", "Blanket: Belsadex.Bravetor.Lessons.MH.BedroomBlanketManager", "Futon: Belsadex.Bravetor.Lessons.MH.BedroomFutonManager" } },
+		{ "MF1", new[] { "UtilSound: UnityEngine.AudioSource, UtilSound", "GameManager: GameManager", "Game: Belsadex.Bravetor.Lessons.L18.MF1Controller", "Paint: Belsadex.Bravetor.Lessons.MF.PaintState", "Box: Belsadex.Bravetor.Lessons.L18.OpenBoxState", "Present: Belsadex.Bravetor.Lessons.L18.PresentBox, UnityEngine.BoxCollider2D, UnityEngine.SpriteRenderer, Belsadex.Bravetor.Lessons.BouncingButton, PresentTimeout" } },
+		{ "MF3", new[] { "UtilSound: UnityEngine.AudioSource, UtilSound", "GameManager: GameManager", "Drag: Belsadex.Bravetor.Lessons.L20.DragSystem", "Belt: Belsadex.Bravetor.Lessons.L20.ConveyorBelt", "Bobby: Belsadex.Bravetor.Lessons.L20.FollowObjective", "Paint: Belsadex.Bravetor.Lessons.MF.PaintState", "Game: Belsadex.Bravetor.Lessons.L20.MF3Controller" } },
 		{ "Laundry", new[] { "Laundry: Belsadex.Bravetor.Lessons.L22.LaundryController", "Interaction: Belsadex.Bravetor.Lessons.L22.LaundryInteractionManager", "Machine: Belsadex.Bravetor.Lessons.L22.LaundryWashingMachineManager", "Rope: Belsadex.Bravetor.Lessons.L22.LaundryPinRopeManager", "MachineListener: Belsadex.Bravetor.Lessons.L22.WashingMachineListener, UnityEngine.BoxCollider2D" } },
-		{ "BP1", new[] { "GameManager: GameManager", "Marker: Belsadex.Bravetor.Lessons.MarkerManager", "Cowy: Belsadex.Bravetor.Lessons.L1.PinataAnimal", "Billy: Belsadex.Bravetor.Lessons.L1.PinataAnimal", "Lisa: Belsadex.Bravetor.Lessons.L1.PinataAnimal", "Game: Belsadex.Bravetor.Lessons.L1.BP1Controller, Belsadex.Bravetor.Lessons.L1.BreakPinataState, Belsadex.Bravetor.Lessons.L1.EatFoodState, Belsadex.Bravetor.Lessons.L1.PinataMover, Belsadex.Bravetor.Lessons.L1.ElementMover" } },
-		{ "HAS2", new[] { "GameManager: GameManager", "Game: Belsadex.Bravetor.Lessons.HAS2Controller, Belsadex.Bravetor.Lessons.Context.HAS2Voices" } },
-		{ "SI2", new[] { "GameManager: GameManager", "Marker: Belsadex.Bravetor.Lessons.MarkerManager", "Lisa: Belsadex.Bravetor.Lessons.L3.Game2Animal", "Billy: Belsadex.Bravetor.Lessons.L3.Game2Animal", "Cowy: Belsadex.Bravetor.Lessons.L3.Game2Animal", "Jai: Belsadex.Bravetor.Lessons.L3.Jai", "Stars: Belsadex.Bravetor.Lessons.SI.StarEffectController", "CameraMovement: Belsadex.Bravetor.Lessons.L3.CameraMovement", "Game: Belsadex.Bravetor.Lessons.L3.SI2Controller, Belsadex.Bravetor.Lessons.L3.RandomAnimalPosition, Belsadex.Bravetor.Lessons.L3.SI2Voices" } },
-		{ "KidsMode", new[] { "KidsMode: KidsModeController", "Actions: KidsModeActions", "View: KidsModeView", "Video: KidsVideoController", "Tutorial: KidsModeTutorial", "Animations: KidsModeAnimations", "LeftEye: EyeMovement", "RightEye: EyeMovement", "ChangeScroll: ChangeScrollButtonController", "Scroll: KidsModeScroll", "History: KidsHistoryCarousel", "Activities: KidsActivitiesCarousel" } },
+		{ "BP1", new[] { "UtilSound: UnityEngine.AudioSource, UtilSound", "GameManager: GameManager", "Marker: Belsadex.Bravetor.Lessons.MarkerManager", "Cowy: Belsadex.Bravetor.Lessons.L1.PinataAnimal", "Billy: Belsadex.Bravetor.Lessons.L1.PinataAnimal", "Lisa: Belsadex.Bravetor.Lessons.L1.PinataAnimal", "Game: Belsadex.Bravetor.Lessons.L1.BP1Controller, Belsadex.Bravetor.Lessons.L1.BreakPinataState, Belsadex.Bravetor.Lessons.L1.EatFoodState, Belsadex.Bravetor.Lessons.L1.PinataMover, Belsadex.Bravetor.Lessons.L1.ElementMover" } },
+		{ "HAS2", new[] { "UtilSound: UnityEngine.AudioSource, UtilSound", "GameManager: GameManager", "Game: Belsadex.Bravetor.Lessons.HAS2Controller, Belsadex.Bravetor.Lessons.Context.HAS2Voices" } },
+		{ "SI2", new[] { "UtilSound: UnityEngine.AudioSource, UtilSound", "GameManager: GameManager", "Marker: Belsadex.Bravetor.Lessons.MarkerManager", "Lisa: Belsadex.Bravetor.Lessons.L3.Game2Animal", "Billy: Belsadex.Bravetor.Lessons.L3.Game2Animal", "Cowy: Belsadex.Bravetor.Lessons.L3.Game2Animal", "Jai: Belsadex.Bravetor.Lessons.L3.Jai", "Stars: Belsadex.Bravetor.Lessons.SI.StarEffectController", "CameraMovement: Belsadex.Bravetor.Lessons.L3.CameraMovement", "Game: Belsadex.Bravetor.Lessons.L3.SI2Controller, Belsadex.Bravetor.Lessons.L3.RandomAnimalPosition, Belsadex.Bravetor.Lessons.L3.SI2Voices" } },
+		{ "KidsMode", new[] { "KidsMode: KidsModeController", "Actions: KidsModeActions", "View: KidsModeView", "Video: KidsVideoController", "Tutorial: KidsModeTutorial", "Animations: KidsModeAnimations", "LeftEye: EyeMovement", "RightEye: EyeMovement", "ChangeScroll: ChangeScrollButtonController", "Scroll: KidsModeScroll", "History: KidsHistoryCarousel", "Activities: KidsActivitiesCarousel", "EID244: ExperimentEID244" } },
 		{ "LoadingScreen", new[] { "LoadingScreen: LoadingScreenComponents, LoadingScreenController" } },
 		{ "Home", HomeScenes.HomeObjects },
 		{ "DiskManagement", HomeScenes.DiskObjects },
@@ -38,6 +39,8 @@ public static class Host
 		{ "StickerObjectives", new[] { "Components: StickerGameComponents", "Game: StickerObjectivesGameController" } },
 		{ "Audiobook", new[] { "Audiobook: AudiobookController" } },
 		{ "VideoRaw", new[] { "Video: VideoController", "Controls: VideoControls", "AutoHide: VideoAutoHide", "Subtitles: VideoSubtitles" } },
+		{ "Food", new[] { "Food: FoodController" } },
+		{ "Traceable", new[] { "Traceable: NewTraceable" } },
 	};
 
 	// Resources path -> the app's component types of that prefab; an entry "Child: Type, Type" puts those on a child object of its own.
@@ -64,10 +67,18 @@ public static class Host
 		{ "UI/UI - Offline Popup", new[] { "OfflinePopupController" } },
 		{ "UI/UI - New Content", new[] { "NewContentController", "UnityEngine.Canvas", "Star: NewContentStar, UnityEngine.UI.Image, UnityEngine.Rigidbody2D, UnityEngine.Animator", "Activity: NewContentActivity, UnityEngine.UI.Image, UnityEngine.Rigidbody2D, LazyloadingComponent" } },
 		{ "Games/Sticker", new[] { "StickerData", "StickerBehaviour" } },
+		{ "Games/Money", new[] { "CashBehaviour", "UnityEngine.Canvas", "UnityEngine.UI.Image" } },
+		{ "Interface/MinigameTest/UI - Minigame Test Puzzle", new[] { "PuzzleTest", "UnityEngine.Canvas", "UnityEngine.RectTransform", "Piece0: UnityEngine.UI.Image, UnityEngine.CanvasGroup, UnityEngine.UI.Button", "Piece1: UnityEngine.UI.Image, UnityEngine.CanvasGroup, UnityEngine.UI.Button", "Piece2: UnityEngine.UI.Image, UnityEngine.CanvasGroup, UnityEngine.UI.Button", "Piece3: UnityEngine.UI.Image, UnityEngine.CanvasGroup, UnityEngine.UI.Button" } },
+		{ "Animations/Cowy/Cowy", new[] { "FTRuntime.SwfClipController" } },
+		{ "Animations/Elliot/Elliot", new[] { "FTRuntime.SwfClipController" } },
+		// the tracing screen's recognition prefab and letter a's prefab (its letter.asset in bundle "a" points at it)
+		{ "Letters/Recognition", new[] { "LetterRecognitionController" } },
+		{ "Letters/a", new[] { "LetterRecognitionData", "LetterAudio", "Segment: UnityEngine.MeshRenderer", "Anim: FTRuntime.SwfClipController, FTRuntime.SwfClip, LetterAnimationController" } },
 		{ "Interface/Home/TopicContent/TopicContent", new[] { "TopicContentController", "TopicContentComponents", "LazyloadingComponent", "UnityEngine.RectTransform" } },
 		{ "Interface/Home/Categories/Category", new[] { "CategoryItemController", "LazyloadingComponent", "UnityEngine.RectTransform" } },
 		{ "Interface/Home/Activities/Activity", new[] { "ActivityItemController", "ActivityItemComponents", "ActivityItemActions", "LazyloadingComponent", "UnityEngine.RectTransform" } },
 		// bundle "other" (the stand-in AssetBundle builds a GameObject entry named like a key here from it)
+		{ "Billy", new[] { "UnityEngine.Animator" } }, { "Cowy", new[] { "UnityEngine.Animator" } }, { "Elliot", new[] { "UnityEngine.Animator" } }, { "Lisa", new[] { "UnityEngine.Animator" } },
 		{ "ball", new[] { "Belsadex.Bravetor.Lessons.L3.Toy", "UnityEngine.Rigidbody2D", "UnityEngine.BoxCollider2D", "UnityEngine.SpriteRenderer", "UnityEngine.Animator", "Belsadex.Bravetor.Lessons.EnhacementBouncing" } },
 		{ "bike", new[] { "Belsadex.Bravetor.Lessons.L3.Toy", "UnityEngine.Rigidbody2D", "UnityEngine.BoxCollider2D", "UnityEngine.SpriteRenderer", "UnityEngine.Animator", "Belsadex.Bravetor.Lessons.EnhacementBouncing" } },
 		{ "doll", new[] { "Belsadex.Bravetor.Lessons.L3.Toy", "UnityEngine.Rigidbody2D", "UnityEngine.BoxCollider2D", "UnityEngine.SpriteRenderer", "UnityEngine.Animator", "Belsadex.Bravetor.Lessons.EnhacementBouncing" } },
@@ -98,6 +109,8 @@ public static class Host
 	{
 		if (Server == null) Server = BackendServer.Start();
 		Engine.Reset();
+		// The SDK stand-ins' static state (store listeners and answers, Facebook's init) lives as long as a process: a new launch starts without it.
+		Prime31.GoogleIAB.StandIn_Reset(); com.amazon.device.iap.cpt.AmazonIapV2Impl.StandIn_Reset(); Facebook.Unity.FB.StandIn_Reset();
 		ResetApp();
 		Config.RalrezoApiDomain = Server.Domain;
 		Directory.CreateDirectory(dataPath);
@@ -164,7 +177,7 @@ public static class Host
 			foreach (Type t in parts[1].Split(',').Select(s => FindType(s.Trim())).Where(t => t != null))
 			{
 				if (first == null) first = Engine.Build(t, parts[0]);
-				else first.gameObject.AddComponent(t);
+				else Engine.Build(t, null, first.gameObject);
 			}
 		}
 		Action setup;
@@ -194,7 +207,7 @@ public static class Host
 
 	static Type FindType(string name)
 	{
-		Type t = typeof(Config).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType(name);
+		Type t = typeof(Config).Assembly.GetType(name) ?? typeof(GameObject).Assembly.GetType(name) ?? typeof(FTRuntime.SwfClip).Assembly.GetType(name);
 		if (t == null) Console.WriteLine("host: no type " + name + " in the build");
 		return t;
 	}

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 /// <summary>
 /// What the kids' home scene ("KidsMode") holds beyond the scene table: its objects under the home (which outlives
 /// the scene), the carousels' rects and markers, the video player's plug-in, both eyes, the preview contents,
-/// and the star of the new-content popup. Run by Host.SceneSetups once the table's objects are built, before their Awake.
+/// the star of the new-content popup and the LK Live teaser's screens. Run by Host.SceneSetups once the table's objects are built, before their Awake.
 /// </summary>
 public static class KidsScenes
 {
@@ -45,6 +45,8 @@ public static class KidsScenes
 		home.interactableMode.content = Preview(home, "InteractableMode");
 		home.premiumMode.content = Preview(home, "PremiumMode");
 
+		// The LK Live teaser's screens (EID244 opens it from this home), as the parents' area lists them.
+		ParentsScenes.ForParents();
 		// The popup's star prefabs (an array the prefab table can't fill).
 		Resources.Load<NewContentController>("UI/UI - New Content").starPrefabs = new[] { Resources.Load<NewContentStar>("UI/UI - New Content/Star") };
 	}

@@ -77,7 +77,7 @@ public static class LessonScenes
 		{
 			EAnimalsHAS2 type = (EAnimalsHAS2)i;
 			GameObject go = Child(controller, type.ToString(), typeof(Animator), typeof(BoxCollider2D));
-			if (type == EAnimalsHAS2.Cowy) go.AddComponent<HAS2CowyAnimations>();
+			if (type == EAnimalsHAS2.Cowy) { Child(go, "Animation"); go.AddComponent<HAS2CowyAnimations>(); }
 			if (type == EAnimalsHAS2.Elliot) go.AddComponent<HAS2ElliotAnimations>();
 			AnimalHAS2 animal = go.AddComponent<AnimalHAS2>();
 			animal.type = type;

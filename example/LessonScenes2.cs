@@ -1,11 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
-using System.Reflection;
 using System.Runtime.CompilerServices;
-using System.Text.Json.Nodes;
 using UnityEngine;
 using UnityEngine.UI;
 using Belsadex.Bravetor.Lessons;
@@ -20,8 +16,7 @@ using Belsadex.Bravetor.Activities.Utils;
 
 /// <summary>
 /// What the scene files of the kitchen (MH1), bedroom (MH2), family (MF1), puzzle (MF3) and laundry
-/// lessons hold beyond Host's table: tags, lists, colliders, renderers. Also the app state a lesson
-/// finds when it is reached from the start (user, activity, bundles).
+/// lessons hold beyond Host's table: tags, lists, colliders, renderers.
 /// </summary>
 public static class LessonScenes2
 {
@@ -32,69 +27,6 @@ public static class LessonScenes2
 		Host.SceneSetups["MH2"] = Bedroom;
 		Host.SceneSetups["MF1"] = Family;
 		Host.SceneSetups["Laundry"] = Laundry;
-	}
-
-	// ---------- app state ----------
-
-	/// <summary>The state the start path leaves when the activity of sceneName is entered: user with a child, the activity played, the lesson bundles.</summary>
-	public static ActivityInterface Enter(string sceneName)
-	{
-		RalrezoManager manager = RalrezoManager.GetInstance() ?? Engine.Build<RalrezoManager>();
-		if (manager.user.getCurrentChild() == null) manager.user.addChild(new Child());
-		AppController.GetInstance();
-		if (UtilSound.instance == null)
-		{
-			GameObject sound = new GameObject("UtilSound");
-			sound.AddComponent<AudioSource>();
-			sound.AddComponent<UtilSound>();
-		}
-		bool loaded = false;
-		ConfigJSONReader.getInstance().DownloadFile((ok, text, errors) => loaded = true);
-		Engine.RunUntil(() => loaded, 600);
-		Belsadex.Bravetor.Model.WordsMgr.LoadWords();
-		ActivityInterface activity = null;
-		foreach (JSON topicJson in new JSON { serialized = Host.Server.Config.ToJsonString() }.ToArray<JSON>("topics"))
-		{
-			TopicMgr topic = new TopicMgr();
-			topic.Fill(topicJson);
-			foreach (CategoryMgr c in topic.Categories)
-				foreach (ActivityInterface a in c.Activities)
-					if (a.SceneName == sceneName) activity = a;
-		}
-		typeof(ActivityPlaylistMgr).GetField("_currentActivity", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(ActivityPlaylistMgr.GetInstance(), activity);
-		ActivityRuntimeData.Create();
-		string[] sounds = { "Game/KM1", "Game/BEM1", "Game/06BE", "General/IN", "Game/Radio", "Game/RadioMusic", "Game/Lamp", "Game/Blanket", "Game/Futon" };
-		ResourcesMgr.instance.bundles["sounds"] = Bundle(Clips("Assets/Audio/Sounds/Resources/", ".aif", sounds).Concat(Clips("Assets/Audio/Sounds/Resources/", ".wav", sounds)));
-		ResourcesMgr.instance.bundles["voices"] = Bundle(Clips("Assets/Audio/Voices/Resources/" + Voices.lang + "/", ".wav", Voiced()).Concat(Clips("Assets/Audio/Voices/Resources/" + Voices.lang + "/", ".mp3", Voiced())));
-		string[] animals = { "Billy", "Cowy", "Elliot", "Lisa" };
-		ResourcesMgr.instance.bundles["other"] = Bundle(animals.Concat(animals.Select(a => "Assets/Graphics/Prefabs/Characters/Bedroom/" + a + ".prefab")));
-		foreach (string animal in animals.Concat(animals.Select(a => "Assets/Graphics/Prefabs/Characters/Bedroom/" + a + ".prefab")))
-		{
-			GameObject prefab = ResourcesMgr.instance.bundles["other"].LoadAsset<GameObject>(animal);
-			if (prefab.GetComponent<Animator>() == null) prefab.AddComponent<Animator>();
-		}
-		return activity;
-	}
-
-	static IEnumerable<string> Voiced()
-	{
-		foreach (string folder in new[] { "Other", "G1", "G2", "G3", "CO1", "FA1", "CU1" })
-			for (int i = 0; i < 200; i++) yield return folder + "/" + i;
-		foreach (string name in Enum.GetNames(typeof(KitchenFood))) yield return "Topics/" + name;
-		for (int i = 100; i < 200; i++) yield return "Topics/" + i;
-	}
-
-	static IEnumerable<string> Clips(string folder, string ext, params string[] names) { return Clips(folder, ext, (IEnumerable<string>)names); }
-	static IEnumerable<string> Clips(string folder, string ext, IEnumerable<string> names) { return names.Select(n => folder + n + ext); }
-
-	static AssetBundle Bundle(IEnumerable<string> entries)
-	{
-		using (MemoryStream ms = new MemoryStream())
-		{
-			using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-				foreach (string e in entries) zip.CreateEntry(e);
-			return AssetBundle.LoadFromMemory(ms.ToArray());
-		}
 	}
 
 	// ---------- helpers ----------

@@ -9,26 +9,20 @@ using Xunit;
 
 public class CatalogueTests
 {
-	/// <summary>A launch with the config from the server stand-in and the catalogue built, as StartupManager.LoadTopicMgr does.</summary>
+	/// <summary>A returning user's start to the educators' home (the kids' one downloads an activity itself): StartupManager loads words and catalogue, cleans old files.</summary>
 	static string Boot(string data = null)
 	{
 		data = data ?? TestApp.NewDataPath();
-		TestApp.Start(data, false);
-		RalrezoManager rm = Engine.Build<RalrezoManager>("RalrezoManager");
-		if (rm.ralrezoRequestMgr == null) rm.ralrezoRequestMgr = new RalrezoRequestMgr();
-		bool done = false;
-		ConfigJSONReader.getInstance().DownloadFile((ok, txt, err) => done = true, true);
-		Assert.True(Until(() => done));
-		WordsMgr.LoadWords();
-		TopicMgr.instantiate(ConfigJSONReader.getTopics());
+		TestApp.StartReturningUser(data, false);
+		PlayerPrefs.SetString(AppController.KEY_HOME_MODE, AppController.MODE_EDUCATORS);
+		SceneManager.LoadScene(Host.FirstScene);
+		Assert.True(TestApp.RunUntilScene("Home"));
+		Engine.RunFrames(5);   // the home's Start
 		return data;
 	}
 
-	/// <summary>Runs frames, giving the real network a little time each, until cond holds.</summary>
-	static bool Until(Func<bool> cond, int frames = 1500)
-	{
-		return Engine.RunUntil(() => { System.Threading.Thread.Sleep(2); return cond(); }, frames);
-	}
+	/// <summary>Runs frames, giving the real network a little time each.</summary>
+	static bool Until(Func<bool> cond, int frames = 1500) { return Engine.RunUntil(() => { System.Threading.Thread.Sleep(2); return cond(); }, frames); }
 
 	static ActivityInterface Act(string id) { return AppController.GetInstance().GetActivity(id); }
 
@@ -42,41 +36,16 @@ public class CatalogueTests
 		finally { Host.Server.Config = saved; Host.Server.ContentVersion = version; }
 	}
 
-	static JsonObject ConfigActivity(JsonObject config, string id)
-	{
-		return config["topics"].AsArray().SelectMany(t => t["categories"].AsArray()).SelectMany(c => c["activities"].AsArray()).Cast<JsonObject>().First(a => (string)a["id"] == id);
-	}
+	static JsonObject ConfigActivity(JsonObject config, string id) { return config["topics"].AsArray().SelectMany(t => t["categories"].AsArray()).SelectMany(c => c["activities"].AsArray()).Cast<JsonObject>().First(a => (string)a["id"] == id); }
 
-	static string[] Files(string data, string type)
-	{
-		string dir = Path.Combine(data, "Downloads", type);
-		return Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];
-	}
+	static string[] Files(string data, string type) { string dir = Path.Combine(data, "Downloads", type); return Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0]; }
 
 	/// <summary>Waits until the cache index (written once no download runs) lists these files.</summary>
-	static bool Indexed(string data, params string[] names)
-	{
-		string index = Path.Combine(data, "Downloads", "index");
-		return Until(() => File.Exists(index) && names.All(File.ReadAllText(index).Contains));
-	}
+	static bool Indexed(string data, params string[] names) { string index = Path.Combine(data, "Downloads", "index"); return Until(() => File.Exists(index) && names.All(File.ReadAllText(index).Contains)); }
 
 	static int Requests(string method, string path, int from = 0) { return Host.Server.Requests.Skip(from).Count(r => r.Method == method && r.Path.Contains(path)); }
 
-	static bool Download(ActivityInterface a)
-	{
-		a.Download();
-		return Until(() => a.downloadStatus != ActivityInterface.DownloadStatus.DOWNLOADING);
-	}
-
-	/// <summary>A home in place, as the kids' or educators' home registers itself (the playlist shows its controls).</summary>
-	public class TestHome : IHome
-	{
-		public override void RefreshUI() { }
-		public override ActivityInterface GetCurrentActivity() { return null; }
-		protected override void Setup() { }
-		protected override void SendEnterEvent() { }
-		protected override void RunDeepLink() { }
-	}
+	static bool Download(ActivityInterface a) { a.Download(); return Until(() => a.downloadStatus != ActivityInterface.DownloadStatus.DOWNLOADING); }
 
 	[Fact]
 	public void CatalogueBuildsEveryTypeWithLocksAndNewMarks()
@@ -146,9 +115,12 @@ public class CatalogueTests
 			string file = Files(data, "bundle").First(f => f.Contains("has2_sounds"));
 			byte[] first = File.ReadAllBytes(file);
 			Assert.True(Indexed(data, "has2_sounds", "has2_voices"));
+			string stray = Path.Combine(data, "Downloads", "bundle", "stray.zip");
+			File.WriteAllText(stray, "x");
 
-			// next start, same content: a HEAD check, then the file from disk
+			// next start, same content: a HEAD check, then the file from disk; a file the index doesn't list is deleted
 			Boot(data);
+			Assert.False(File.Exists(stray));
 			Assert.True(Download(Act("game_has2")));
 			Assert.Equal(ActivityInterface.DownloadStatus.READY, Act("game_has2").downloadStatus);
 			Assert.Equal(1, Requests("HEAD", "/files/bundle/has2_sounds.zip", mark));
@@ -187,10 +159,11 @@ public class CatalogueTests
 		long cap = Files(data, "bundle").Sum(f => new FileInfo(f).Length) + 10;
 		WithConfig(c => c["downloaderMgrConfig"]["bundle"]["size"] = cap, () =>
 		{
+			Boot(data);   // saves the config served now; the start after uses it
 			Boot(data);
 			bool overloaded = false;
 			DownloaderMgr.OnCacheOverloaded += () => overloaded = true;
-			Assert.True(Download(Act("game_mh1")));
+			Assert.True(Download(Act("game_has2")));
 			Assert.True(overloaded);
 			Assert.False(Act("game_bp1").IsDownloaded());
 			Assert.True(Files(data, "bundle").Sum(f => new FileInfo(f).Length) <= cap);
@@ -222,22 +195,21 @@ public class CatalogueTests
 	public void PlaylistLoadingScreenHistoryAndFreePlayLimit()
 	{
 		string data = Boot();
-		PlayerPrefs.SetString(AppController.KEY_HOME_MODE, AppController.MODE_EDUCATORS);
-		RalrezoManager.GetInstance().user.addChild(new Child());
-		IHome home = Engine.Build<TestHome>("Home");
-		int events = Host.Server.Events.Count;
+		IHome home = UIMgr.GetInstance().GetController<IHome>();
 
 		Act("playlist_letters").EnterActivity();
 		Assert.Equal(1, Act("playlist_letters").TimesPlayed);
 		Assert.True(TestApp.RunUntilScene("VideoRaw", 10));
 		Assert.Same(Act("video_abc"), AppController.GetInstance().CurrentActivity);
-		AppController.GetInstance().ExitGame(true);
-		// the game goes through the loading screen, which downloads it and loads its bundles and scene
+		Engine.RunFrames(5);
+		Assert.True(home.playlistControl.activeSelf && home.playlistSkipButton.interactable);
+		home.ON_PLAYLIST_NEXT();   // the bar's skip button: the game, through the loading screen (download, bundles, its scene)
 		Assert.True(TestApp.RunUntilScene("LoadingScreen", 10));
 		Engine.RunFrames(2);
 		Assert.Equal("Pinata", UnityEngine.Object.FindObjectOfType<LoadingScreenComponents>().activityName.text);
 		Assert.True(Until(() => SceneManager.GetActiveScene().name == "BP1", 600));
 		Assert.True(ResourcesMgr.instance.HasBundle(Bundle.Type.voices));
+		Assert.False(home.playlistSkipButton.interactable);   // the last entry
 		Engine.RunFrames(400);
 		AppController.GetInstance().ExitGame(true);
 		Assert.True(TestApp.RunUntilScene("Home", 10));
@@ -267,5 +239,42 @@ public class CatalogueTests
 		Assert.Equal(10, ActivityHistoryMgr.GetInstance().GetCount());
 		Assert.True(BasicModeMgr.GetInstance().CanPlayActivity());
 		Assert.Equal(0, PlayerPrefs.GetInt("BASIC_MODE_ACTIVITIES_PLAYED"));
+	}
+
+	[Fact]
+	public void StopButtonAndAFailedDownloadGoHome()
+	{
+		WithConfig(c => ConfigActivity(c, "game_mf1")["bundles"][0]["urls"]["android"] = "$DOMAIN/files/missing?$VERSION", () =>
+		{
+			Boot();
+			IHome home = UIMgr.GetInstance().GetController<IHome>();
+			Act("playlist_letters").EnterActivity();
+			Assert.True(TestApp.RunUntilScene("VideoRaw", 10));
+			Engine.RunFrames(5);
+			home.ON_PLAYLIST_EXIT();   // the bar's stop button
+			Assert.True(TestApp.RunUntilScene("Home", 10));
+			Assert.DoesNotContain("LoadingScreen", Host.LoadedScenes);
+
+			// a bundle the server lacks: after the download's 20 s timeout, home
+			Act("game_mf1").EnterActivity();
+			Assert.True(TestApp.RunUntilScene("LoadingScreen", 10));
+			Assert.True(Until(() => SceneManager.GetActiveScene().name == "Home", 900));
+			Assert.DoesNotContain("MF1", Host.LoadedScenes);
+		});
+	}
+
+	[Fact]
+	public void NewAppVersionDeletesOldBundles()
+	{
+		string data = Boot();
+		Assert.True(Download(Act("game_bp1")));
+		Assert.True(Indexed(data, "bp1_sounds", "bp1_voices", "bp1_other"));
+		string version = Engine.Version;
+		Engine.Version = "9.9";
+		try { Boot(data); } finally { Engine.Version = version; }
+		Assert.Empty(Files(data, "bundle"));
+		int mark = Host.Server.Requests.Count;
+		Assert.True(Download(Act("game_bp1")));
+		Assert.Equal(1, Requests("GET", "/files/bundle/bp1_sounds.zip", mark));   // fetched again
 	}
 }

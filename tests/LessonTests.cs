@@ -1,36 +1,17 @@
-using System.IO;
-using System.IO.Compression;
 using System.Linq;
-using System.Reflection;
 using Belsadex.Bravetor.Lessons;
 using Belsadex.Bravetor.Lessons.Context;
 using Belsadex.Bravetor.Lessons.L1;
 using Belsadex.Bravetor.Lessons.L3;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class LessonTests
 {
-	// The app state a lesson scene finds when the loading screen opens it: the config downloaded,
-	// a user with a child, the activity playing, its runtime data; then the activity's scene.
+	// The activity entered from the kids' home, through the loading screen into its scene.
 	static ActivityInterface OpenLesson(string activityId)
 	{
-		TestApp.Start(loadFirstScene: false);
-		Engine.Build<RalrezoManager>();
-		RalrezoManager.User().addChild(new Child());
-		new GameObject("UtilSound", typeof(AudioSource)).AddComponent<UtilSound>();
-		bool loaded = false;
-		ConfigJSONReader.getInstance().DownloadFile((ok, msg, data) => loaded = true);
-		Assert.True(Engine.RunUntil(() => loaded, 3000));
-		Belsadex.Bravetor.Model.WordsMgr.LoadWords();
-		// TopicMgr.instantiate without its first-time downloads, which a lesson does not wait for.
-		AppController.GetInstance()._topics = ConfigJSONReader.getTopics().Select(js => { TopicMgr t = new TopicMgr(); t.Fill(js); return t; }).ToList();
-		AppController.GetInstance()._readAllActivities();
-		ActivityInterface activity = AppController.GetInstance().GetActivity(activityId);
-		typeof(ActivityPlaylistMgr).GetField("_currentActivity", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ActivityPlaylistMgr.GetInstance(), activity);
-		ActivityRuntimeData.Create();
-		SceneManager.LoadScene(activity.SceneName);
+		ActivityInterface activity = TestApp.EnterActivity(activityId);
 		Engine.Frame();
 		return activity;
 	}
@@ -57,6 +38,7 @@ public class LessonTests
 		Assert.True(Engine.RunUntil(() => manager.IsObjectiveInProgress(), 600));
 		BP1Controller pc = game.GetComponent<BP1Controller>();
 		PinataAnimal[] animals = { pc.cowy, pc.billy, pc.lisa };
+		Belsadex.Bravetor.Lessons.BP.EGame2Figure first = eat.targetFood;
 		int wrong = 0;
 		while (eat.foodList.Count > 0)
 		{
@@ -79,7 +61,7 @@ public class LessonTests
 		Assert.True(TestApp.RunUntilScene(AppController.KIDS_HOME_SCENE, 900));
 		Assert.True(ActivityRuntimeData.instance.completed);
 		Assert.Equal("4", ActivityRuntimeData.instance.totalObjectives);
-		Assert.Equal(new[] { "1", "1" }, (string[])ActivityRuntimeData.instance.objectives[LessonObjectiveWords.words_L1[Belsadex.Bravetor.Lessons.BP.EGame2Figure.heart]]);
+		Assert.Equal(new[] { "1", "1" }, (string[])ActivityRuntimeData.instance.objectives[LessonObjectiveWords.words_L1[first]]);
 		Assert.Equal(4, Level(activity));
 	}
 
@@ -129,13 +111,6 @@ public class LessonTests
 	public void ToyDropRightAndWrongDropsFillTheMarkerAndEndTheLesson()
 	{
 		OpenLesson("game_si2");
-		// the "other" bundle the loading screen loads: the toys come from it once the shake intro ends
-		using (MemoryStream ms = new MemoryStream())
-		{
-			using (ZipArchive zip = new ZipArchive(ms, ZipArchiveMode.Create, true))
-				foreach (string toy in System.Enum.GetNames(typeof(Belsadex.Bravetor.Lessons.SI.EToys))) zip.CreateEntry(toy + ".prefab");
-			ResourcesMgr.instance.bundles["other"] = AssetBundle.LoadFromMemory(ms.ToArray());
-		}
 		SI2Controller game = SI2Controller.instance;
 		GameManager manager = GameManager.instance;
 		for (int round = 0; game.currentElement < 5; round++)

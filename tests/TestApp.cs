@@ -19,4 +19,24 @@ public static class TestApp
 	public static ServerUser StartReturningUser(string dataPath = null, bool loadFirstScene = true) { ServerUser u = Host.StartReturningUser(dataPath ?? NewDataPath(), loadFirstScene); RalrezoRequest.RetryDelayMs = 0; return u; }
 
 	public static bool RunUntilScene(string name, int maxFrames = 3000) { return Engine.RunUntil(() => SceneManager.GetActiveScene().name == name, maxFrames); }
+
+	/// <summary>A returning user's start to the kids' home, the activity's tile selected and its preview tapped: through the loading screen (its bundles downloaded and loaded) into its scene. A locked one needs a subscriber.</summary>
+	public static ActivityInterface EnterActivity(string id, bool subscriber = false)
+	{
+		ServerUser u = StartReturningUser(null, false);
+		if (subscriber) { u.Customer = true; u.SubscriptionPlatform = "google"; u.SubscriptionExpiration = DateTime.UtcNow.AddDays(30); }
+		PlayerPrefs.SetString("showPushNotification", "False");
+		SceneManager.LoadScene(Host.FirstScene);
+		Assert.True(RunUntilScene(AppController.KIDS_HOME_SCENE));
+		KidsModeController home = null;
+		Assert.True(Engine.RunUntil(() => (home = UIMgr.GetInstance().GetController<KidsModeController>()) != null, 100));
+		Engine.RunFrames(3);
+		ActivityInterface activity = AppController.GetInstance().GetActivity(id);
+		home.SelectActivity(activity);
+		Assert.True(Engine.RunUntil(() => home.GetCurrentActivity() == activity, 300));
+		home.actions.OnClickPreview();
+		Assert.True(RunUntilScene("LoadingScreen", 100));
+		Assert.True(Engine.RunUntil(() => { System.Threading.Thread.Sleep(2); return SceneManager.GetActiveScene().name == activity.SceneName; }, 1500));
+		return activity;
+	}
 }

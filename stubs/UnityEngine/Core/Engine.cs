@@ -91,6 +91,9 @@ namespace UnityEngine
 			QuitRequested = false;
 			Application.ResetState();
 			SceneManager.ClearEvents();
+			// As Unity's player does: work posted to the main thread's context (WebClient's completions, say) runs there in a
+			// later frame, and what an earlier launch posted is dropped with it.
+			SynchronizationContext.SetSynchronizationContext(new MainThreadContext(s_Generation));
 			foreach (Type t in typeof(Engine).Assembly.GetTypes())
 			{
 				MethodInfo m = t.GetMethod("EngineReset", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
@@ -139,14 +142,16 @@ namespace UnityEngine
 		}
 
 		public static T Build<T>(string name = null) where T : Component { return (T)Build(typeof(T), name); }
-		public static Component Build(Type type, string name = null)
+		public static Component Build(Type type, string name = null) { return Build(type, name, null); }
+		/// Builds the component on an existing object (target) or on a new one named name.
+		public static Component Build(Type type, string name, GameObject target)
 		{
 			if (!typeof(Component).IsAssignableFrom(type)) throw new ArgumentException(type + " is not a Component");
 			Component c;
 			s_DeferDepth++;
 			try
 			{
-				GameObject go = new GameObject(name ?? type.Name);
+				GameObject go = target ?? new GameObject(name ?? type.Name);
 				c = go.AddComponent(type);
 				FillFields(c, false);
 				if (s_SceneBuildDepth > 0) s_BuiltInScene.Add(c);
@@ -168,12 +173,24 @@ namespace UnityEngine
 		public static void RunOnMainThread(Action a) { s_MainQueue.Enqueue(new KeyValuePair<int, Action>(s_Generation, a)); s_IoSignal.Set(); }
 
 		// ================= async I/O =================
-		internal static void BeginIo() { Interlocked.Increment(ref s_PendingIo); }
-		internal static void EndIo(Action onMain)
+		/// Returns the launch the I/O belongs to: its answer (EndIo) is dropped once Reset has started another.
+		internal static int BeginIo() { Interlocked.Increment(ref s_PendingIo); return s_Generation; }
+		internal static void EndIo(int generation, Action onMain)
 		{
-			s_MainQueue.Enqueue(new KeyValuePair<int, Action>(s_Generation, onMain));
+			if (generation != s_Generation) return;
+			s_MainQueue.Enqueue(new KeyValuePair<int, Action>(generation, onMain));
 			if (Interlocked.Decrement(ref s_PendingIo) < 0) s_PendingIo = 0;
 			s_IoSignal.Set();
+		}
+
+		// The main thread's SynchronizationContext of one launch (Unity's UnitySynchronizationContext).
+		sealed class MainThreadContext : SynchronizationContext
+		{
+			readonly int m_Generation;
+			public MainThreadContext(int generation) { m_Generation = generation; }
+			public override void Post(SendOrPostCallback d, object state) { s_MainQueue.Enqueue(new KeyValuePair<int, Action>(m_Generation, () => d(state))); s_IoSignal.Set(); }
+			public override void Send(SendOrPostCallback d, object state) { d(state); }
+			public override SynchronizationContext CreateCopy() { return this; }
 		}
 		static void WaitForIo()
 		{
@@ -671,6 +688,8 @@ namespace UnityEngine
 				object v = f.GetValue(c);
 				Type ft = f.FieldType;
 				if (v != null && !(v is Object && ((Object)v).m_Destroyed)) continue;
+				// A hidden field can't be given an object in the scene: it stays null, as in a built player.
+				if (typeof(Object).IsAssignableFrom(ft) && f.IsDefined(typeof(HideInInspector), true)) continue;
 				try
 				{
 					if (typeof(Component).IsAssignableFrom(ft) && !IsEngineType(ft))

@@ -24,13 +24,13 @@ namespace UnityEngine
 		/// Starts a request; `done` runs on the main thread (next frame) with the result.
 		internal static void Send(string url, string method, byte[] body, string contentType, Dictionary<string, string> headers, int timeoutSeconds, CancellationToken abort, Action<HttpResult> done)
 		{
-			Engine.BeginIo();
+			int launch = Engine.BeginIo();
 			Task.Run(async () =>
 			{
 				HttpResult r = new HttpResult();
 				try { await Run(url, method, body, contentType, headers, timeoutSeconds, abort, r); }
 				catch (Exception e) { r.networkError = true; r.error = e is OperationCanceledException ? (abort.IsCancellationRequested ? "Request aborted" : "Request timeout") : "Cannot connect to destination host"; r.code = 0; }
-				Engine.EndIo(() => done(r));
+				Engine.EndIo(launch, () => done(r));
 			});
 		}
 
