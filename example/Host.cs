@@ -101,6 +101,14 @@ public static class Host
 		{ "LoadingScreen", () => { LoadingScreenComponents c = UnityEngine.Object.FindObjectOfType<LoadingScreenComponents>(); c.animationPieces = Enumerable.Range(0, 3).Select(i => new GameObject("Piece" + i, typeof(UnityEngine.UI.Image))).ToArray(); foreach (GameObject p in c.animationPieces) p.transform.SetParent(c.animation.transform, false); c.levelBackground = new GameObject("levelBackground", typeof(SVGImporter.SVGImage)).GetComponent<SVGImporter.SVGImage>(); } },
 	};
 
+	// Resources path -> a setup run on the prefab's template once its "Child: Type" entries are built (arrays and values the prefab file holds).
+	public static readonly Dictionary<string, Action<string>> PrefabSetups = new Dictionary<string, Action<string>>
+	{
+		// the Galrotro screen's two options: a price, a total, a trial mark and a button text each
+		{ "Interface/Subscription/Subscription", path => { GalrotroSubscriptionComponents c = Resources.Load<GalrotroSubscriptionComponents>(path); c.prices = Children<UnityEngine.UI.Text>(path, "Price", 2); c.time_totals = Children<UnityEngine.UI.Text>(path, "TimeTotal", 2); c.trials = Children<UnityEngine.UI.Text>(path, "Trial", 2); c.buttonTexts = Children<UnityEngine.UI.Text>(path, "ButtonText", 2); } },
+		{ "Interface/MinigameTest/UI - Minigame Test Puzzle", path => { PuzzleTest t = Resources.Load<PuzzleTest>(path); t.pieces = t.GetComponentsInChildren<UnityEngine.UI.Button>().Select(b => new PuzzleTest.Piece { button = b, image = b.GetComponent<UnityEngine.UI.Image>(), canvasGroup = b.GetComponent<CanvasGroup>() }).ToArray(); t.animalsAvailable = MinigameTest.Animal.Cowy | MinigameTest.Animal.Elliot; } },
+	};
+
 	public static BackendServer Server;
 	public static readonly List<string> LoadedScenes = new List<string>();
 
@@ -188,7 +196,7 @@ public static class Host
 	/// <summary>
 	/// Builds each "Child: Type, Type" entry of a prefab as a template of its own (path/Child) under the prefab's template;
 	/// then each still null field of an app component type gets the one in the prefab, and each still empty list field of the
-	/// prefab's root components gets the children's components of its element type.
+	/// prefab's root components gets the children's components of its element type; last its PrefabSetups entry runs.
 	/// </summary>
 	static void AddPrefabChildren(string path, IEnumerable<string> children)
 	{
@@ -203,6 +211,14 @@ public static class Host
 				if (f.GetValue(c) == null && typeof(Component).IsAssignableFrom(f.FieldType) && f.FieldType.Assembly == typeof(Config).Assembly) f.SetValue(c, root.GetComponentInChildren(f.FieldType, true));
 				else if (c.gameObject == root && f.GetValue(c) is System.Collections.IList list && list.Count == 0 && f.FieldType.IsGenericType && typeof(Component).IsAssignableFrom(f.FieldType.GetGenericArguments()[0]))
 					foreach (Component child in root.GetComponentsInChildren(f.FieldType.GetGenericArguments()[0], true)) if (child.gameObject != root) list.Add(child);
+		Action<string> setup;
+		if (PrefabSetups.TryGetValue(path, out setup)) setup(path);
+	}
+
+	// n template children name0..name(n-1) of the prefab at path, each with a T, as its "Child: T" entries would be.
+	static T[] Children<T>(string path, string name, int n) where T : Component
+	{
+		return Enumerable.Range(0, n).Select(i => { Engine.Prefabs[path + "/" + name + i] = new[] { typeof(T) }; GameObject go = Resources.Load<GameObject>(path + "/" + name + i); go.transform.SetParent(Resources.Load<GameObject>(path).transform, false); return go.GetComponent<T>(); }).ToArray();
 	}
 
 	static Type FindType(string name)

@@ -84,11 +84,6 @@ public class GamesTests2
 		book.words.Add(new Word(new JSON { serialized = "{\"id\":\"dog\",\"name\":\"words.dog\",\"image_url\":\"" + Host.Server.Domain + "/files/image/words/dog.png\",\"audio_url\":\"" + Host.Server.Domain + "/files/sound/words/dog.mp3\"}" }));
 		Child child = RalrezoManager.GetInstance().user.getCurrentChild();
 		child.getTopics()[book.GetTopicName()] = 2;
-		// The prefab's pieces and animals, as the prefab file holds them.
-		PuzzleTest prefab = Resources.Load<GameObject>("Interface/MinigameTest/UI - Minigame Test Puzzle").GetComponent<PuzzleTest>();
-		prefab.pieces = prefab.GetComponentsInChildren<Button>().Select(b => new PuzzleTest.Piece { button = b, image = b.GetComponent<Image>(), canvasGroup = b.GetComponent<CanvasGroup>() }).ToArray();
-		prefab.animalsAvailable = MinigameTest.Animal.Cowy | MinigameTest.Animal.Elliot;
-
 		book.EnterActivity();
 		Assert.True(TestApp.RunUntilScene("Audiobook", 900));
 		Engine.Frame();

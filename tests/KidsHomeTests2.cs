@@ -64,14 +64,13 @@ public class KidsHomeTests2
 		// Four words with a picture and a sound: it can host the test.
 		ActivityInterface book = Act("book_family");
 		foreach (string w in new[] { "apple", "ball", "cat", "apple" }) book.words.Add(Belsadex.Bravetor.Model.WordsMgr.GetWord(w));
-		// The puzzle prefab's pieces and animals, as its file holds them.
-		PuzzleTest prefab = Resources.Load<GameObject>("Interface/MinigameTest/UI - Minigame Test Puzzle").GetComponent<PuzzleTest>();
-		prefab.pieces = prefab.GetComponentsInChildren<Button>().Select(b => new PuzzleTest.Piece { button = b, image = b.GetComponent<Image>(), canvasGroup = b.GetComponent<CanvasGroup>() }).ToArray();
-		prefab.animalsAvailable = MinigameTest.Animal.Cowy | MinigameTest.Animal.Elliot;
 		home.SelectActivity(book);
 		Assert.True(Engine.RunUntil(() => book.IsDownloaded(false), 600));
 		home.actions.OnClickPreview();
 		Assert.True(TestApp.RunUntilScene("Audiobook", 900));
+		// The book starts (its info.json read from its bundle) on its first frame, before a tap can close it.
+		Engine.Frame();
+		Assert.Equal("My family", One<AudiobookController>().Title.text);
 		One<AudiobookController>().ON_CLICK_CLOSE();
 		Assert.True(TestApp.RunUntilScene("KidsMode", 900));
 		Assert.NotNull(One<PuzzleTest>());

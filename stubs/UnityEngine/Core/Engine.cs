@@ -191,6 +191,14 @@ namespace UnityEngine
 			public override void Post(SendOrPostCallback d, object state) { s_MainQueue.Enqueue(new KeyValuePair<int, Action>(m_Generation, () => d(state))); s_IoSignal.Set(); }
 			public override void Send(SendOrPostCallback d, object state) { d(state); }
 			public override SynchronizationContext CreateCopy() { return this; }
+			// An async operation posting back here (a WebClient download) is I/O in flight: frames wait for it as for a request.
+			public override void OperationStarted() { if (m_Generation == s_Generation) Interlocked.Increment(ref s_PendingIo); }
+			public override void OperationCompleted()
+			{
+				if (m_Generation != s_Generation) return;
+				if (Interlocked.Decrement(ref s_PendingIo) < 0) s_PendingIo = 0;
+				s_IoSignal.Set();
+			}
 		}
 		static void WaitForIo()
 		{
