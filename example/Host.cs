@@ -106,6 +106,8 @@ public static class Host
 	{
 		// the Galrotro screen's two options: a price, a total, a trial mark and a button text each
 		{ "Interface/Subscription/Subscription", path => { GalrotroSubscriptionComponents c = Resources.Load<GalrotroSubscriptionComponents>(path); c.prices = Children<UnityEngine.UI.Text>(path, "Price", 2); c.time_totals = Children<UnityEngine.UI.Text>(path, "TimeTotal", 2); c.trials = Children<UnityEngine.UI.Text>(path, "Trial", 2); c.buttonTexts = Children<UnityEngine.UI.Text>(path, "ButtonText", 2); } },
+		// the star and activity icons are prefabs of their own, not children of the popup (a copy would hold an active icon never set up)
+		{ "UI/UI - New Content", path => { foreach (string c in new[] { "Star", "Activity" }) Resources.Load<GameObject>(path + "/" + c).transform.SetParent(null, false); } },
 		{ "Interface/MinigameTest/UI - Minigame Test Puzzle", path => { PuzzleTest t = Resources.Load<PuzzleTest>(path); t.pieces = t.GetComponentsInChildren<UnityEngine.UI.Button>().Select(b => new PuzzleTest.Piece { button = b, image = b.GetComponent<UnityEngine.UI.Image>(), canvasGroup = b.GetComponent<CanvasGroup>() }).ToArray(); t.animalsAvailable = MinigameTest.Animal.Cowy | MinigameTest.Animal.Elliot; } },
 	};
 

@@ -63,7 +63,10 @@ public static class LessonScenes
 		mover.pinata = pinataState.pinata;
 		mover.firstRopePoint = Child(game, "RopeFirst", typeof(HingeJoint2D)).transform;
 		mover.lastRopePoint = Child(game, "RopeLast", typeof(Rigidbody2D), typeof(BoxCollider2D)).transform;
-		game.GetComponent<ElementMover>().enabled = false;
+		// The held element is runtime state: empty in the scene.
+		ElementMover elementMover = game.GetComponent<ElementMover>();
+		elementMover.enabled = false;
+		elementMover.elementTaken = null; elementMover.elementTakenRigidbody = null;
 		game.GetComponent<EatFoodState>()._gameTopic = "BP1";
 	}
 

@@ -36,7 +36,6 @@ public abstract class Webview : MonoBehaviour
 		m_webView.OnReceivedMessage -= OnReceivedMessage;
 		m_webView.Hide();
 		Destroy(m_webView.gameObject);
-		m_webView = null;
 	}
 
 	protected virtual void OnReceivedMessage(UniWebView webView, UniWebViewMessage message)

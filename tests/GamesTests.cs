@@ -35,8 +35,8 @@ public class GamesTests
 		Assert.True(Engine.RunUntil(() => read == 2, 300));
 		Belsadex.Bravetor.Model.WordsMgr.LoadWords();
 		TopicMgr.instantiate(ConfigJSONReader.getTopics());
-		Engine.Build<EducatorsModeController>();
-		Engine.Frame();
+		SceneManager.LoadScene(AppController.EDUCATORS_HOME_SCENE, LoadSceneMode.Additive);
+		Engine.RunFrames(2);
 	}
 
 	static bool Scene(string name, int frames) { return TestApp.RunUntilScene(name, frames); }

@@ -152,7 +152,7 @@ public class SubscriptionTests
 	{
 		Paywall();
 		Config.StandaloneData.standalone.IAPProductsToCheck = new[] { "old_lessons" };
-		Home home = new GameObject("Home").AddComponent<Home>();
+		Home home = Engine.Build<Home>("Home");
 		Assert.True(home.Check());
 		Screen<ConfirmScreen>().OnClick(true);
 		Run();
