@@ -31,8 +31,7 @@ public class NetworkMgr : ILogicMgr{
 	}
 	
 	/// <summary>
-	/// Checks run at 60 s, then 63 s, 66 s and so on; CheckInternetCallback is empty, so status
-	/// changes only through SetInternetConnection.
+	/// Checks run at 60 s, then 63 s, 66 s and so on; each answer sets the status.
 	/// </summary>
 	public override void Update(){
 		m_CurStepTime += Time.deltaTime;
@@ -78,6 +77,7 @@ public class NetworkMgr : ILogicMgr{
 	}
 
 	private void CheckInternetCallback(bool success, string txt, int[] errors){
+		SetInternetConnection(success);
 	}
 
 }

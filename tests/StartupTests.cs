@@ -84,6 +84,9 @@ public class StartupTests
 			Assert.True(TestApp.RunUntilScene(AppController.KIDS_HOME_SCENE));
 			Assert.False(NetworkMgr.GetInstance().HasInternetConnection());
 			Assert.True(RalrezoManager.User().Subscribed);
+			// the periodic check finds the server again
+			Host.Server.Unavailable = false;
+			Assert.True(Engine.RunUntil(() => NetworkMgr.GetInstance().HasInternetConnection(), 2400));
 		}
 		finally { Host.Server.Unavailable = false; }
 	}
