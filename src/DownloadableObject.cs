@@ -171,14 +171,14 @@ public class DownloadableObject
             else
             {
                 // The sender, not m_client: a Cancel on the main thread may have cleared m_client meanwhile.
-                WebClient m_client = (WebClient)sender;
-                m_totalSize = Convert.ToInt64(m_client.ResponseHeaders["Content-Length"]);
-                m_etag = m_client.ResponseHeaders["ETAG"].ToString().Replace("\"", string.Empty);
+                WebClient client = (WebClient)sender;
+                m_totalSize = Convert.ToInt64(client.ResponseHeaders["Content-Length"]);
+                m_etag = client.ResponseHeaders["ETAG"].ToString().Replace("\"", string.Empty);
 
                 m_clientHeaders = new Dictionary<string, string>();
-                for (int i = 0; i < m_client.ResponseHeaders.Count; i++)
+                for (int i = 0; i < client.ResponseHeaders.Count; i++)
                 {
-                    m_clientHeaders[m_client.ResponseHeaders.GetKey(i)] = m_client.ResponseHeaders.Get(i);
+                    m_clientHeaders[client.ResponseHeaders.GetKey(i)] = client.ResponseHeaders.Get(i);
                 }
 
                 RalrezoManager.RunOnMainThread(() => {

@@ -360,7 +360,9 @@ namespace Belsadex.Bravetor.Analytics
 			Arrows,
 			Button,
 			Scroll,
-			Launcher,Swipe,Closed_Activity
+			Launcher,
+			Swipe,
+			Closed_Activity
 		}
 
 		/// <summary>
