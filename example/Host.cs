@@ -89,7 +89,9 @@ public static class Host
 	// Scene name -> a setup run once its objects are built, before their Awake (tags, lists, children the table can't say).
 	public static readonly Dictionary<string, Action> SceneSetups = new Dictionary<string, Action>
 	{
-		{ "logoScene", () => { SplashVideo splash = UnityEngine.Object.FindObjectOfType<SplashVideo>(); splash.videoPath_169 = splash.videoPath_43 = "intro.mp4"; } },
+		{ "logoScene", () => { SplashVideo splash = UnityEngine.Object.FindObjectOfType<SplashVideo>(); splash.videoPath_169 = splash.videoPath_43 = "intro.mp4";
+			// the update and Play-services screens start hidden; the start shows one when it needs it
+			StartupManager startup = UnityEngine.Object.FindObjectOfType<StartupManager>(); startup.downloadVersionCanvas.SetActive(false); startup.googleServicesErrorCanvas.SetActive(false); } },
 		{ "BP1", LessonScenes.BP1 },
 		{ "KidsMode", KidsScenes.KidsMode },
 		{ "HAS2", LessonScenes.HAS2 },
@@ -105,7 +107,9 @@ public static class Host
 	public static readonly Dictionary<string, Action<string>> PrefabSetups = new Dictionary<string, Action<string>>
 	{
 		// the Galrotro screen's two options: a price, a total, a trial mark and a button text each
-		{ "Interface/Subscription/Subscription", path => { GalrotroSubscriptionComponents c = Resources.Load<GalrotroSubscriptionComponents>(path); c.prices = Children<UnityEngine.UI.Text>(path, "Price", 2); c.time_totals = Children<UnityEngine.UI.Text>(path, "TimeTotal", 2); c.trials = Children<UnityEngine.UI.Text>(path, "Trial", 2); c.buttonTexts = Children<UnityEngine.UI.Text>(path, "ButtonText", 2); } },
+		{ "Interface/Subscription/Subscription", path => { GalrotroSubscriptionComponents c = Resources.Load<GalrotroSubscriptionComponents>(path); c.prices = Children<UnityEngine.UI.Text>(path, "Price", 2); c.time_totals = Children<UnityEngine.UI.Text>(path, "TimeTotal", 2); c.trials = Children<UnityEngine.UI.Text>(path, "Trial", 2); c.buttonTexts = Children<UnityEngine.UI.Text>(path, "ButtonText", 2);
+			// the EID243 welcome's three windows start hidden; its Show switches one on
+			EID243_WelcomeScreen w = Resources.Load<EID243_WelcomeScreen>(path + "/EID243_Welcome"); foreach (GameObject g in new[] { w.starterWindow, w.premiumWindow, w.unlimitedWindow }) g.SetActive(false); } },
 		// the star and activity icons are prefabs of their own, not children of the popup (a copy would hold an active icon never set up)
 		{ "UI/UI - New Content", path => { foreach (string c in new[] { "Star", "Activity" }) Resources.Load<GameObject>(path + "/" + c).transform.SetParent(null, false); } },
 		{ "Interface/MinigameTest/UI - Minigame Test Puzzle", path => { PuzzleTest t = Resources.Load<PuzzleTest>(path); t.pieces = t.GetComponentsInChildren<UnityEngine.UI.Button>().Select(b => new PuzzleTest.Piece { button = b, image = b.GetComponent<UnityEngine.UI.Image>(), canvasGroup = b.GetComponent<CanvasGroup>() }).ToArray(); t.animalsAvailable = MinigameTest.Animal.Cowy | MinigameTest.Animal.Elliot; } },

@@ -226,6 +226,29 @@ public class OnboardingTests
 	}
 
 	[Fact]
+	public void FacebookSignUpOnADeviceWithAnAccountCreatesUserWithChildAndLogInGoesHome()
+	{
+		Open(Flow.Kid);
+		Profile();
+		T.ON_CLICK_LOADING_END();
+		string token = "fb" + Guid.NewGuid().ToString("N");
+		Facebook.Unity.FB.StandIn_AddAccount(token);
+		T.ACTION_FACEBOOK_SIGNUP();
+		Assert.True(Until(() => Screen == ScreenName.PostOnBoardingMethod || Screen == ScreenName.EID243PostOnboarding));
+		ServerUser u = server.Users.Single(x => x.Provider == "facebook" && x.Attribution["fb_auth_token"] == token);
+		ServerChild child = Assert.Single(u.Children);
+		Assert.Equal(("Ana", 5, "female", 4), (child.Name, child.Age, child.Gender, child.Level));
+		Assert.Equal(u.Id, RalrezoManager.GetInstance().user.id.ToString());
+
+		// A new launch on the same device: log-in with the account goes home as that user.
+		Open(Flow.Login);
+		Facebook.Unity.FB.StandIn_AddAccount(token);
+		T.ACTION_FACEBOOK_LOGIN();
+		Assert.True(TestApp.RunUntilScene("KidsMode", 600));
+		Assert.Equal(u.Id, RalrezoManager.GetInstance().user.id.ToString());
+	}
+
+	[Fact]
 	public void ClassicPostOnboardingShowsPaywallUnpaidAndBasicGoesHome()
 	{
 		Open(Flow.None, "C");
@@ -255,9 +278,10 @@ public class OnboardingTests
 		Assert.True(Posted("postonboarding_help"));
 		EID243_PaywallStarter starter = SubscriptionController.GetInstance().GetComponentInChildren<EID243_PaywallStarter>(true);
 		Assert.True(starter.gameObject.activeSelf);
+		Assert.Equal(("$4.99/month*", "$3.33/month", "$0.20 per lesson"), (starter.premiumPriceSelected.text, starter.unlimitedPriceSelected.text, starter.premiumPricePerClassSelected.text));
 		starter.ON_CLICK_EXIT();
 		EID243_WelcomeScreen welcome = SubscriptionController.GetInstance().GetComponentInChildren<EID243_WelcomeScreen>(true);
-		Assert.True(welcome.starterWindow.activeSelf);
+		Assert.Equal(new[] { true, false, false }, new[] { welcome.starterWindow, welcome.premiumWindow, welcome.unlimitedWindow }.Select(w => w.activeSelf));
 		welcome.ON_CLICK_CONTINUE();
 		Assert.True(TestApp.RunUntilScene("KidsMode", 60));
 		Assert.Equal("True", PlayerPrefs.GetString("ShowPostOnboarding"));

@@ -102,6 +102,7 @@ public class StartupTests
 			TestApp.Start();
 			Engine.Frame();
 			StartupManager startup = UnityEngine.Object.FindObjectOfType<StartupManager>();
+			Assert.False(startup.downloadVersionCanvas.activeSelf);
 			Assert.True(Engine.RunUntil(() => startup.downloadVersionCanvas.activeSelf, 1500));
 			Engine.RunFrames(100);
 			Assert.Equal(new[] { Host.FirstScene }, Host.LoadedScenes);

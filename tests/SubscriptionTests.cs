@@ -190,6 +190,7 @@ public class SubscriptionTests
 		SubscriptionController paywall = Paywall(Config.Platform.Galrotro);
 		paywall.Show(true, SubscriptionScreen.Name.Galrotro);
 		Assert.Equal("4.99€", Screen<GalrotroSubscriptionComponents>().prices[0].text);
+		Assert.Equal("4.99€/month", Screen<GalrotroSubscriptionComponents>().time_totals[0].text);
 		Screen<SubscriptionScreenGalrotro>().ON_CLICK_BUY_OPTION(0);
 		AnswerGate();
 		UniWebView view = null;

@@ -1,4 +1,4 @@
-// Stand-in for the Facebook SDK for Unity (Facebook.Unity): a device with no Facebook account; init succeeds, login and sharing come back cancelled.
+// Stand-in for the Facebook SDK for Unity (Facebook.Unity): a device with no Facebook account unless a test's own call adds one; init succeeds, login without an account and sharing come back cancelled.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -27,15 +27,17 @@ namespace Facebook.Unity
 		public string UserId { get; private set; }
 		public DateTime ExpirationTime { get; private set; }
 		public IEnumerable<string> Permissions { get; private set; }
+		internal AccessToken(string token, IEnumerable<string> permissions) { TokenString = token; Permissions = permissions; }
 	}
 
-	internal class CancelledResult : ILoginResult, IAccessTokenRefreshResult, IShareResult
+	// A login, refresh or share answer: cancelled, an error, or (a login with an account) its access token.
+	internal class Result : ILoginResult, IAccessTokenRefreshResult, IShareResult
 	{
 		public string Error { get; set; }
 		public IDictionary<string, object> ResultDictionary { get; set; }
 		public string RawResult { get; set; }
 		public bool Cancelled { get; set; }
-		public AccessToken AccessToken { get { return null; } }
+		public AccessToken AccessToken { get; set; }
 		public string PostId { get { return null; } }
 	}
 
@@ -48,9 +50,9 @@ namespace Facebook.Unity
 		// Stand-in only: every call made, for tests.
 		public static readonly List<string> StandIn_Calls = new List<string>();
 
-		static CancelledResult Cancel(string error)
+		static Result Cancel(string error)
 		{
-			return new CancelledResult { Cancelled = error == null, Error = error, RawResult = "{\"cancelled\":true}", ResultDictionary = new Dictionary<string, object> { { "cancelled", true } } };
+			return new Result { Cancelled = error == null, Error = error, RawResult = "{\"cancelled\":true}", ResultDictionary = new Dictionary<string, object> { { "cancelled", true } } };
 		}
 
 		public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
@@ -59,15 +61,30 @@ namespace Facebook.Unity
 			StandInLoop.Next(() => { IsInitialized = true; if (onInitComplete != null) onInitComplete(); });
 		}
 
-		// Stand-in only: back to a fresh, uninitialised SDK.
-		public static void StandIn_Reset() { IsInitialized = false; AccessToken.CurrentAccessToken = null; StandIn_Calls.Clear(); }
+		// Stand-in only: back to a fresh, uninitialised SDK on a device with no account.
+		public static void StandIn_Reset() { IsInitialized = false; AccessToken.CurrentAccessToken = null; StandIn_Calls.Clear(); account = null; }
+
+		// The device's Facebook account (its token), or null.
+		static string account;
+
+		// Stand-in only: the device gets a Facebook account; each login from now on answers with its access token.
+		public static void StandIn_AddAccount(string token) { account = token; }
 
 		public static void ActivateApp() { StandIn_Calls.Add("ActivateApp"); }
 
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
 		{
 			StandIn_Calls.Add("LogInWithReadPermissions");
-			StandInLoop.Next(() => { if (callback != null) callback(Cancel(null)); });
+			StandInLoop.Next(() =>
+			{
+				Result result = Cancel(null);
+				if (account != null)
+				{
+					AccessToken.CurrentAccessToken = new AccessToken(account, permissions);
+					result = new Result { AccessToken = AccessToken.CurrentAccessToken, RawResult = "{\"access_token\":\"" + account + "\"}", ResultDictionary = new Dictionary<string, object> { { "access_token", account } } };
+				}
+				if (callback != null) callback(result);
+			});
 		}
 
 		public static void LogOut() { StandIn_Calls.Add("LogOut"); AccessToken.CurrentAccessToken = null; }
