@@ -39,6 +39,8 @@ public static class Host
 		{ "StickerObjectives", new[] { "Components: StickerGameComponents", "Game: StickerObjectivesGameController" } },
 		{ "Audiobook", new[] { "Audiobook: AudiobookController" } },
 		{ "VideoRaw", new[] { "Video: VideoController", "Controls: VideoControls", "AutoHide: VideoAutoHide", "Subtitles: VideoSubtitles" } },
+		// the YouTube player's scene: its player is a plug-in, src/ holds no component of it
+		{ "VideoYoutube", new string[0] },
 		{ "Food", new[] { "Food: FoodController" } },
 		{ "Traceable", new[] { "Traceable: NewTraceable" } },
 	};
@@ -98,6 +100,11 @@ public static class Host
 		{ "DiskManagement", HomeScenes.DiskManagement },
 		{ "ForParents", ParentsScenes.ForParents },
 		{ "Referral", ParentsScenes.Referral },
+		{ "Cards", GameScenes.Cards },
+		{ "StickerFree", GameScenes.StickerFree },
+		{ "StickerObjectives", GameScenes.StickerObjectives },
+		{ "Food", GameScenes.Food },
+		{ "VideoRaw", GameScenes.VideoRaw },
 		{ "LoadingScreen", () => { LoadingScreenComponents c = UnityEngine.Object.FindObjectOfType<LoadingScreenComponents>(); c.animationPieces = Enumerable.Range(0, 3).Select(i => new GameObject("Piece" + i, typeof(UnityEngine.UI.Image))).ToArray(); foreach (GameObject p in c.animationPieces) p.transform.SetParent(c.animation.transform, false); c.levelBackground = new GameObject("levelBackground", typeof(SVGImporter.SVGImage)).GetComponent<SVGImporter.SVGImage>(); } },
 	};
 

@@ -3,10 +3,9 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Memory cards, stickers, video, audiobook: each entered from the catalogue, its scene built through the host tables and played by its handlers.</summary>
+/// <summary>Memory cards and stickers entered from the kids' home, video, YouTube and audiobook from the catalogue: each scene built through the host tables and played by its handlers.</summary>
 public class GamesTests
 {
 	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
@@ -51,22 +50,12 @@ public class GamesTests
 	[Fact]
 	public void MemoryCardsPairRoundsAndExit()
 	{
-		Enter("game_cards", "Cards", () =>
-		{
-			CardsController c = Find<CardsController>();
-			c.numberOfRounds = 2;
-			c.initialNumberOfPairs = 2;
-			for (int i = 0; i < 3; i++) c.cards.Add(new Card { icon = Resources.Load<Sprite>("card" + i) });
-			c.topContainer.gameObject.AddComponent<HorizontalLayoutGroup>();
-			c.bottomContainer.gameObject.AddComponent<HorizontalLayoutGroup>();
-			c.box.AddComponent<Button>();
-			c.cardPrefab = Resources.Load<GameObject>("Games/Card");
-		});
+		TestApp.EnterActivity("game_cards");
 		CardsController game = Find<CardsController>();
 		game.OnClickBox();
-		for (int round = 0; round < 2; round++)
+		for (int round = 0; round < game.numberOfRounds; round++)
 		{
-			Assert.True(Engine.RunUntil(() => game.cardsInstances.Count == 4 + 2 * round && game.roundNumber == round + 1, 400));
+			Assert.True(Engine.RunUntil(() => game.cardsInstances.Count == 2 * (game.initialNumberOfPairs + round) && game.roundNumber == round + 1, 400));
 			CardBehaviour[] cards = game.cardsInstances.Select(o => o.GetComponent<CardBehaviour>()).ToArray();
 			var pairs = cards.GroupBy(c => c.GetSpriteName()).Select(g => g.ToArray()).ToArray();
 			// A wrong pair turns back and stays in play.
@@ -83,24 +72,14 @@ public class GamesTests
 			}
 			Assert.Equal(0, game.numberOfObjectivesLeft);
 		}
-		Assert.True(Scene(AppController.EDUCATORS_HOME_SCENE, 400));
+		Assert.True(Scene(AppController.KIDS_HOME_SCENE, 400));
 		Assert.True(game == null || game.IsCompleted());
 	}
 
-	static StickerBehaviour[] Stickers(string scene)
+	// The objectives game is locked: a subscriber's kids' home enters both.
+	static StickerBehaviour[] Stickers(string id)
 	{
-		Enter(scene == "StickerFree" ? "game_stickers" : "game_sticker_objectives", scene, () =>
-		{
-			StickerGameComponents c = Find<StickerGameComponents>();
-			c.stickerPrefab = Resources.Load<GameObject>("Games/Sticker");
-			var objectives = scene == "StickerFree" ? Find<StickerFreeGameController>().objectives : Find<StickerObjectivesGameController>().objectives;
-			for (int i = 0; i < 2; i++)
-			{
-				Image place = new GameObject("place" + i, typeof(RectTransform)).AddComponent<Image>();
-				place.transform.position = new Vector3(3 * i - 2, 2, 0);
-				objectives.Add(new StickerElement { name = "Sticker" + i, sprite = Resources.Load<Sprite>("sticker" + i), placedImage = place });
-			}
-		});
+		TestApp.EnterActivity(id, true);
 		Engine.RunFrames(90);
 		return UnityEngine.Object.FindObjectsOfType<StickerBehaviour>().OrderBy(b => b.name).ToArray();
 	}
@@ -121,19 +100,19 @@ public class GamesTests
 	[Fact]
 	public void FreeStickersSnapNearTheirPlaceAndEnd()
 	{
-		StickerBehaviour[] s = Stickers("StickerFree");
+		StickerBehaviour[] s = Stickers("game_stickers");
 		Assert.Equal(new[] { "Sticker0", "Sticker1" }, s.Select(b => b.name));
 		Assert.False(Drop(s[0], new Vector3(-5, -5, 0)));
 		Assert.True(Drop(s[0], s[0].stickerData.element.placedImage.transform.position));
 		Assert.Equal(s[0].stickerData.element.placedImage.transform.parent, s[0].transform.parent);
 		Assert.True(Drop(s[1], s[1].stickerData.element.placedImage.transform.position));
-		Assert.True(Scene(AppController.EDUCATORS_HOME_SCENE, 400));
+		Assert.True(Scene(AppController.KIDS_HOME_SCENE, 400));
 	}
 
 	[Fact]
 	public void ObjectiveStickersAcceptOnlyTheAskedOne()
 	{
-		StickerBehaviour[] s = Stickers("StickerObjectives");
+		StickerBehaviour[] s = Stickers("game_sticker_objectives");
 		StickerObjectivesGameController game = Find<StickerObjectivesGameController>();
 		Assert.Equal("Sticker0", game.GetCurrentObjective().name);
 		Assert.False(Drop(s[1], s[1].stickerData.element.placedImage.transform.position));
@@ -141,14 +120,13 @@ public class GamesTests
 		Assert.Equal("Sticker1", game.GetCurrentObjective().name);
 		Assert.True(Drop(s[1], s[1].stickerData.element.placedImage.transform.position));
 		Assert.True(game.IsCompleted());
-		Assert.True(Scene(AppController.EDUCATORS_HOME_SCENE, 400));
+		Assert.True(Scene(AppController.KIDS_HOME_SCENE, 400));
 	}
 
 	[Fact]
 	public void VideoPlaysPausesSeeksShowsSubtitlesAndEndsIntoThePlaylist()
 	{
 		Catalogue();
-		Host.SceneSetups["VideoRaw"] = () => Find<VideoAutoHide>().timeToHide = 3f;
 		AppController.GetInstance().GetActivity("video_abc").EnterActivity();
 		Assert.True(Scene("VideoRaw", 30));
 		VideoController video = Find<VideoController>();
@@ -173,6 +151,14 @@ public class GamesTests
 		Assert.Equal("0:05", controls.remainingTimeLabel.text);
 		Assert.True(Scene(AppController.EDUCATORS_HOME_SCENE, 300));
 		Assert.True(ActivityPlaylistMgr.GetInstance().LastVideoTotalDuration > 9f);
+	}
+
+	[Fact]
+	public void YoutubeVideoOpensItsScene()
+	{
+		Catalogue();
+		AppController.GetInstance().GetActivity("youtube_abc").EnterActivity();
+		Assert.True(Scene("VideoYoutube", 30));
 	}
 
 	[Fact]

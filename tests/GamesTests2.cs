@@ -26,24 +26,12 @@ public class GamesTests2
 	[Fact]
 	public void FoodShopServesEachCustomerAndEnds()
 	{
-		List<FoodBehaviour> foods = new List<FoodBehaviour>();
-		GamesTests.Enter("game_food", "Food", () =>
-		{
-			FoodController c = Find<FoodController>();
-			// The basket takes drops once the order is spoken.
-			c.basket.AddComponent<Image>().raycastTarget = false;
-			new GameObject("shadow", typeof(RectTransform)).AddComponent<Text>().transform.SetParent(c.priceText.transform, false);
-			c.basketPositions = Enumerable.Range(0, 4).Select(i => new GameObject("slot" + i).transform).ToArray();
-			c.money = Resources.Load<GameObject>("Games/Money");
-			foreach (string name in new[] { "Cowy", "Elliot" }) c.characters.Add(new FoodController.Character { name = name, characterPrefab = Resources.Load<GameObject>("Animations/" + name + "/" + name) });
-			foreach (string food in new[] { "Apple", "Pear" })
-			{
-				c.ObjectiveElements.Add(new FoodElement { name = food });
-				for (int i = 0; i < 5; i++) foods.Add(new GameObject(food, typeof(RectTransform), typeof(Image)).AddComponent<FoodBehaviour>());
-			}
-		});
+		// The shop is locked: a subscriber's kids' home enters it.
+		TestApp.EnterActivity("game_food", true);
+		List<FoodBehaviour> foods = UnityEngine.Object.FindObjectsOfType<FoodBehaviour>().ToList();
 		FoodController game = Find<FoodController>();
-		for (int customer = 0; customer < 2; customer++)
+		// A customer for each food of the list: each paid order takes its food off.
+		while (game.ObjectiveElements.Count > 0)
 		{
 			Assert.True(Engine.RunUntil(() => game.basket.GetComponent<Image>().raycastTarget, 600));
 			string wanted = game.typeOfFood;
@@ -67,7 +55,6 @@ public class GamesTests2
 			Drop(Find<CashBehaviour>(), game.cashier);
 		}
 		Assert.True(Engine.RunUntil(() => game.awning.transform.localPosition.y == 80f, 900));
-		Assert.Empty(game.ObjectiveElements);
 	}
 
 	[Fact]
