@@ -59,7 +59,7 @@ public static class Host
 		{ "UI/UI - Learning Gears", new[] { "LearningGearController" } },
 		{ "UI/UI - Rate Us", new[] { "RateUsController" } },
 		{ ParentsScenes.LKLIVE, new[] { "LKLiveTeaserController", "Scheduling: AcuitySchedulingWebview", "Video: VideoController", "TeaserScreen: UnityEngine.RectTransform", "LearnMoreScreen: UnityEngine.RectTransform", "SchedulingScreen: UnityEngine.RectTransform" } },
-		{ "Interface/Subscription/Subscription", new[] { "SubscriptionController", "SubscriptionComponents", "SubscriptionPayment", "SubscriptionShare", "GalrotroSubscriptionController", "GalrotroSubscriptionComponents", "PayMain: SubscriptionScreenPayMain", "PayOnBoarding: SubscriptionScreenPayOnBoarding", "Offer: SubscriptionScreenOffer", "Error: SubscriptionScreenError", "Feedback: SubscriptionScreenFeedback", "Thanks: SubscriptionScreenThanks", "Welcome: SubscriptionScreenWelcome", "StripeForm: SubscriptionScreenStripe, Belsadex.Bravetor.Core.UI.InputField", "Galrotro: SubscriptionScreenGalrotro", "DifferentPayment: SubscriptionScreenDifferentPayment", "EID243_PaywallStarter: EID243_PaywallStarter", "EID243_Welcome: EID243_WelcomeScreen" } },
+		{ "Interface/Subscription/Subscription", new[] { "SubscriptionController", "SubscriptionComponents", "SubscriptionPayment", "SubscriptionShare", "GalrotroSubscriptionController", "GalrotroSubscriptionComponents", "PayMain: SubscriptionScreenPayMain", "PayOnBoarding: SubscriptionScreenPayOnBoarding", "Offer: SubscriptionScreenOffer", "Error: SubscriptionScreenError", "Feedback: SubscriptionScreenFeedback", "Thanks: SubscriptionScreenThanks", "Welcome: SubscriptionScreenWelcome", "StripeForm: SubscriptionScreenStripe", "Galrotro: SubscriptionScreenGalrotro", "DifferentPayment: SubscriptionScreenDifferentPayment", "EID243_PaywallStarter: EID243_PaywallStarter", "EID243_Welcome: EID243_WelcomeScreen" } },
 		{ "UI/UI - Manage Subscription", new[] { "Belsadex.Bravetor.UI.ManageSubscription.ManageSubscriptionController", "Basic: Belsadex.Bravetor.UI.ManageSubscription.MySubscriptionBasic", "Trial: Belsadex.Bravetor.UI.ManageSubscription.MySubscriptionTrial", "Premium: Belsadex.Bravetor.UI.ManageSubscription.MySubscriptionPremium", "TrialDetails: Belsadex.Bravetor.UI.ManageSubscription.MySubscriptionTrialDetails", "PremiumDetails: Belsadex.Bravetor.UI.ManageSubscription.MySubscriptionPremiumDetails", "Questionary: MSScreenQuestionary", "NotAllFeatures: MSScreenNotAllFeatures", "PreferFree: MSScreenPreferFree", "TechnicalProblem: MSScreenTechnicalProblem", "SaveMoney: MSScreenSaveMoney", "NotEngaged: MSScreenNotEngaged", "Other: MSScreenOther", "StepsGoogle: MSScreenStepsGoogle", "StepsApple: MSScreenStepsApple", "StepsAmazon: MSScreenStepsAmazon", "SuccessPremium: MSScreenCancellationSuccessPremium", "SuccessTrial: MSScreenCancellationSuccessTrial", "SuccessStripe: MSScreenCancellationSuccessStripe" } },
 		{ "Games/Card", new[] { "CardBehaviour" } },
 		{ "Interface/KidsMode/Activities/Activity", new[] { "KidsActivityController", "KidsActivityActions", "LazyloadingComponent", "UnityEngine.UI.Image" } },
@@ -105,7 +105,7 @@ public static class Host
 	public static readonly Dictionary<string, Action<string>> PrefabSetups = new Dictionary<string, Action<string>>
 	{
 		// the Galrotro screen's two options: a price, a total, a trial mark and a button text each
-		{ "Interface/Subscription/Subscription", path => { GalrotroSubscriptionComponents c = Resources.Load<GalrotroSubscriptionComponents>(path); c.prices = Children<UnityEngine.UI.Text>(path, "Price", 2); c.time_totals = Children<UnityEngine.UI.Text>(path, "TimeTotal", 2); c.trials = Children<UnityEngine.UI.Text>(path, "Trial", 2); c.buttonTexts = Children<UnityEngine.UI.Text>(path, "ButtonText", 2); } },
+		{ "Interface/Subscription/Subscription", path => { StripeForm(path); GalrotroSubscriptionComponents c = Resources.Load<GalrotroSubscriptionComponents>(path); c.prices = Children<UnityEngine.UI.Text>(path, "Price", 2); c.time_totals = Children<UnityEngine.UI.Text>(path, "TimeTotal", 2); c.trials = Children<UnityEngine.UI.Text>(path, "Trial", 2); c.buttonTexts = Children<UnityEngine.UI.Text>(path, "ButtonText", 2); } },
 		// the star and activity icons are prefabs of their own, not children of the popup (a copy would hold an active icon never set up)
 		{ "UI/UI - New Content", path => { foreach (string c in new[] { "Star", "Activity" }) Resources.Load<GameObject>(path + "/" + c).transform.SetParent(null, false); } },
 		{ "Interface/MinigameTest/UI - Minigame Test Puzzle", path => { PuzzleTest t = Resources.Load<PuzzleTest>(path); t.pieces = t.GetComponentsInChildren<UnityEngine.UI.Button>().Select(b => new PuzzleTest.Piece { button = b, image = b.GetComponent<UnityEngine.UI.Image>(), canvasGroup = b.GetComponent<CanvasGroup>() }).ToArray(); t.animalsAvailable = MinigameTest.Animal.Cowy | MinigameTest.Animal.Elliot; } },
@@ -121,6 +121,7 @@ public static class Host
 		Engine.Reset();
 		// The SDK stand-ins' static state (store listeners and answers, Facebook's init) lives as long as a process: a new launch starts without it.
 		Prime31.GoogleIAB.StandIn_Reset(); com.amazon.device.iap.cpt.AmazonIapV2Impl.StandIn_Reset(); Facebook.Unity.FB.StandIn_Reset();
+		es.belsadex.stripewrapper.StripeWrapper.StandIn_Reset();
 		ResetApp();
 		Config.RalrezoApiDomain = Server.Domain;
 		Directory.CreateDirectory(dataPath);
@@ -215,6 +216,16 @@ public static class Host
 					foreach (Component child in root.GetComponentsInChildren(f.FieldType.GetGenericArguments()[0], true)) if (child.gameObject != root) list.Add(child);
 		Action<string> setup;
 		if (PrefabSetups.TryGetValue(path, out setup)) setup(path);
+	}
+
+	// the Stripe card form of the prefab at path: an input field for each card value, and its error popup (holding the error text) hidden until the form shows it
+	static void StripeForm(string path)
+	{
+		SubscriptionScreenStripe form = Resources.Load<GameObject>(path + "/StripeForm").GetComponent<SubscriptionScreenStripe>();
+		Belsadex.Bravetor.Core.UI.InputField[] fields = new[] { "cardNumber", "month", "year", "cvc" }.Select(n => { Engine.Prefabs[path + "/StripeForm/" + n] = new[] { typeof(Belsadex.Bravetor.Core.UI.InputField) }; GameObject go = Resources.Load<GameObject>(path + "/StripeForm/" + n); go.transform.SetParent(form.transform, false); return go.GetComponent<Belsadex.Bravetor.Core.UI.InputField>(); }).ToArray();
+		form.cardNumber = fields[0]; form.month = fields[1]; form.year = fields[2]; form.cvc = fields[3];
+		form.errorPopupText.transform.SetParent(form.errorPopup.transform, false);
+		form.errorPopup.SetActive(false);
 	}
 
 	// n template children name0..name(n-1) of the prefab at path, each with a T, as its "Child: T" entries would be.

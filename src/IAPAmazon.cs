@@ -220,6 +220,7 @@ public class IAPAmazon : IAPBase {
         var iapManager = RalrezoIAP.GetInstance();
         var manager = RalrezoManager.GetInstance();
         var api = RalrezoAPI.getInstance();
+        manager.user.Subscribed = true;
 
         var product = iapManager.GetStoreProduct(ProductPlatform, productSku);
         if (product == null)
@@ -256,7 +257,6 @@ public class IAPAmazon : IAPBase {
             notifyFulfillmentInput.FulfillmentResult = "FULFILLED";
             iapService.NotifyFulfillment(notifyFulfillmentInput);
 
-            manager.user.Subscribed = true;
             iapManager.DispatchOnBuy(RalrezoIAP.PurchaseStatus.Success, iapManager.GetStoreProduct(ProductPlatform, productSku));
 
         });

@@ -124,6 +124,7 @@ public class IAPGooglePlay : IAPBase {
         var iapManager = RalrezoIAP.GetInstance();
         var manager = RalrezoManager.GetInstance();
         var api = RalrezoAPI.getInstance();
+        manager.user.Subscribed = true;
 
         var product = iapManager.GetStoreProduct(ProductPlatform, purchase.productId);
         if (product == null)
@@ -155,7 +156,6 @@ public class IAPGooglePlay : IAPBase {
                 return;
             }
 
-            manager.user.Subscribed = true;
             iapManager.DispatchOnBuy(RalrezoIAP.PurchaseStatus.Success, iapManager.GetStoreProduct(ProductPlatform, purchase.productId));
         });
     }

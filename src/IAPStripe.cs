@@ -99,6 +99,7 @@ public class IAPStripe : IAPBase
         var iapManager = RalrezoIAP.GetInstance();
         var manager = RalrezoManager.GetInstance();
         var api = RalrezoAPI.getInstance();
+        manager.user.Subscribed = true;
 
         var product = m_currentProduct;
         if (product == null)
@@ -144,7 +145,6 @@ public class IAPStripe : IAPBase
                 return;
             }
 
-            manager.user.Subscribed = true;
             iapManager.DispatchOnBuy(RalrezoIAP.PurchaseStatus.Success, m_currentProduct);
         });
     }

@@ -1,10 +1,13 @@
 using System;
 using System.Linq;
+using Belsadex.Bravetor.OnBoarding;
 using Belsadex.Bravetor.UI.ManageSubscription;
 using com.amazon.device.iap.cpt;
+using es.belsadex.stripewrapper;
 using Prime31;
 using ServerStandIn;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SubscriptionTests
@@ -13,7 +16,7 @@ public class SubscriptionTests
 	static int receiptsBefore;
 
 	// The start's state built directly: config and texts downloaded, a user signed up on the server stand-in, the store hub ready, the paywall created.
-	static SubscriptionController Paywall(Config.Platform platform = Config.Platform.Google, string cohort = null)
+	static SubscriptionController Paywall(Config.Platform platform = Config.Platform.Google)
 	{
 		server = TestApp.Start(loadFirstScene: false);
 		server.AcceptReceipts = true;
@@ -30,7 +33,6 @@ public class SubscriptionTests
 		Assert.True(Engine.RunUntil(() => ready == 2, 1000));
 		RalrezoAPI.getInstance().CreateAndLoginUser("sub" + Guid.NewGuid().ToString("N") + "@test.io", "secret", "Sub", "anon", (ok, txt, e) => ready += ok ? 1 : 0);
 		Assert.True(Engine.RunUntil(() => ready == 3, 1000));
-		if (cohort != null) RalrezoManager.GetInstance().user.cohort = cohort;
 		RalrezoIAP.GetInstance().Init();
 		RalrezoIAP.GetInstance().InitOnline();
 		SubscriptionController.Create();
@@ -91,7 +93,7 @@ public class SubscriptionTests
 	}
 
 	[Fact]
-	public void RefusedReceiptGrantsNothing()
+	public void RefusedPaidReceiptIsKeptToSendAgain()
 	{
 		SubscriptionController paywall = Paywall(Config.Platform.Amazon);
 		server.AcceptReceipts = false;
@@ -100,7 +102,8 @@ public class SubscriptionTests
 		Screen<SubscriptionScreenPayMain>().ON_CLICK_PREMIUM();
 		Assert.True(Engine.RunUntil(() => Shown<SubscriptionScreenError>(), 300));
 		Assert.Contains("amz-1", Receipts().Single());
-		Assert.False(RalrezoManager.GetInstance().user.Subscribed);
+		// The store was paid: the app counts the user subscribed while the receipt waits to be sent again; the server grants nothing.
+		Assert.True(RalrezoManager.GetInstance().user.Subscribed);
 		Assert.False(Me().Customer);
 		Assert.Single(RalrezoIAP.GetInstance().pendingReceipts);
 		server.AcceptReceipts = true;
@@ -163,23 +166,72 @@ public class SubscriptionTests
 		Assert.False(RalrezoManager.GetInstance().user.Subscribed);
 	}
 
-	[Fact]
-	public void StripeCardTokenPostsReceiptAndCardErrorShowsMessage()
+	// A returning user of cohort A with post-onboarding pending, from the start to the EID243 paywall, whose Unlimited plan opens the Stripe card form.
+	static SubscriptionScreenStripe StripeForm()
 	{
-		SubscriptionController paywall = Paywall(cohort: "A");
-		paywall.Show(false, SubscriptionScreen.Name.EID243_PaywallStarter);
+		TestApp.StartReturningUser(loadFirstScene: false).Cohort = "A";
+		server = Host.Server;
+		receiptsBefore = server.Receipts.Count;
+		PlayerPrefs.SetString("ShowPostOnboarding", "True");
+		SceneManager.LoadScene(Host.FirstScene);
+		Assert.True(TestApp.RunUntilScene("Onboarding"));
+		Run(3);
+		OnBoardingTriggers t = Screen<OnBoardingManager>().Triggers;
+		t.ON_CLICK_POB_243();
+		t.ON_CLICK_POB_243_HELP();
 		Screen<EID243_PaywallStarter>().ON_CLICK_BUY();
 		SubscriptionScreenStripe form = Screen<SubscriptionScreenStripe>();
-		form.cardNumber.text = "4242424242424242";
+		Assert.False(form.errorPopup.activeSelf);
+		return form;
+	}
+
+	// The form's four card fields: the given number and expiry month, next year, a cvc.
+	static void Card(SubscriptionScreenStripe form, string number, string month = "12")
+	{
+		form.cardNumber.text = number;
+		form.month.text = month;
+		form.year.text = (DateTime.Now.Year + 1).ToString();
+		form.cvc.text = "123";
+	}
+
+	static bool Popup(SubscriptionScreenStripe form, string text) { return form.errorPopupText.gameObject.activeInHierarchy && form.errorPopupText.text == text; }
+
+	[Fact]
+	public void StripeFormShowsCardCheckErrors()
+	{
+		SubscriptionScreenStripe form = StripeForm();
+		Card(form, "");
 		form.ON_CLICK_BUY();
-		GameObject.Find("StripeListener").SendMessage("OnCreateToken", "{\"error\":{\"code\":\"70\",\"description\":\"declined\",\"cardErrorCode\":\"card_declined\"}}");
-		Assert.True(form.errorPopup.activeSelf);
-		Assert.Equal("Payment error (card_declined)", form.errorPopupText.text);
+		Assert.True(Popup(form, "Payment error (invalid_number)"));
 		form.ON_CLICK_ERROR_POPUP_OK();
+		Assert.False(form.errorPopup.activeSelf);
+		Card(form, "4242 4242 4242 4242", "13");
 		form.ON_CLICK_BUY();
-		GameObject.Find("StripeListener").SendMessage("OnCreateToken", "{\"token\":\"tok_standin\"}");
-		Assert.True(Engine.RunUntil(() => Me().Customer, 300));
-		Assert.Contains("tok_standin", Receipts().Single());
+		Assert.True(Popup(form, "Payment error (invalid_expiry_month)"));
+	}
+
+	[Fact]
+	public void StripeCardErrorShowsMessageAndBuysNothing()
+	{
+		SubscriptionScreenStripe form = StripeForm();
+		Card(form, "4242424242424242");
+		form.ON_CLICK_BUY();
+		Assert.True(Engine.RunUntil(() => Popup(form, "Payment error (card_declined)"), 300));
+		Run();
+		Assert.True(Shown<SubscriptionScreenStripe>());
+		Assert.Empty(Receipts());
+		Assert.False(RalrezoManager.GetInstance().user.Subscribed);
+	}
+
+	[Fact]
+	public void StripeTokenPostsReceiptAndWelcomeShows()
+	{
+		SubscriptionScreenStripe form = StripeForm();
+		StripeWrapper.StandIn_CompleteNextPurchase("tok_paid");
+		Card(form, "4242424242424242");
+		form.ON_CLICK_BUY();
+		Assert.True(Engine.RunUntil(() => Shown<EID243_WelcomeScreen>() && Me().Customer, 300));
+		Assert.Contains("tok_paid", Receipts().Single());
 		Assert.Equal("stripe", Me().SubscriptionPlatform);
 		Assert.Equal("plan_yearly", Me().SubscriptionProduct);
 	}

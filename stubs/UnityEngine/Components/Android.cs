@@ -1,5 +1,6 @@
-// Stand-in for Unity's Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy, AndroidJavaException): there is no device, so every call does nothing and answers a plain default.
+// Stand-in for Unity's Java bridge (AndroidJavaObject, AndroidJavaClass, AndroidJavaProxy, AndroidJavaException): there is no device, so a call reaches the stand-in of its Java class if one is registered, else does nothing and answers a plain default.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -13,6 +14,18 @@ namespace UnityEngine
 		// Stand-in only: the Java class this object stands for.
 		public string className { get { return m_ClassName; } }
 
+		// Stand-in only: Java class name -> the SDK stand-in that answers its calls (method name, arguments -> answer).
+		public static readonly Dictionary<string, Func<string, object[], object>> StandIn_Classes = new Dictionary<string, Func<string, object[], object>>();
+
+		// The registered stand-in's answer to a call, or the plain default.
+		T Invoke<T>(string methodName, object[] args)
+		{
+			Func<string, object[], object> handler;
+			if (!StandIn_Classes.TryGetValue(m_ClassName, out handler)) return Answer<T>(m_ClassName + "." + methodName);
+			object r = handler(methodName, args);
+			return r is T ? (T)r : Answer<T>(m_ClassName + "." + methodName);
+		}
+
 		// The answer to any call: "" for a string, an empty array, a blank object for a Java object, else default(T).
 		internal static T Answer<T>(string className)
 		{
@@ -24,10 +37,10 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public void Call(string methodName, params object[] args) { }
-		public T Call<T>(string methodName, params object[] args) { return Answer<T>(m_ClassName + "." + methodName); }
-		public void CallStatic(string methodName, params object[] args) { }
-		public T CallStatic<T>(string methodName, params object[] args) { return Answer<T>(m_ClassName + "." + methodName); }
+		public void Call(string methodName, params object[] args) { Invoke<object>(methodName, args); }
+		public T Call<T>(string methodName, params object[] args) { return Invoke<T>(methodName, args); }
+		public void CallStatic(string methodName, params object[] args) { Invoke<object>(methodName, args); }
+		public T CallStatic<T>(string methodName, params object[] args) { return Invoke<T>(methodName, args); }
 		public T Get<T>(string fieldName) { return Answer<T>(m_ClassName + "." + fieldName); }
 		public void Set<T>(string fieldName, T val) { }
 		public T GetStatic<T>(string fieldName) { return Answer<T>(m_ClassName + "." + fieldName); }
