@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using ServerStandIn;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -8,14 +9,18 @@ using Xunit;
 public class EducatorsHomeTests
 {
 	/// <summary>A returning user whose saved home mode is the educators' (as AppController.SwitchHomeMode saves it) starts into "Home".</summary>
-	static EducatorsModeController StartHome(string data = null, params string[] prefs)
+	static EducatorsModeController StartHome(string data = null, params string[] prefs) { return StartHome("Home", "", data, prefs); }
+
+	/// <summary>The same start for a user of the given cohort (kept on the server), into the given home scene.</summary>
+	static EducatorsModeController StartHome(string scene, string cohort, string data, string[] prefs)
 	{
-		TestApp.StartReturningUser(data, false);
+		ServerUser user = TestApp.StartReturningUser(data, false);
+		lock (Host.Server.Users) user.Cohort = cohort;
 		PlayerPrefs.SetString(AppController.KEY_HOME_MODE, AppController.MODE_EDUCATORS);
 		for (int i = 0; i + 1 < prefs.Length; i += 2) PlayerPrefs.SetString(prefs[i], prefs[i + 1]);
 		PlayerPrefs.Save();
 		SceneManager.LoadScene(Host.FirstScene);
-		Assert.True(TestApp.RunUntilScene("Home"));
+		Assert.True(TestApp.RunUntilScene(scene));
 		EducatorsModeController home = null;
 		Assert.True(Engine.RunUntil(() => (home = UIMgr.GetInstance().GetController<EducatorsModeController>()) != null && home.GetCurrentTopicItem() != null, 600));
 		Frames(120);
@@ -53,6 +58,15 @@ public class EducatorsHomeTests
 		home = StartHome(null, "LAST_ACTIVITY", "game_mh1");
 		Assert.Equal("home", home.GetCurrentTopicItem().topic.ID);
 		Assert.NotNull(Tile(home, "game_mh1"));
+	}
+
+	[Fact]
+	public void ScrollAtRightCohortStartsIntoTheExperimentHome()
+	{
+		EducatorsModeController home = StartHome(AppController.EDUCATORS_HOME_SCENE_EXPERIMENT, "G", null, new string[0]);
+		Assert.True(ExperimentMgr.GetInstance().inExperiment(AppController.EXPERIMENT_SCROLL_AT_RIGHT));
+		Assert.Equal(new[] { "letters", "home", "family" }, home.topicItems.Select(t => t.topic.ID));
+		Assert.Equal(1f, Tile(home, "game_bp1").components.canvasGroup.alpha);
 	}
 
 	[Fact]

@@ -219,5 +219,9 @@ public class LessonTests2
 		}
 		Assert.True(Get<LaundryController>().Finished);
 		Assert.True(TestApp.RunUntilScene("KidsMode", 600));
+		// the lesson_play event of the finished laundry says it was completed
+		string play = null;
+		Assert.True(Engine.RunUntil(() => { lock (Host.Server.Events) return (play = Host.Server.Events.LastOrDefault(e => e.Contains("lesson_play") && e.Contains("game_laundry"))) != null; }, 600));
+		Assert.Contains("\"completed\":\"True\"", System.Text.Json.Nodes.JsonNode.Parse(play)["data"].GetValue<string>());
 	}
 }

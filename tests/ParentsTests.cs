@@ -13,8 +13,8 @@ public class ParentsTests
 {
 	static int s_events;
 
-	/// <summary>A returning user on the educators' home (the saved home mode), then the home's parents' button and its gate.</summary>
-	static ForParentsController OpenArea(Action<ServerUser> onServer = null)
+	/// <summary>A returning user on the educators' home (the saved home mode), then (after atHome) the home's parents' button and its gate.</summary>
+	static ForParentsController OpenArea(Action<ServerUser> onServer = null, Action atHome = null)
 	{
 		ServerUser user = TestApp.StartReturningUser(null, false);
 		PlayerPrefs.SetString(AppController.KEY_HOME_MODE, AppController.MODE_EDUCATORS);
@@ -24,6 +24,7 @@ public class ParentsTests
 		Assert.True(TestApp.RunUntilScene("Home"));
 		Assert.True(Engine.RunUntil(() => Home != null && Home.GetCurrentTopicItem() != null, 600));
 		Frames(30);
+		if (atHome != null) atHome();
 		lock (Host.Server.Events) s_events = Host.Server.Events.Count;
 		Home.OpenForParents(true);
 		ParentalControl gate = One<ParentalControl>();
@@ -103,6 +104,36 @@ public class ParentsTests
 		Assert.Equal(("Kid", "0", false), (reports.childName.text, reports.weeklyTime.text, reports.error.activeSelf));
 		reports.Close();
 		Assert.Equal(Sub.None, fp.subscreen);
+	}
+
+	/// <summary>A tap on the home's tile of an activity, into its scene.</summary>
+	static void Tap(string id, string scene)
+	{
+		Home.GetActivityItem(id).GetComponent<ActivityItemController>().actions.ON_ACTIVITY_CLICK();
+		Assert.True(Engine.RunUntil(() => { System.Threading.Thread.Sleep(2); return SceneManager.GetActiveScene().name == scene; }, 1500));
+	}
+
+	[Fact]
+	public void DailyReportShowsTheTimeAndActivitiesPlayedToday()
+	{
+		ForParentsController fp = OpenArea(Subscribe, () =>
+		{
+			Tap("video_abc", "VideoRaw");   // played to its end
+			Assert.True(TestApp.RunUntilScene("Home", 900));
+			Tap("game_bp1", "BP1");   // left by its back button after a minute
+			Frames(1800);
+			One<Belsadex.Bravetor.Lessons.L1.BP1Controller>().clickBackButton();
+			Assert.True(TestApp.RunUntilScene("Home"));
+			Frames(30);
+		});
+		fp.actions.OnClickProgressReports();
+		ReportsController reports = null;
+		Assert.True(Engine.RunUntil(() => (reports = One<ReportsController>()) != null && reports.dailyReport != null, 300));
+		JSON[] played = reports.dailyReport.ToArray<JSON>("days")[0].ToArray<JSON>("activities");
+		Assert.Equal(new[] { "video_abc", "game_bp1" }, played.Select(a => a.ToString("activity", "")));
+		int video = played[0].ToInt("time_played", 0), game = played[1].ToInt("time_played", 0);
+		Assert.True(video >= 10 && game >= 60);
+		Assert.Equal(((video + game) / 60).ToString(), reports.dailyTime.text);
 	}
 
 	[Fact]

@@ -31,6 +31,16 @@ public class StartupTests
 		Assert.True(Posted(events, "app_open") && Posted(events, "session_start"));
 	}
 
+	/// <summary>The server's data is copied beside a build that references the example, as ServerData (where the server looks first, outside the checkout too).</summary>
+	[Fact]
+	public void ServerDataBesideTheBuildServesTheConfig()
+	{
+		BackendServer server = BackendServer.Start(Path.Combine(AppContext.BaseDirectory, "ServerData"));
+		string config = new System.Net.Http.HttpClient().GetStringAsync(server.Domain + "/v1/configs/lk").Result;
+		server.Stop();
+		Assert.Contains("\"topics\"", config);
+	}
+
 	[Fact]
 	public void ReturningUserGoesHomeAndAChildlessOneGetsTheAnonymousChild()
 	{

@@ -790,10 +790,48 @@ namespace ServerStandIn
 			if (child == null || (kind != "weekly" && kind != "daily"))
 				return Error(404, MCODE_NOT_FOUND);
 			int days = kind == "weekly" ? 7 : 1;
+			List<Play> plays = Plays(childId);
 			JsonArray list = new JsonArray();
 			for (int i = days - 1; i >= 0; i--)
-				list.Add(new JsonObject { ["date"] = DateTime.UtcNow.Date.AddDays(-i).ToString("yyyy-MM-dd"), ["time_played"] = 0, ["activities"] = new JsonArray() });
+			{
+				DateTime date = DateTime.UtcNow.Date.AddDays(-i);
+				// That day's activities, in the order first played, each with its seconds; the day's time is their sum.
+				List<JsonNode> activities = plays.Where(p => p.Day == date).GroupBy(p => p.Activity)
+					.Select(g => (JsonNode)new JsonObject { ["activity"] = g.Key, ["time_played"] = (int)Math.Round(g.Sum(p => p.Seconds)) }).ToList();
+				list.Add(new JsonObject { ["date"] = date.ToString("yyyy-MM-dd"), ["time_played"] = activities.Sum(a => (int)a["time_played"]), ["activities"] = new JsonArray(activities.ToArray()) });
+			}
 			return Ok(new JsonObject { ["child_id"] = child.Id, ["type"] = kind, ["days"] = list, ["topics"] = new JsonArray() }.ToJsonString());
+		}
+
+		private class Play
+		{
+			public DateTime Day;
+			public string Activity;
+			public double Seconds;
+		}
+
+		/// <summary>
+		/// A child's plays from the events received: each activity_exit, and each lesson_play (what the app posts when an
+		/// activity ends), of that child_id; their data (a JSON text {"data":{...}}) holds the activity and its duration in seconds.
+		/// </summary>
+		private List<Play> Plays(string childId)
+		{
+			List<Play> plays = new List<Play>();
+			lock (Events)
+				foreach (string e in Events)
+				{
+					JsonObject ev = ParseObject(e);
+					string name = Str(ev, "name");
+					if ((name != "activity_exit" && name != "lesson_play") || Str(ev, "child_id") != childId)
+						continue;
+					JsonObject data = ev["data"] is JsonValue v && v.TryGetValue(out string text) ? ParseObject(text) : ev["data"] as JsonObject;
+					data = data?["data"] as JsonObject ?? data;
+					string activity = Str(data, "activity");
+					if (string.IsNullOrEmpty(activity))
+						continue;
+					plays.Add(new Play { Day = DateTimeOffset.FromUnixTimeSeconds((long)Num(ev["timestamp"])).UtcDateTime.Date, Activity = activity, Seconds = Num(data["duration"]) });
+				}
+			return plays;
 		}
 
 		private Reply Record(List<string> list, Received r)

@@ -61,6 +61,7 @@ namespace Belsadex.Bravetor.Lessons.L22
 		{
 			AudioEngine.Sound("General/SONG", "Music").SetFormat(AudioFormat.mp3).Play(false);
 			yield return new WaitForSeconds(finishDelay);
+			ActivityRuntimeData.instance.completed = true;
 			AppController.GetInstance().ExitGame(true);
 		}
 	}
