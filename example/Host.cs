@@ -41,6 +41,7 @@ public static class Host
 		{ "VideoRaw", new[] { "Video: VideoController", "Controls: VideoControls", "AutoHide: VideoAutoHide", "Subtitles: VideoSubtitles" } },
 		{ "Food", new[] { "Food: FoodController" } },
 		{ "Traceable", new[] { "Traceable: NewTraceable" } },
+		{ "WordTracing", new[] { "Launcher: Belsadex.Bravetor.WordRecognition.WordRecognitionLauncher" } },
 	};
 
 	// Resources path -> the app's component types of that prefab; an entry "Child: Type, Type" puts those on a child object of its own.
@@ -74,6 +75,8 @@ public static class Host
 		// the tracing screen's recognition prefab and letter a's prefab (its letter.asset in bundle "a" points at it)
 		{ "Letters/Recognition", new[] { "LetterRecognitionController" } },
 		{ "Letters/a", new[] { "LetterRecognitionData", "LetterAudio", "Segment: UnityEngine.MeshRenderer", "Anim: FTRuntime.SwfClipController, FTRuntime.SwfClip, LetterAnimationController" } },
+		// word tracing's letter t: its animation (bundle "letter_t" holds it as Letters/t/animation.prefab)
+		{ "Letters/t/animation", new[] { "Belsadex.Bravetor.WordRecognition.WordRecognitionAnimatorController", "Gaf: GAF.Core.GAFBakedAnimator, UnityEngine.Animator, Belsadex.Bravetor.WordRecognition.WordRecognitionGaf" } },
 		{ "Interface/Home/TopicContent/TopicContent", new[] { "TopicContentController", "TopicContentComponents", "LazyloadingComponent", "UnityEngine.RectTransform" } },
 		{ "Interface/Home/Categories/Category", new[] { "CategoryItemController", "LazyloadingComponent", "UnityEngine.RectTransform" } },
 		{ "Interface/Home/Activities/Activity", new[] { "ActivityItemController", "ActivityItemComponents", "ActivityItemActions", "LazyloadingComponent", "UnityEngine.RectTransform" } },

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Belsadex.Bravetor.Model;
-using FTRuntime;
+using Belsadex.Bravetor.WordRecognition;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Food shop, the puzzle test after an activity, letter tracing: each entered from the catalogue and played by its handlers.</summary>
+/// <summary>Food shop, the puzzle test after an activity, letter and word tracing: each entered as the app or a caller enters it and played by its handlers.</summary>
 public class GamesTests2
 {
 	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
@@ -78,10 +78,8 @@ public class GamesTests2
 		PlayerPrefs.SetString(AppController.KEY_HOME_MODE, AppController.MODE_EDUCATORS);
 		UnityEngine.SceneManagement.SceneManager.LoadScene(Host.FirstScene);
 		Assert.True(Engine.RunUntil(() => UIMgr.GetInstance().GetController<EducatorsModeController>() != null, 3000));
+		// The book's four words, each with a picture and a sound: the activity can host the test.
 		ActivityInterface book = AppController.GetInstance().GetActivity("book_family");
-		// Four words with a picture and a sound: the activity can host the test.
-		foreach (string w in new[] { "apple", "ball", "cat" }) book.words.Add(WordsMgr.GetWord(w));
-		book.words.Add(new Word(new JSON { serialized = "{\"id\":\"dog\",\"name\":\"words.dog\",\"image_url\":\"" + Host.Server.Domain + "/files/image/words/dog.png\",\"audio_url\":\"" + Host.Server.Domain + "/files/sound/words/dog.mp3\"}" }));
 		Child child = RalrezoManager.GetInstance().user.getCurrentChild();
 		child.getTopics()[book.GetTopicName()] = 2;
 		book.EnterActivity();
@@ -120,25 +118,10 @@ public class GamesTests2
 	[Fact]
 	public void LetterTracingFollowsTheStrokeThenTheLetterPlaysUntilTappedAndGoesHome()
 	{
-		NewTraceable screen = null;
+		// Bundle "a"'s letter.asset: one stroke up the y axis.
 		List<Vector2> stroke = Enumerable.Range(0, 5).Select(i => new Vector2(0, i - 2f)).ToList();
-		GamesTests.Enter("trace_a", "Traceable", () =>
-		{
-			// The recognition prefab, letter a's prefab and its letter.asset in bundle "a", as their files hold them.
-			screen = Find<NewTraceable>();
-			screen.RecognitionPrefab = Resources.Load<GameObject>("Letters/Recognition");
-			screen.RecognitionPrefab.GetComponent<LetterRecognitionController>().CameraMargin = 3f;
-			GameObject letter = Resources.Load<GameObject>("Letters/a");
-			SwfClipController anim = letter.GetComponentInChildren<SwfClipController>();
-			letter.GetComponent<LetterRecognitionData>().Animation = anim;
-			letter.GetComponent<LetterAudio>().Animation = anim.GetComponent<SwfClip>();
-			LetterScObject data = ResourcesMgr.instance.GetBundle("a").LoadAsset<LetterScObject>("letter.asset");
-			data.LetterPrefab = letter;
-			data.Points = new List<LetterScObject.PointsArray> { new LetterScObject.PointsArray { Points = stroke } };
-			data.Distances = new List<LetterScObject.DistancesArray> { new LetterScObject.DistancesArray { Distances = new List<float> { 1, 2, 3, 4 } } };
-			data.TotalDistances = new List<float> { 4 };
-			data.Instructions = data.LetterSound = data.Explanation = data.Phonema = Resources.Load<AudioClip>("Letters/a");
-		});
+		TestApp.EnterActivity("trace_a");
+		NewTraceable screen = Find<NewTraceable>();
 		LetterRecognitionController rec = null;
 		Assert.True(Engine.RunUntil(() => (rec = screen.GetComponentInChildren<LetterRecognitionController>()) != null, 10));
 		Assert.Equal("apple", screen.wordLabel.text.ToLower());
@@ -163,6 +146,51 @@ public class GamesTests2
 			Assert.True(Engine.RunUntil(() => letterAnim == null || letterAnim.AnimatorController.clip.sequence == "IDLE", 200));
 		}
 		Assert.True(screen == null || screen.NextButton.activeSelf);
-		Assert.True(TestApp.RunUntilScene(AppController.EDUCATORS_HOME_SCENE, 300));
+		Assert.True(TestApp.RunUntilScene(AppController.KIDS_HOME_SCENE, 300));
+	}
+
+	[Fact]
+	public void WordTracingFollowsThePointsThenTheAnimationAndTheArrowEndIt()
+	{
+		// A returning user's start to the home, then the scene a caller of the launcher is in.
+		TestApp.StartReturningUser();
+		Assert.True(TestApp.RunUntilScene(AppController.KIDS_HOME_SCENE));
+		UnityEngine.SceneManagement.SceneManager.LoadScene("WordTracing");
+		Engine.Frame();
+		// Letter t's bundle, downloaded and loaded as an activity's bundles are.
+		List<Bundle> letter = new List<Bundle> { new Bundle(null, new JSON { serialized = "{\"name\":\"letter_t\",\"version\":1,\"urls\":{\"android\":\"" + Host.Server.Domain + "/files/bundle/letter_t.zip\"}}" }) };
+		bool loaded = false;
+		ResourcesMgr.instance.DownloadBundles(letter, ok => ResourcesMgr.instance.LoadBundles(letter, done => loaded = done));
+		Assert.True(Engine.RunUntil(() => loaded, 600));
+		Camera appCamera = Camera.main;
+		WordRecognitionLauncher launcher = WordRecognitionLauncher.getInstance();
+		int traced = 0, finished = 0;
+		launcher.OnTraceFinished += () => traced++;
+		launcher.OnLetterFinished += () => finished++;
+		launcher.Initialize("t", ResourcesMgr.instance.GetBundle("letter_t"));
+		launcher.StartCoroutine(launcher.startWordRecognition());
+		Camera cam = launcher.GetWordRecognitionGameObject().GetComponent<WordRecognitionManager>().m_cameraMain;
+		Assert.Same(cam, Camera.main);
+		// points.xml's two strokes: the finger drags along each once its dots show, and lifts between them.
+		foreach (Vector2[] stroke in new[] { new[] { new Vector2(0, 1), new Vector2(0, -1) }, new[] { new Vector2(-1, 0.5f), new Vector2(1, 0.5f) } })
+		{
+			Assert.Equal(0, traced);
+			Engine.RunFrames(30);
+			for (float t = 0; t <= 1.01f; t += 0.025f)
+			{
+				Input.SetMouse(cam.WorldToScreenPoint(Vector2.Lerp(stroke[0], stroke[1], t)), true);
+				Engine.Frame();
+			}
+			Input.SetMouse(Vector3.zero, false);
+			Engine.Frame();
+		}
+		Assert.Equal(1, traced);
+		Assert.False(Find<HandTimeout>().transform.GetChild(0).gameObject.activeSelf);
+		// The letter's animation plays (its GAF asset from the bundle), then the next arrow and the hand show; the arrow's tap ends the letter.
+		Assert.True(Engine.RunUntil(() => Find<GAF.Core.GAFBakedAnimator>() != null && Find<GAF.Core.GAFBakedAnimator>().asset != null, 100));
+		Assert.True(Engine.RunUntil(() => Find<HandTimeout>().transform.GetChild(0).gameObject.activeSelf, 300));
+		Find<WordRecognitionNextButton>().GetComponent<Belsadex.Utilities.Button>().buttonUpInside(0);
+		Assert.True(Engine.RunUntil(() => finished == 1, 100));
+		Assert.Same(appCamera, Camera.main);
 	}
 }

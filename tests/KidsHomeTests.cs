@@ -52,6 +52,7 @@ public class KidsHomeTests
 		Assert.True(Until(() => Shown(home.interactableMode)));
 		Assert.Equal(Act("game_si2"), home.GetCurrentActivity());
 		Assert.Equal(Act("game_si2").PreviewURL, home.kidsVideo.mediaPlayer.m_strFileName);
+		Assert.EndsWith("game_si2.mp4", home.kidsVideo.mediaPlayer.m_strFileName.Split('?')[0]);
 		home.actions.OnClickNext();
 		Assert.True(Until(() => home.GetCurrentActivity() == Act("trace_a")));
 		home.actions.OnClickPrevious();

@@ -61,9 +61,8 @@ public class KidsHomeTests2
 	public void MinigameTestOpensWhenTheHomeShowsAfterAnActivityEverySecondTime()
 	{
 		KidsModeController home = Home();
-		// Four words with a picture and a sound: it can host the test.
+		// The book's four words, each with a picture and a sound: it can host the test.
 		ActivityInterface book = Act("book_family");
-		foreach (string w in new[] { "apple", "ball", "cat", "apple" }) book.words.Add(Belsadex.Bravetor.Model.WordsMgr.GetWord(w));
 		home.SelectActivity(book);
 		Assert.True(Engine.RunUntil(() => book.IsDownloaded(false), 600));
 		home.actions.OnClickPreview();

@@ -1,8 +1,10 @@
-// Stand-in for UnityEngine.AssetBundle and Caching: the stand-in bundle format is a plain zip of named entries; a GameObject entry named like a key of Engine.Prefabs is that prefab.
+// Stand-in for UnityEngine.AssetBundle and Caching: the stand-in bundle format is a plain zip of named entries; a GameObject entry named like a key of Engine.Prefabs is that prefab, a ScriptableObject entry holds its fields as JSON.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Reflection;
+using System.Text.Json;
 
 namespace UnityEngine
 {
@@ -84,11 +86,40 @@ namespace UnityEngine
 			if (m_Loaded.TryGetValue(cacheKey, out o)) return o;
 			string shortName = Path.GetFileNameWithoutExtension(key);
 			if (type == typeof(TextAsset)) o = new TextAsset(shortName, m_Entries[key]);
-			else if (Engine.Prefabs != null && Engine.Prefabs.ContainsKey(shortName) && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) o = Resources.Load(shortName, type);
+			else if (Prefab(key) != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) o = Resources.Load(Prefab(key), type);
+			else if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) o = ReadScriptableObject(type, shortName, key);
 			else o = Resources.Placeholder(type, shortName);
 			if (o != null) m_Loaded[cacheKey] = o;
 			return o;
 		}
+
+		// The prefab key an entry stands for: its name, or its path, without the extension.
+		static string Prefab(string key)
+		{
+			if (Engine.Prefabs == null) return null;
+			if (Engine.Prefabs.ContainsKey(Path.GetFileNameWithoutExtension(key))) return Path.GetFileNameWithoutExtension(key);
+			return Engine.Prefabs.ContainsKey(Path.ChangeExtension(key, null)) ? Path.ChangeExtension(key, null) : null;
+		}
+
+		// A ScriptableObject entry: its serialized fields from the entry's JSON; a field that holds another asset names that entry of this bundle.
+		ScriptableObject ReadScriptableObject(Type type, string name, string key)
+		{
+			ScriptableObject so = ScriptableObject.CreateInstance(type);
+			so.name = name;
+			string json = Resources.DecodeText(m_Entries[key]);
+			if (json.Trim().Length == 0) return so;
+			JsonUtility.FromJsonOverwrite(json, so);
+			using (JsonDocument doc = JsonDocument.Parse(json))
+				foreach (FieldInfo f in type.GetFields(BindingFlags.Instance | BindingFlags.Public))
+				{
+					JsonElement v;
+					if (!typeof(Object).IsAssignableFrom(f.FieldType) || !doc.RootElement.TryGetProperty(f.Name, out v) || v.ValueKind != JsonValueKind.String) continue;
+					string entry = v.GetString();
+					f.SetValue(so, LoadAsset(entry, f.FieldType == typeof(Object) && Prefab(entry) != null ? typeof(GameObject) : f.FieldType));
+				}
+			return so;
+		}
+
 		public AssetBundleRequest LoadAssetAsync(string name) { return LoadAssetAsync(name, typeof(Object)); }
 		public AssetBundleRequest LoadAssetAsync<T>(string name) where T : Object { return LoadAssetAsync(name, typeof(T)); }
 		public AssetBundleRequest LoadAssetAsync(string name, Type type) { return Later(new AssetBundleRequest { m_Asset = LoadAsset(name, type) }); }

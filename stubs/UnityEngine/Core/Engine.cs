@@ -855,6 +855,8 @@ namespace UnityEngine
 					go.m_Components.Add(n);
 				}
 				else n = go.CreateComponent(c.GetType());
+				// A component off in the original is off in the copy.
+				if (n is Behaviour) ((Behaviour)n).m_Enabled = ((Behaviour)c).m_Enabled;
 				MonoBehaviour mb = n as MonoBehaviour;
 				if ((object)mb != null)
 				{
