@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -9,15 +8,6 @@ using Xunit;
 public class GamesTests
 {
 	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
-
-	// Enters an activity of the catalogue; its scene's setup fills what the scene file holds beyond its objects (lists, prefabs, a camera).
-	internal static void Enter(string id, string scene, Action setup)
-	{
-		Catalogue();
-		Host.SceneSetups[scene] = () => { new GameObject("Main Camera").AddComponent<Camera>().tag = "MainCamera"; setup(); };
-		AppController.GetInstance().GetActivity(id).EnterActivity();
-		Assert.True(Scene(scene, 900));
-	}
 
 	// The app's catalogue and a child of the given level, as the start leaves them; the educators' home plays activities full screen.
 	internal static void Catalogue(int childLevel = 1)
