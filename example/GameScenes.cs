@@ -12,25 +12,10 @@ public static class GameScenes
 {
 	static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
-	static GameObject Child(Component parent, string name, params System.Type[] types) { return Child(parent.gameObject, name, types); }
-	static GameObject Child(GameObject parent, string name, params System.Type[] types)
-	{
-		GameObject go = new GameObject(name, types);
-		go.transform.SetParent(parent.transform, false);
-		return go;
-	}
-
-	static void Camera()
-	{
-		GameObject cam = new GameObject("Main Camera", typeof(Camera));
-		cam.tag = "MainCamera";
-		cam.GetComponent<Camera>().orthographic = true;
-	}
-
 	// Memory cards: two rounds from two pairs, three card faces, the box a button, the rows laid out by layout groups.
 	public static void Cards()
 	{
-		Camera();
+		LessonScenes.Camera();
 		CardsController c = Find<CardsController>();
 		c.numberOfRounds = 2;
 		c.initialNumberOfPairs = 2;
@@ -47,12 +32,12 @@ public static class GameScenes
 	// Two stickers, each with its place on the board (at x -2 and 1, y 2).
 	static void Stickers(List<StickerElement> objectives)
 	{
-		Camera();
+		LessonScenes.Camera();
 		StickerGameComponents c = Find<StickerGameComponents>();
 		c.stickerPrefab = Resources.Load<GameObject>("Games/Sticker");
 		for (int i = 0; i < 2; i++)
 		{
-			Image place = Child(c, "Place" + i, typeof(RectTransform)).AddComponent<Image>();
+			Image place = LessonScenes.Child(c, "Place" + i, typeof(RectTransform)).AddComponent<Image>();
 			place.transform.position = new Vector3(3 * i - 2, 2, 0);
 			objectives.Add(new StickerElement { name = "Sticker" + i, sprite = Resources.Load<Sprite>("Games/Stickers/sticker" + i), placedImage = place });
 		}
@@ -62,17 +47,17 @@ public static class GameScenes
 	// basket, which takes drops once an order is spoken; the price text's shadow; the money prefab.
 	public static void Food()
 	{
-		Camera();
+		LessonScenes.Camera();
 		FoodController c = Find<FoodController>();
 		c.basket.AddComponent<Image>().raycastTarget = false;
-		Child(c.priceText, "Shadow", typeof(RectTransform)).AddComponent<Text>();
-		c.basketPositions = Enumerable.Range(0, 4).Select(i => Child(c.basket, "Place" + i).transform).ToArray();
+		LessonScenes.Child(c.priceText, "Shadow", typeof(RectTransform)).AddComponent<Text>();
+		c.basketPositions = Enumerable.Range(0, 4).Select(i => LessonScenes.Child(c.basket, "Place" + i).transform).ToArray();
 		c.money = Resources.Load<GameObject>("Games/Money");
 		foreach (string name in new[] { "Cowy", "Elliot" }) c.characters.Add(new FoodController.Character { name = name, characterPrefab = Resources.Load<GameObject>("Animations/" + name + "/" + name) });
 		foreach (string food in new[] { "Apple", "Pear" })
 		{
 			c.ObjectiveElements.Add(new FoodElement { name = food });
-			for (int i = 0; i < 5; i++) Child(c.foodContainer, food, typeof(RectTransform), typeof(Image)).AddComponent<FoodBehaviour>();
+			for (int i = 0; i < 5; i++) LessonScenes.Child(c.foodContainer, food, typeof(RectTransform), typeof(Image)).AddComponent<FoodBehaviour>();
 		}
 	}
 

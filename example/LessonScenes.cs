@@ -15,15 +15,16 @@ public static class LessonScenes
 {
 	static T Find<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
 
-	static GameObject Child(Component parent, string name, params System.Type[] types) { return Child(parent.gameObject, name, types); }
-	static GameObject Child(GameObject parent, string name, params System.Type[] types)
+	internal static GameObject Child(Component parent, string name, params System.Type[] types) { return Child(parent.gameObject, name, types); }
+	internal static GameObject Child(GameObject parent, string name, params System.Type[] types)
 	{
 		GameObject go = new GameObject(name, types);
 		go.transform.SetParent(parent.transform, false);
 		return go;
 	}
 
-	static void Camera()
+	// The scene's main camera, orthographic (the game and tracing scenes have one too).
+	internal static void Camera()
 	{
 		GameObject cam = new GameObject("Main Camera", typeof(Camera));
 		cam.tag = "MainCamera";

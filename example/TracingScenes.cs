@@ -21,13 +21,6 @@ public static class TracingScenes
 		Host.PrefabSetups["Letters/t/animation"] = AnimationT;
 	}
 
-	static void MainCamera()
-	{
-		GameObject cam = new GameObject("Main Camera", typeof(Camera));
-		cam.tag = "MainCamera";
-		cam.GetComponent<Camera>().orthographic = true;
-	}
-
 	/// <summary>A prefab (a template, never in the world) holding the given components.</summary>
 	static GameObject Prefab(string path, params Type[] types)
 	{
@@ -37,7 +30,7 @@ public static class TracingScenes
 
 	static void Traceable()
 	{
-		MainCamera();
+		LessonScenes.Camera();
 		Resources.Load<LetterRecognitionController>("Letters/Recognition").CameraMargin = 3f;
 		UnityEngine.Object.FindObjectOfType<NewTraceable>().RecognitionPrefab = Resources.Load<GameObject>("Letters/Recognition");
 	}
@@ -53,7 +46,7 @@ public static class TracingScenes
 
 	static void WordTracing()
 	{
-		MainCamera();
+		LessonScenes.Camera();
 		WordRecognitionLauncher launcher = UnityEngine.Object.FindObjectOfType<WordRecognitionLauncher>();
 		launcher.m_wordRecognition = WordRecognition();
 		// The hint hand: its finger, hidden, shows while HandTimeout (off in the prefab) is on and no finger is down.
