@@ -4,28 +4,18 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>Memory cards and stickers entered from the kids' home, video, YouTube and audiobook from the catalogue: each scene built through the host tables and played by its handlers.</summary>
+/// <summary>Memory cards and stickers entered from the kids' home, video, YouTube and audiobook from the educators' home: each scene built through the host tables and played by its handlers.</summary>
 public class GamesTests
 {
 	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 
-	// The app's catalogue and a child of the given level, as the start leaves them; the educators' home plays activities full screen.
+	// A returning user whose child is of the given level, from the start into the educators' home, which plays activities full screen.
 	internal static void Catalogue(int childLevel = 1)
 	{
-		TestApp.Start(loadFirstScene: false);
-		Engine.Build<RalrezoManager>();
-		Engine.Build<Localization>();
-		Engine.Frame();
-		RalrezoManager.GetInstance().user.addChild(new Child { level = childLevel });
+		TestApp.StartReturningUser(null, false).Children[0].Level = childLevel;
 		PlayerPrefs.SetString(AppController.KEY_HOME_MODE, AppController.MODE_EDUCATORS);
-		int read = 0;
-		ConfigJSONReader.getInstance().DownloadFile((ok, text, errors) => read++, true);
-		LocalizationJSONReader.getInstance().DownloadFile((ok, text, errors) => read++, true);
-		Assert.True(Engine.RunUntil(() => read == 2, 300));
-		Belsadex.Bravetor.Model.WordsMgr.LoadWords();
-		TopicMgr.instantiate(ConfigJSONReader.getTopics());
-		SceneManager.LoadScene(AppController.EDUCATORS_HOME_SCENE, LoadSceneMode.Additive);
-		Engine.RunFrames(2);
+		SceneManager.LoadScene(Host.FirstScene);
+		Assert.True(Engine.RunUntil(() => UIMgr.GetInstance().GetController<EducatorsModeController>() != null, 3000));
 	}
 
 	static bool Scene(string name, int frames) { return TestApp.RunUntilScene(name, frames); }

@@ -60,11 +60,7 @@ public class GamesTests2
 	[Fact]
 	public void PuzzleTestAfterAnActivityMovesTheTopicLevelAndPostsItsEvents()
 	{
-		// A returning user in the educators' home.
-		TestApp.StartReturningUser(null, false);
-		PlayerPrefs.SetString(AppController.KEY_HOME_MODE, AppController.MODE_EDUCATORS);
-		UnityEngine.SceneManagement.SceneManager.LoadScene(Host.FirstScene);
-		Assert.True(Engine.RunUntil(() => UIMgr.GetInstance().GetController<EducatorsModeController>() != null, 3000));
+		GamesTests.Catalogue();
 		// The book's four words, each with a picture and a sound: the activity can host the test.
 		ActivityInterface book = AppController.GetInstance().GetActivity("book_family");
 		Child child = RalrezoManager.GetInstance().user.getCurrentChild();
