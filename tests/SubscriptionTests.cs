@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Belsadex.Bravetor.OnBoarding;
 using Belsadex.Bravetor.UI.ManageSubscription;
 using com.amazon.device.iap.cpt;
@@ -15,28 +16,30 @@ public class SubscriptionTests
 	static BackendServer server;
 	static int receiptsBefore;
 
-	// The start's state built directly: config and texts downloaded, a user signed up on the server stand-in, the store hub ready, the paywall created.
-	static SubscriptionController Paywall(Config.Platform platform = Config.Platform.Google)
+	// A returning user's launch on a store (the build's platform, set before the first scene) to the kids' home set up.
+	static KidsModeController Home(Config.Platform platform = Config.Platform.Google, string data = null, params string[] productsToCheck)
 	{
-		server = TestApp.Start(loadFirstScene: false);
+		TestApp.StartReturningUser(data, false);
+		server = Host.Server;
 		server.AcceptReceipts = true;
 		receiptsBefore = server.Receipts.Count;
-		GoogleIAB.StandIn_Reset();
-		AmazonIapV2Impl.StandIn_Reset();
 		Config.platform = platform;
-		Engine.Build<RalrezoManager>("RalrezoManager").gameObject.AddComponent<RalrezoIAP>();
-		Engine.Build<Localization>("Localization");
-		Engine.RunFrames(1);
-		int ready = 0;
-		ConfigJSONReader.getInstance().DownloadFile((ok, txt, e) => ready++, true);
-		LocalizationJSONReader.getInstance().DownloadFile((ok, txt, e) => ready++, true);
-		Assert.True(Engine.RunUntil(() => ready == 2, 1000));
-		RalrezoAPI.getInstance().CreateAndLoginUser("sub" + Guid.NewGuid().ToString("N") + "@test.io", "secret", "Sub", "anon", (ok, txt, e) => ready += ok ? 1 : 0);
-		Assert.True(Engine.RunUntil(() => ready == 3, 1000));
-		RalrezoIAP.GetInstance().Init();
-		RalrezoIAP.GetInstance().InitOnline();
-		SubscriptionController.Create();
-		Engine.RunFrames(5);
+		Config.StandaloneData.standalone.IAPProductsToCheck = productsToCheck;
+		PlayerPrefs.SetString("showPushNotification", "False");
+		SceneManager.LoadScene(Host.FirstScene);
+		Assert.True(TestApp.RunUntilScene(AppController.KIDS_HOME_SCENE));
+		KidsModeController home = null;
+		Assert.True(Engine.RunUntil(() => (home = UIMgr.GetInstance().GetController<KidsModeController>()) != null, 100));
+		Run(3);
+		return home;
+	}
+
+	// The kids' home's premium button, through the parental gate, opens the paywall (on a new launch unless again).
+	static SubscriptionController Paywall(Config.Platform platform = Config.Platform.Google, bool again = false)
+	{
+		(again ? UIMgr.GetInstance().GetController<KidsModeController>() : Home(platform)).actions.OnClickPremium();
+		AnswerGate();
+		Run(5);
 		return SubscriptionController.GetInstance();
 	}
 
@@ -62,13 +65,10 @@ public class SubscriptionTests
 	public void PaywallShowsPricesAndUnpaidBuyShowsError()
 	{
 		SubscriptionController paywall = Paywall();
-		paywall.Show(true);
-		Run(5);
 		Assert.True(Shown<SubscriptionScreenPayMain>());
 		Assert.Equal("monthly", paywall.payment.GetProductToBuy().InternalID);
 		Assert.Equal("$4.99", paywall.payment.GetProductToBuy().formattedPrice);
 		Screen<SubscriptionScreenPayMain>().ON_CLICK_PREMIUM();
-		AnswerGate();
 		Run();
 		Assert.Contains("purchaseProduct sub_monthly", GoogleIAB.StandIn_Calls);
 		Assert.True(Shown<SubscriptionScreenError>());
@@ -82,7 +82,6 @@ public class SubscriptionTests
 		SubscriptionController paywall = Paywall();
 		bool homesHeard = false;
 		SubscriptionController.OnFinishSuccessful += () => homesHeard = true;
-		paywall.Show(false);
 		GoogleIAB.StandIn_CompleteNextPurchase("GPA.1", "tok-1");
 		Screen<SubscriptionScreenPayMain>().ON_CLICK_PREMIUM();
 		Assert.True(Engine.RunUntil(() => Shown<SubscriptionScreenWelcome>() && Me().Customer, 300));
@@ -97,7 +96,6 @@ public class SubscriptionTests
 	{
 		SubscriptionController paywall = Paywall(Config.Platform.Amazon);
 		server.AcceptReceipts = false;
-		paywall.Show(false);
 		AmazonIapV2Impl.StandIn_CompleteNextPurchase("amz-1");
 		Screen<SubscriptionScreenPayMain>().ON_CLICK_PREMIUM();
 		Assert.True(Engine.RunUntil(() => Shown<SubscriptionScreenError>(), 300));
@@ -115,7 +113,6 @@ public class SubscriptionTests
 		SubscriptionController paywall = Paywall();
 		bool cancelled = false;
 		SubscriptionController.OnFinishCancel += () => cancelled = true;
-		paywall.Show(false);
 		Screen<SubscriptionScreenPayMain>().ON_CLICK_PREMIUM();
 		Run();
 		Screen<SubscriptionScreenError>().ON_CLICK_RETRY();
@@ -130,7 +127,7 @@ public class SubscriptionTests
 		Assert.Contains("purchaseProduct sub_yearly", GoogleIAB.StandIn_Calls);
 		Screen<SubscriptionScreenError>().ON_CLICK_CANCEL();
 		Assert.False(paywall.components.canvas.enabled);
-		paywall.Show(false);
+		Paywall(again: true);
 		paywall.GoTo(SubscriptionScreen.Name.Feedback);
 		Screen<SubscriptionScreenFeedback>().ON_CLICK_FEEDBACK(2);
 		Assert.True(Shown<SubscriptionScreenDifferentPayment>());
@@ -140,30 +137,21 @@ public class SubscriptionTests
 		Assert.False(RalrezoManager.GetInstance().user.Subscribed);
 	}
 
-	class Home : IHome
-	{
-		public override void RefreshUI() { }
-		public override ActivityInterface GetCurrentActivity() { return null; }
-		protected override void Setup() { }
-		protected override void SendEnterEvent() { }
-		protected override void RunDeepLink() { }
-		public bool Check() { return TryToCheckPurchases(); }
-	}
-
 	[Fact]
 	public void RestorePromptShowsOnceAndFindsNothing()
 	{
-		Paywall();
-		Config.StandaloneData.standalone.IAPProductsToCheck = new[] { "old_lessons" };
-		Home home = Engine.Build<Home>("Home");
-		Assert.True(home.Check());
+		// The build's old products: the kids' home's first start asks to restore them; the answer is kept for the next launches.
+		string data = TestApp.NewDataPath();
+		Home(Config.Platform.Google, data, "old_lessons");
+		Assert.True(Shown<ConfirmScreen>());
 		Screen<ConfirmScreen>().OnClick(true);
 		Run();
-		Assert.False(home.Check());
 		Assert.Null(WaitScreen.instance);
 		Assert.Empty(RalrezoIAP.GetInstance().purchases);
 		Assert.Equal(0, PlayerPrefs.GetInt(RalrezoIAP.PLAYERPREFS_KEY_OLD_PURCHASE, 0));
 		Assert.False(RalrezoManager.GetInstance().user.Subscribed);
+		Home(Config.Platform.Google, data, "old_lessons");
+		Assert.Null(Screen<ConfirmScreen>());
 	}
 
 	// A returning user of cohort A with post-onboarding pending, from the start to the EID243 paywall, whose Unlimited plan opens the Stripe card form.
@@ -239,12 +227,15 @@ public class SubscriptionTests
 	[Fact]
 	public void GalrotroBuyOpensPartnerPageAndFailureReturnsToPaywall()
 	{
-		SubscriptionController paywall = Paywall(Config.Platform.Galrotro);
-		paywall.Show(true, SubscriptionScreen.Name.Galrotro);
+		// Galrotro, a second way to pay on a Google build, when the config shows its button on the paywall.
+		if (Host.Server == null) TestApp.Start(null, false);
+		JsonNode galrotro = Host.Server.Config["features"]["galrotro"];
+		galrotro["enabledGoogle"] = true;
+		try { Paywall(); } finally { galrotro["enabledGoogle"] = false; }
+		Screen<SubscriptionScreenPayMain>().ON_CLICK_GALROTRO();
 		Assert.Equal("4.99€", Screen<GalrotroSubscriptionComponents>().prices[0].text);
 		Assert.Equal("4.99€/month", Screen<GalrotroSubscriptionComponents>().time_totals[0].text);
 		Screen<SubscriptionScreenGalrotro>().ON_CLICK_BUY_OPTION(0);
-		AnswerGate();
 		UniWebView view = null;
 		Assert.True(Engine.RunUntil(() => (view = Screen<UniWebView>()) != null && view.StandIn_Shown, 300));
 		Assert.Contains("/partners/galrotro/page?id_store=galrotro_monthly", view.currentUrl);
@@ -275,7 +266,8 @@ public class SubscriptionTests
 	[Fact]
 	public void ManageSubscriptionOpensOnStatusAndCancelsByPlatform()
 	{
-		SubscriptionController paywall = Paywall();
+		Home();
+		SubscriptionController paywall = SubscriptionController.GetInstance();
 		((MySubscriptionBasic)OpenManage()).ON_CLICK_GO_PREMIUM();
 		Run(2);
 		Assert.Null(ManageSubscriptionController.GetInstance());
@@ -297,7 +289,7 @@ public class SubscriptionTests
 	[Fact]
 	public void ManageSubscriptionCancelGoesToStoreStepsOrTicket()
 	{
-		Paywall();
+		Home();
 		Subscribe("google");
 		((MySubscriptionPremium)OpenManage()).ON_CLICK_SEE_DETAILS();
 		Screen<MySubscriptionPremiumDetails>().ON_CLICK_CANCEL();
