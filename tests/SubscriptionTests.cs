@@ -143,7 +143,7 @@ public class SubscriptionTests
 		// The build's old products: the kids' home's first start asks to restore them; the answer is kept for the next launches.
 		string data = TestApp.NewDataPath();
 		Home(Config.Platform.Google, data, "old_lessons");
-		Assert.True(Shown<ConfirmScreen>());
+		Assert.Equal("Bought before?", Screen<ConfirmScreen>().title.text);
 		Screen<ConfirmScreen>().OnClick(true);
 		Run();
 		Assert.Null(WaitScreen.instance);
