@@ -29,8 +29,7 @@ public static class HomeScenes
 	// A prefab the scene references (not loaded by the code from Resources): a template built from these types.
 	static GameObject Prefab(string name, params Type[] types)
 	{
-		Engine.Prefabs["Scene prefabs/" + name] = types;
-		return Resources.Load<GameObject>("Scene prefabs/" + name);
+		return Host.Prefab("Scene prefabs/" + name, types);
 	}
 
 	public static void Home()

@@ -222,8 +222,7 @@ public static class Host
 		GameObject root = Resources.Load<GameObject>(path);
 		foreach (string[] parts in children.Select(e => e.Split(':')))
 		{
-			Engine.Prefabs[path + "/" + parts[0].Trim()] = parts[1].Split(',').Select(s => FindType(s.Trim())).Where(t => t != null).ToArray();
-			Resources.Load<GameObject>(path + "/" + parts[0].Trim()).transform.SetParent(root.transform, false);
+			Prefab(path + "/" + parts[0].Trim(), parts[1].Split(',').Select(s => FindType(s.Trim())).Where(t => t != null).ToArray()).transform.SetParent(root.transform, false);
 		}
 		foreach (Component c in root.GetComponentsInChildren<Component>(true))
 			foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
@@ -238,16 +237,26 @@ public static class Host
 	static void StripeForm(string path)
 	{
 		SubscriptionScreenStripe form = Resources.Load<GameObject>(path + "/StripeForm").GetComponent<SubscriptionScreenStripe>();
-		Belsadex.Bravetor.Core.UI.InputField[] fields = new[] { "cardNumber", "month", "year", "cvc" }.Select(n => { Engine.Prefabs[path + "/StripeForm/" + n] = new[] { typeof(Belsadex.Bravetor.Core.UI.InputField) }; GameObject go = Resources.Load<GameObject>(path + "/StripeForm/" + n); go.transform.SetParent(form.transform, false); return go.GetComponent<Belsadex.Bravetor.Core.UI.InputField>(); }).ToArray();
+		Belsadex.Bravetor.Core.UI.InputField[] fields = Children<Belsadex.Bravetor.Core.UI.InputField>(path + "/StripeForm", "cardNumber", "month", "year", "cvc");
 		form.cardNumber = fields[0]; form.month = fields[1]; form.year = fields[2]; form.cvc = fields[3];
 		form.errorPopupText.transform.SetParent(form.errorPopup.transform, false);
 		form.errorPopup.SetActive(false);
 	}
 
 	// n template children name0..name(n-1) of the prefab at path, each with a T, as its "Child: T" entries would be.
-	static T[] Children<T>(string path, string name, int n) where T : Component
+	static T[] Children<T>(string path, string name, int n) where T : Component { return Children<T>(path, Enumerable.Range(0, n).Select(i => name + i).ToArray()); }
+
+	// template children of the prefab at path, one a name, each with a T.
+	static T[] Children<T>(string path, params string[] names) where T : Component
 	{
-		return Enumerable.Range(0, n).Select(i => { Engine.Prefabs[path + "/" + name + i] = new[] { typeof(T) }; GameObject go = Resources.Load<GameObject>(path + "/" + name + i); go.transform.SetParent(Resources.Load<GameObject>(path).transform, false); return go.GetComponent<T>(); }).ToArray();
+		return names.Select(n => { GameObject go = Prefab(path + "/" + n, typeof(T)); go.transform.SetParent(Resources.Load<GameObject>(path).transform, false); return go.GetComponent<T>(); }).ToArray();
+	}
+
+	/// <summary>A prefab (a template, never in the world) holding the given components.</summary>
+	internal static GameObject Prefab(string path, params Type[] types)
+	{
+		Engine.Prefabs[path] = types;
+		return Resources.Load<GameObject>(path);
 	}
 
 	static Type FindType(string name)

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using UnityEngine;
@@ -28,13 +27,6 @@ public static class LessonScenes3
 		if (parent != null) go.transform.SetParent(parent, false);
 		go.transform.position = position;
 		return go;
-	}
-
-	/// <summary>A prefab (a template, never in the world) holding the given components.</summary>
-	static GameObject Prefab(string path, params Type[] types)
-	{
-		Engine.Prefabs[path] = types;
-		return Resources.Load<GameObject>(path);
 	}
 
 	static SVGAsset Svg(string name)
@@ -75,14 +67,14 @@ public static class LessonScenes3
 			GameObject[] prefabs = Enumerable.Range(0, PiecesPerPuzzle).Select(i =>
 			{
 				Obj("Piece" + i, board.transform, new Vector3(-1 + 2 * i, 2, 0));
-				GameObject piece = Prefab("MF3/" + name + "/Piece" + i, typeof(PiecePlacement), typeof(MeshRenderer), typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(SVGRenderer));
+				GameObject piece = Host.Prefab("MF3/" + name + "/Piece" + i, typeof(PiecePlacement), typeof(MeshRenderer), typeof(BoxCollider2D), typeof(Rigidbody2D), typeof(SVGRenderer));
 				piece.tag = "Piece";
 				piece.GetComponent<SVGRenderer>().vectorGraphics = colors.bluePieces[i];
 				return piece;
 			}).ToArray();
 			return new MF3Controller.Puzzle { name = name, gameObject = board, prefabs = prefabs, pieceColors = colors };
 		}).ToArray();
-		GameObject[] toys = Puzzles.Select(name => Prefab("MF3/" + name + "Animation", typeof(AfterPuzzleAnimation), typeof(SpriteRenderer), typeof(Animator))).ToArray();
+		GameObject[] toys = Puzzles.Select(name => Host.Prefab("MF3/" + name + "Animation", typeof(AfterPuzzleAnimation), typeof(SpriteRenderer), typeof(Animator))).ToArray();
 		lesson.ballAnimation = toys[0];
 		lesson.carAnimation = toys[1];
 		lesson.dollAnimation = toys[2];

@@ -1,4 +1,3 @@
-using System;
 using System.Runtime.CompilerServices;
 using Belsadex.Bravetor.WordRecognition;
 using FTRuntime;
@@ -19,13 +18,6 @@ public static class TracingScenes
 		Host.SceneSetups["WordTracing"] = WordTracing;
 		Host.PrefabSetups["Letters/a"] = LetterA;
 		Host.PrefabSetups["Letters/t/animation"] = AnimationT;
-	}
-
-	/// <summary>A prefab (a template, never in the world) holding the given components.</summary>
-	static GameObject Prefab(string path, params Type[] types)
-	{
-		Engine.Prefabs[path] = types;
-		return Resources.Load<GameObject>(path);
 	}
 
 	static void Traceable()
@@ -50,9 +42,9 @@ public static class TracingScenes
 		WordRecognitionLauncher launcher = UnityEngine.Object.FindObjectOfType<WordRecognitionLauncher>();
 		launcher.m_wordRecognition = WordRecognition();
 		// The hint hand: its finger, hidden, shows while HandTimeout (off in the prefab) is on and no finger is down.
-		launcher.m_hand = Prefab("WordRecognition/Hand", typeof(HandTimeout));
+		launcher.m_hand = Host.Prefab("WordRecognition/Hand", typeof(HandTimeout));
 		launcher.m_hand.GetComponent<HandTimeout>().enabled = false;
-		GameObject finger = Prefab("WordRecognition/Hand/Finger", typeof(SpriteRenderer));
+		GameObject finger = Host.Prefab("WordRecognition/Hand/Finger", typeof(SpriteRenderer));
 		finger.transform.SetParent(launcher.m_hand.transform, false);
 		finger.SetActive(false);
 	}
@@ -62,7 +54,7 @@ public static class TracingScenes
 	// and the dots' parent are its blank children.
 	static GameObject WordRecognition()
 	{
-		GameObject prefab = Prefab("WordRecognition/WordRecognition", typeof(WordRecognitionManager));
+		GameObject prefab = Host.Prefab("WordRecognition/WordRecognition", typeof(WordRecognitionManager));
 		WordRecognitionManager m = prefab.GetComponent<WordRecognitionManager>();
 		m.m_cameraMain.tag = "MainCamera";
 		foreach (Camera c in new[] { m.m_cameraMain, m.m_cameraBrush })
@@ -74,10 +66,10 @@ public static class TracingScenes
 		m.m_brushColor = Color.blue;
 		m.normalPrePointColor = Color.white;
 		m.lastPrePointColor = Color.green;
-		m.m_brushVisible = Prefab("WordRecognition/Brush", typeof(SpriteRenderer));
-		m.m_brushPaint = Prefab("WordRecognition/BrushPaint", typeof(SpriteRenderer));
-		m.m_pointPreAction = Prefab("WordRecognition/PrePoint", typeof(SpriteRenderer));
-		m.m_nextArrow = Prefab("WordRecognition/NextArrow", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(WordRecognitionNextButton), typeof(Belsadex.Utilities.Button));
+		m.m_brushVisible = Host.Prefab("WordRecognition/Brush", typeof(SpriteRenderer));
+		m.m_brushPaint = Host.Prefab("WordRecognition/BrushPaint", typeof(SpriteRenderer));
+		m.m_pointPreAction = Host.Prefab("WordRecognition/PrePoint", typeof(SpriteRenderer));
+		m.m_nextArrow = Host.Prefab("WordRecognition/NextArrow", typeof(SpriteRenderer), typeof(BoxCollider2D), typeof(WordRecognitionNextButton), typeof(Belsadex.Utilities.Button));
 		m.m_nextArrow.GetComponent<Belsadex.Utilities.Button>().listener = m.m_nextArrow;
 		return prefab;
 	}

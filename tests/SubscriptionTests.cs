@@ -25,13 +25,7 @@ public class SubscriptionTests
 		receiptsBefore = server.Receipts.Count;
 		Config.platform = platform;
 		Config.StandaloneData.standalone.IAPProductsToCheck = productsToCheck;
-		PlayerPrefs.SetString("showPushNotification", "False");
-		SceneManager.LoadScene(Host.FirstScene);
-		Assert.True(TestApp.RunUntilScene(AppController.KIDS_HOME_SCENE));
-		KidsModeController home = null;
-		Assert.True(Engine.RunUntil(() => (home = UIMgr.GetInstance().GetController<KidsModeController>()) != null, 100));
-		Run(3);
-		return home;
+		return TestApp.RunToKidsHome();
 	}
 
 	// The kids' home's premium button, through the parental gate, opens the paywall (on a new launch unless again).

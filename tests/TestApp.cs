@@ -20,17 +20,24 @@ public static class TestApp
 
 	public static bool RunUntilScene(string name, int maxFrames = 3000) { return Engine.RunUntil(() => SceneManager.GetActiveScene().name == name, maxFrames); }
 
-	/// <summary>A returning user's start to the kids' home, the activity's tile selected and its preview tapped: through the loading screen (its bundles downloaded and loaded) into its scene. A locked one needs a subscriber.</summary>
-	public static ActivityInterface EnterActivity(string id, bool subscriber = false)
+	/// <summary>A launch started without its first scene, from that scene to the kids' home set up (the push-notification popup off).</summary>
+	public static KidsModeController RunToKidsHome()
 	{
-		ServerUser u = StartReturningUser(null, false);
-		if (subscriber) { u.Customer = true; u.SubscriptionPlatform = "google"; u.SubscriptionExpiration = DateTime.UtcNow.AddDays(30); }
 		PlayerPrefs.SetString("showPushNotification", "False");
 		SceneManager.LoadScene(Host.FirstScene);
 		Assert.True(RunUntilScene(AppController.KIDS_HOME_SCENE));
 		KidsModeController home = null;
 		Assert.True(Engine.RunUntil(() => (home = UIMgr.GetInstance().GetController<KidsModeController>()) != null, 100));
 		Engine.RunFrames(3);
+		return home;
+	}
+
+	/// <summary>A returning user's start to the kids' home, the activity's tile selected and its preview tapped: through the loading screen (its bundles downloaded and loaded) into its scene. A locked one needs a subscriber.</summary>
+	public static ActivityInterface EnterActivity(string id, bool subscriber = false)
+	{
+		ServerUser u = StartReturningUser(null, false);
+		if (subscriber) { u.Customer = true; u.SubscriptionPlatform = "google"; u.SubscriptionExpiration = DateTime.UtcNow.AddDays(30); }
+		KidsModeController home = RunToKidsHome();
 		ActivityInterface activity = AppController.GetInstance().GetActivity(id);
 		home.SelectActivity(activity);
 		Assert.True(Engine.RunUntil(() => home.GetCurrentActivity() == activity, 300));

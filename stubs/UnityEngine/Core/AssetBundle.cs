@@ -84,9 +84,9 @@ namespace UnityEngine
 			string cacheKey = type.FullName + "|" + key;
 			Object o;
 			if (m_Loaded.TryGetValue(cacheKey, out o)) return o;
-			string shortName = Path.GetFileNameWithoutExtension(key);
+			string shortName = Path.GetFileNameWithoutExtension(key), prefab = Prefab(key);
 			if (type == typeof(TextAsset)) o = new TextAsset(shortName, m_Entries[key]);
-			else if (Prefab(key) != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) o = Resources.Load(Prefab(key), type);
+			else if (prefab != null && (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))) o = Resources.Load(prefab, type);
 			else if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract) o = ReadScriptableObject(type, shortName, key);
 			else o = Resources.Placeholder(type, shortName);
 			if (o != null) m_Loaded[cacheKey] = o;
