@@ -17,9 +17,9 @@ public class ActivitiesLayoutTest : MonoBehaviour
     public VerticalLayoutBlock fullLayout;
 
     private ActivitiesLayout layout;
-    private List<ActivityLayout> visibleActivities;
-    private List<ActivityLayout> invisibleActivities;
-    private Dictionary<ActivityLayout, GameObject> objects;
+    private List<ActivityLayout> visibleActivities = new List<ActivityLayout>();
+    private List<ActivityLayout> invisibleActivities = new List<ActivityLayout>();
+    private Dictionary<ActivityLayout, GameObject> objects = new Dictionary<ActivityLayout, GameObject>();
 
     private void Start()
     {
