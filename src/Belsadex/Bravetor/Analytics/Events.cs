@@ -254,6 +254,8 @@ namespace Belsadex.Bravetor.Analytics
 			
 			Cancellation_Success_Enter,
 			Cancellation_Success_Exit,
+
+			Material_Exit,
 		}
 
 		/// <summary>
@@ -931,7 +933,7 @@ namespace Belsadex.Bravetor.Analytics
 
 			public static void SendMaterialExit(string source, string duration)
 			{
-				Events.SendEvent (Events.Name.Material_Load, new Dictionary<string, object> {
+				Events.SendEvent (Events.Name.Material_Exit, new Dictionary<string, object> {
 					{Events.Parameter.Source.ToString().ToLower(), source},
 					{Events.Parameter.Duration.ToString().ToLower(), duration}
 				});
