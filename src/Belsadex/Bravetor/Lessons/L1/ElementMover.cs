@@ -145,8 +145,10 @@ namespace Belsadex.Bravetor.Lessons.L1 {
 		public void restart(){
 			_eulerAngle = Vector3.zero;
 			force = Vector2.zero;
-			// Throws when nothing is held.
-			_lastPosition = elementTaken.position;
+			// The last position is kept only while an element is held.
+			if(elementTaken != null){
+				_lastPosition = elementTaken.position;
+			}
 		}
 
 	}
