@@ -14,6 +14,7 @@ namespace Belsadex.Bravetor.Lessons.L1 {
         void Awake()
         {
             lastAccelerationX = Input.acceleration.x;
+            lastAccelerationY = Input.acceleration.y;
         }
 
         // Update is called once per frame
