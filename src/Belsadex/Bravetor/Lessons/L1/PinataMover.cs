@@ -108,15 +108,15 @@ namespace Belsadex.Bravetor.Lessons.L1 {
 			Vector2 direction = firstRopePoint.position - lastRopePoint.position;
 			distance -= 4.3f;
 			
-			// The arc tangent loses the quadrant; the sign flip for a negative angle is meant to
-			// point the force from the rope end toward the anchor. It divides by zero when
+			// The arc tangent loses the quadrant; the sign flip when the rope end lies right of the
+			// anchor points the force from the rope end toward the anchor. It divides by zero when
 			// direction.x is 0.
 			float arcTan = Mathf.Atan(direction.y/direction.x);
 			
 			direction.x = Mathf.Cos(arcTan)* distance;
 			direction.y = Mathf.Sin(arcTan)* distance;
 			
-			if(arcTan < 0 ){
+			if(firstRopePoint.position.x < lastRopePoint.position.x){
 				direction.x *= -1;
 				direction.y *= -1;
 			}
