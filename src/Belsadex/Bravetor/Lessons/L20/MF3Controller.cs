@@ -757,6 +757,7 @@ namespace Belsadex.Bravetor.Lessons.L20
             // the player has started does nothing.
             if (m_actualState == STATE_MACHINE.INITIAL_ENTER)
             {
+                m_actualState = STATE_MACHINE.INITIAL_PLAY;
                 bobbyAnimator.SetTrigger("idle");
                 StartCoroutine(bobbyTouchEnumerator());
             }
