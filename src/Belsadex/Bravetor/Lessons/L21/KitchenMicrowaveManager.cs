@@ -372,8 +372,7 @@ namespace Belsadex.Bravetor.Lessons.L21
                 timer = 10.0f;
                 Step1Cook();
                 yield return new WaitForSeconds(2.0f);
-                timer -= Time.deltaTime;
-                Counter.text = timer.ToString("00:0#");
+                Counter.text = (timer - Time.deltaTime).ToString("00:0#");
                 Step2Cook();
                 yield return new WaitForSeconds(1.0f);
                 Step3Cook();
@@ -430,8 +429,7 @@ namespace Belsadex.Bravetor.Lessons.L21
             KitchenController.Components.CharacterManager.animator.enabled = true;
             cameraState = CameraState.zoomOut;
             // Leaves the counter just under 10, the same display FinishNoFood produces.
-            timer -= Time.deltaTime;
-            Counter.text = timer.ToString("00:0#");
+            Counter.text = (timer - Time.deltaTime).ToString("00:0#");
 
             KitchenController.Components.InterfaceManager.backToKitchenMicrowave.enabled = true;
             KitchenController.Components.InterfaceManager.ActivateMenuButton();
