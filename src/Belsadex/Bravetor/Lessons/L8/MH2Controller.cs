@@ -501,7 +501,7 @@ namespace Belsadex.Bravetor.Lessons.L8
             }
 
             if (sendMessage)
-                _gameManager.SendMessage("StartObjective", toyType.ToString());
+                _gameManager.SendMessage("StartObjective", LessonObjectiveWords.words_L8[toyType]);
         }
 
         /// <summary>
@@ -877,8 +877,7 @@ namespace Belsadex.Bravetor.Lessons.L8
 
             selectWantedAnimal();
             selectWantedToy();
-            // Unlike intro, this one sends StartObjective with the quality name itself rather than
-            // the word lookup.
+            // Unlike intro, this one lets selectToyType send StartObjective with the word lookup.
             selectToyType();
             enablePairToys();
         }
