@@ -74,9 +74,13 @@ namespace Belsadex.Bravetor.Model {
 		public string GetURL() {
 			Platform platform = Platform.Editor;
 
-			// The Editor default is overwritten at once, so this always looks up the Android URL
-			// and returns null if none was given.
+			// The Editor default is replaced by iOS on an iOS device and by Android elsewhere;
+			// null is returned if no URL was given for it.
+#if UNITY_IOS && !UNITY_EDITOR
+			platform = Platform.iOS;
+#else
 			platform = Platform.Android;
+#endif
 			string url = null;
 			if (urls.ContainsKey(platform)) {
 				url = urls[platform];
