@@ -217,7 +217,7 @@ namespace Belsadex.Bravetor.UI.ManageSubscription
 			if (this.screensDict.TryGetValue(screenName, out this.m_actualScreen) && this.m_previousScreens.Contains(this.m_actualScreen))
 			{
 				bool flag = false;
-				for (int i = 0; !flag && i < this.m_previousScreens.Count; i++)
+				while (!flag && this.m_previousScreens.Count > 0)
 				{
 					flag = (this.m_actualScreen == this.m_previousScreens.Pop());
 				}
