@@ -254,8 +254,9 @@ namespace Belsadex.Bravetor.WordRecognition
 
 		public void ResetMask()
 		{
-			// A new screen-sized texture is created on every reset, and the old one is never
-			// released here.
+			// A new screen-sized texture is created on every reset, and the old one is released
+			// here.
+			if (m_renderTexture != null) m_renderTexture.Release();
 			m_renderTexture = new RenderTexture (Screen.width, Screen.height, 0);
 
 			m_cameraBrush.targetTexture = m_renderTexture;
