@@ -41,7 +41,7 @@ public static class ContextAPI
         try
         {
             AndroidJavaObject objInfo = clsClie.CallStatic<AndroidJavaObject>("getAdvertisingIdInfo", objActivity);
-            str = objInfo.Call<string>("getId").ToString();
+            str = objInfo.Call<string>("getId") ?? string.Empty;
         }   
         catch(AndroidJavaException e)
         {
