@@ -111,6 +111,10 @@ public class DOTweenVisualAnimation : MonoBehaviour
                 tween = DOTween.To(() => tweenRectTransform.anchoredPosition, (Vector2 x) => tweenRectTransform.anchoredPosition = x, (Vector2)animation.to, animation.time);
                 break;
         }
+        if (tween == null)
+        {
+            return;
+        }
         SetTweenGeneralParameters(animation, tween);
     }
 
