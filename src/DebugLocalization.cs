@@ -59,15 +59,22 @@ public class DebugLocalization : MonoBehaviour
         downloading = true;
 
         // Download localization file
+        bool downloadFinished = false;
         LocalizationJSONReader.getInstance().DownloadFile(delegate (bool success, string txt, int[] errors)
         {
             localizationDownloaded = success;
+            downloadFinished = true;
         }, true);
-        // Waits one frame at a time until the download reports success; on failure the flag stays
-        // false and the loop never ends, leaving downloading stuck true.
-        while (!localizationDownloaded)
+        // Waits one frame at a time until the download reports a result; on failure the refresh is
+        // skipped and downloading is cleared.
+        while (!downloadFinished)
         {
             yield return 0;
+        }
+        if (!localizationDownloaded)
+        {
+            downloading = false;
+            yield break;
         }
         localizationDownloaded = false;
 
