@@ -224,7 +224,7 @@ public class DiskMgrController : MonoBehaviour
 
         // Confirm already removes the item from lists, so the callback's Kill finds it gone. With
         // a null item nothing is removed.
-        if (result)
+        if (result && (!components.dialog.caseCancelItem.activeSelf || selectedItem == null || selectedItem.activity.IsDownloading()))
         {
             DeleteItem(selectedItem);
         }
