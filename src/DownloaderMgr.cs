@@ -168,6 +168,7 @@ public class DownloaderMgr : ILogicMgr
 
 		if (!File.Exists(GetFilePath(url, false)))
 		{
+			m_filesIndexByType[m_filesDownloaded[url].typeResource].Remove(url);
 			m_filesDownloaded.Remove(url);
 			return false;
 		}

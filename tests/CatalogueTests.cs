@@ -161,6 +161,9 @@ public class CatalogueTests
 		{
 			Boot(data);   // saves the config served now; the start after uses it
 			Boot(data);
+			// a cached file gone from the disk leaves the cache's index too, so the eviction below finds each file it lists
+			File.Delete(Files(data, "bundle").First());
+			Assert.False(Act("game_bp1").GetBatch().IsDownloadedAndUpdated());
 			bool overloaded = false;
 			DownloaderMgr.OnCacheOverloaded += () => overloaded = true;
 			Assert.True(Download(Act("game_has2")));
