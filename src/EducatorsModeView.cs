@@ -120,8 +120,8 @@ public class EducatorsModeView : MonoBehaviour
     {
         TopicItemController topicItem = controller.GetCurrentTopicItem();
 
-        // With force and no current topic, index is -1 and topicItem is null. RefreshTopbar would
-        // then dereference null.
+        // With force and no current topic, index is -1 and topicItem is null. The top bar is then
+        // left as it is.
         if (topicItem == null && !force)
         {
             return;
@@ -129,7 +129,10 @@ public class EducatorsModeView : MonoBehaviour
 
         int index = controller.GetTopicItemIndex(topicItem);
 
-        RefreshTopbar(topicItem);
+        if (topicItem != null)
+        {
+            RefreshTopbar(topicItem);
+        }
 
         MoveTopicScroll(index, true, true);
 
