@@ -85,7 +85,7 @@ public class ExperimentMgr : ILogicMgr
         foreach (var kp in m_json.fields)
         {
             JSON val = (JSON)kp.Value;
-            string typeval = val.ToString(type.ToString(), string.Empty);
+            string typeval = val.ToString("type", string.Empty);
             if (inExperiment(kp.Key) && typeval == type.ToString())
             {
                 experiments.Add(val);
