@@ -94,6 +94,7 @@ public class GameManager : MonoBehaviour {
     private GameController _gameController;
     //Stats
     private long lessonDuration;
+    private float lessonStartTime;
 
     public int initial_user_knowledge = 3;
     private int initialLevel;
@@ -179,6 +180,8 @@ public class GameManager : MonoBehaviour {
 
     // Update is called once per frame
     void Update() {
+        if (_lessonInProgress)
+            lessonDuration = (long)(Time.time - lessonStartTime);
         // The idle clock only runs during an objective and pauses while a sound is playing, so
         // prompts do not count as idle time.
         if(_lessonInProgress && _objectiveInProgress && UtilSound.instance._soundPlaying == null)
@@ -276,6 +279,7 @@ public class GameManager : MonoBehaviour {
         // Must run before any answer is reported, because CheckEffectiveLevel uses the gear
         // controller created here.
         _lessonInProgress = true;
+        lessonStartTime = Time.time;
         _objective = string.Empty;
         _incorrectAnswers = 0;
         _totalIncorrect = 0;

@@ -79,10 +79,13 @@ public class LessonTests
 		Assert.Equal(2, Object.FindObjectOfType<LessonLevelController>().Level);
 		Assert.True(Engine.RunUntil(() => jai.triggerHistory.Contains("animate"), 230));
 		Assert.Equal(2, manager.GetCurrentLevel());
+		// twenty seconds in the lesson make the child an active user when it is left
+		Engine.RunFrames((int)(20f / Engine.FrameTime));
 		HAS2Controller.instance.backButton();
 		Assert.True(TestApp.RunUntilScene(AppController.KIDS_HOME_SCENE, 60));
 		Assert.False(ActivityRuntimeData.instance.completed);
 		Assert.Equal(2, Level(activity));
+		Assert.True(Engine.RunUntil(() => Host.Server.Events.Any(e => e.Contains("\"name\":\"active_user\"")), 300));
 	}
 
 	[Fact]
