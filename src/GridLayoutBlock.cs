@@ -76,18 +76,21 @@ public class GridLayoutBlock : LayoutBlock
         float x = 0f;
         float y = 0f;
         float internalHeight = 0f;
+        float rowHeight = 0f;
         for (int i = 0; i < childs.Count; i++)
         {
             //X
             if (x + childs[i].Width > this.Width)
             {
                 x = 0f;
-                y -= childs[i].Height + spaceY;
+                y -= rowHeight + spaceY;
+                rowHeight = 0f;
             }
 
-            // Height is taken from the last child's row only, so a row that holds a taller child
-            // earlier on is not counted.
-            internalHeight = Mathf.Abs(y) + childs[i].Height;
+            // Height covers the tallest child of the current row, so a taller child earlier in
+            // the row is counted.
+            rowHeight = Mathf.Max(rowHeight, childs[i].Height);
+            internalHeight = Mathf.Abs(y) + rowHeight;
 
             x += childs[i].Width + spaceX;
 
@@ -111,24 +114,27 @@ public class GridLayoutBlock : LayoutBlock
         {
             float x = 0f;
             float y = 0f;
-            // Wraps against InnerWidth and counts spaceX before the child, while RefreshSize wraps
-            // against Width without it. The two can place a row break in different spots.
+            float rowHeight = 0f;
+            // Wraps against Width the same way RefreshSize does, so both place row breaks in the
+            // same spots.
             for (int i = childs.IndexOf(child), j = 0; j < i; j++)
             {
                 LayoutBlock l = childs[j];
 
-                if (x + spaceX + l.Width > InnerWidth)
+                if (x + l.Width > this.Width)
                 {
                     x = 0f;
-                    y -= l.Height + spaceY;
+                    y -= rowHeight + spaceY;
+                    rowHeight = 0f;
                 }
+                rowHeight = Mathf.Max(rowHeight, l.Height);
                 x += l.Width + spaceX;
             }
 
-            if (x + spaceX + child.Width > InnerWidth)
+            if (x + child.Width > this.Width)
             {
                 x = 0f;
-                y -= child.Height + spaceY;
+                y -= rowHeight + spaceY;
             }
 
             result += new Vector2(x, y);
