@@ -73,7 +73,7 @@ public class GridSizeBased : MonoBehaviour
                     tempRectTransform = transform.GetChild(numberOfChildColumn).GetComponent<RectTransform>();
                     // The new row's y is the previous row-start child's y plus offset.y, so a
                     // negative offset.y stacks rows downward.
-                    tempPosition = new Vector3(tempRectTransform.sizeDelta.x / 2 + padding.x, tempRectTransform.anchoredPosition3D.y + offset.y, tempRectTransform.anchoredPosition3D.z);
+                    tempPosition = new Vector3(actualRectTransform.sizeDelta.x / 2 + padding.x, tempRectTransform.anchoredPosition3D.y + offset.y, tempRectTransform.anchoredPosition3D.z);
                     numberOfChildColumn = i;
                 }
                 else
