@@ -116,6 +116,7 @@ public class ILayoutBase
 			item.Value.Deactivate();
 		}
 		m_visibleChildren.Clear();
+		m_prevVisibleChildren.Clear();
 	}
 	public virtual ILayoutBase GetChildByID(string id)
 	{
