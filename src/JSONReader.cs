@@ -67,9 +67,11 @@ public abstract class JSONReader
 		    }
 		} catch (System.Exception) {
 			DebugSystem.LogError("JSONReader_Exception", "JSONReader::SuccessDownloadResource: There was an exception parsing the source");
+			callback(false, string.Empty, null);
+			return;
 		}
 		
-		// Reports success even if saving or parsing threw.
+		// Reports success only when saving and parsing completed.
 		callback(true, string.Empty, null);
 	}
 
