@@ -204,7 +204,9 @@ public class KidsModeController : IHome
 
                 for(int i=0;i<experimentalActs.Count; i++)
                 {
-                    activities.Add(AppController.GetInstance().GetActivity(experimentalActs[i]));
+                    ActivityInterface expAct = AppController.GetInstance().GetActivity(experimentalActs[i]);
+                    if (expAct != null)
+                        activities.Add(expAct);
                 }
 
                 activities.AddRange(rest);
