@@ -179,6 +179,7 @@ public class LKLiveTeaserController : MonoBehaviour {
 		// Hides every screen first so only the one chosen by GotoScreen ends up visible, even when
 		// Open reuses an instance.
 		Setup ();
+		m_currentScreen = null;
 		GotoScreen (firstScreen);
 	}
 
