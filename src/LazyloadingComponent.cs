@@ -42,6 +42,8 @@ public class LazyloadingComponent : MonoBehaviour
 	}
 
 	private bool m_isDestroyed;
+	private bool m_isDisabled;
+	private bool m_isCleaned;
 	#endregion
 
 	#region PUBLIC TRIGGERS
@@ -68,6 +70,9 @@ public class LazyloadingComponent : MonoBehaviour
 	{
         if(this.url != null)
         {
+            m_isDisabled = false;
+            m_isCleaned = false;
+
             if(texture == null)
             {
                 Load();
@@ -81,6 +86,8 @@ public class LazyloadingComponent : MonoBehaviour
 	{
 		if (this.url != null)
 		{
+			m_isDisabled = true;
+			m_isCleaned = false;
 			lazyMgr.SetInactive(this);
 
 			if (onDisable != null)
@@ -95,6 +102,7 @@ public class LazyloadingComponent : MonoBehaviour
     {
         if (this.url != null)
         {
+            m_isCleaned = true;
             lazyMgr.Clean(this);
 
             if (onDisable != null)
@@ -181,7 +189,18 @@ public class LazyloadingComponent : MonoBehaviour
         }
 
         // Reports again after a load, because memoryUsed has changed.
-        lazyMgr.SetActive(this);
+        if (m_isCleaned)
+        {
+            lazyMgr.Clean(this);
+        }
+        else if (m_isDisabled)
+        {
+            lazyMgr.SetInactive(this);
+        }
+        else
+        {
+            lazyMgr.SetActive(this);
+        }
     }
 
 	private bool UpdateSprite(DownloadableObject obj)
