@@ -238,16 +238,15 @@ public class LetterRecognitionController : MonoBehaviour
                 int iterations              = 0;
                 bool jump                   = false;
                 // Advances while the next point is no farther than the current one and within
-                // AllowedError, at most 5 points per frame. Stopping one short of the last
-                // distance index keeps m_actualIndex + 1 inside m_points, as long as each points
-                // list is at least as long as its distances list.
+                // AllowedError, at most 5 points per frame, stopping at the last distance index.
+                // Past the last point the next distance counts as infinite.
                 while (iterations < 5 && secondDist <= firstDist && secondDist < AllowedError && m_actualIndex < m_distances[m_actualSegment].Count - 1)
                 {
                     iterations++;
                     jump                    = true;
                     m_actualIndex++;
                     firstDist               = secondDist;
-                    secondDist              = DistBetweenTouchAndPoint(m_points[m_actualSegment][m_actualIndex + 1]);
+                    secondDist              = m_actualIndex + 1 < m_points[m_actualSegment].Count ? DistBetweenTouchAndPoint(m_points[m_actualSegment][m_actualIndex + 1]) : float.MaxValue;
                 }
 
                 if (jump)
@@ -302,12 +301,15 @@ public class LetterRecognitionController : MonoBehaviour
             float secondDist            = DistBetweenTouchAndPoint(m_prePointsPos[1]);
             while (secondDist <= firstDist && secondDist < AllowedError && m_prePoints.Count > 1)
             {
-                firstDist               = DistBetweenTouchAndPoint(m_prePointsPos[0]);
-                secondDist              = DistBetweenTouchAndPoint(m_prePointsPos[1]);
-
 				Object.DestroyImmediate(m_prePoints[0]);
                 m_prePoints.RemoveAt(0);
                 m_prePointsPos.RemoveAt(0);
+
+                if (m_prePoints.Count > 1)
+                {
+                    firstDist           = DistBetweenTouchAndPoint(m_prePointsPos[0]);
+                    secondDist          = DistBetweenTouchAndPoint(m_prePointsPos[1]);
+                }
 
                 // One sound per removed pre point.
                 if (RecognitionSound != null)
