@@ -44,6 +44,10 @@ public class LoadingScreenController : MonoBehaviour
 		AppController.SetInputBlocked(true);
 		UIMgr.GetInstance().GetController<IHome>().ShowButtonAnimation(0f, 0f);
 		LoadMinigame();
+		if (this.currentActivity == null)
+		{
+			return;
+		}
 		ResetAnimation();
 		base.StartCoroutine(Animation());
 		SetInstance();
@@ -247,9 +251,12 @@ public class LoadingScreenController : MonoBehaviour
 		}
 		catch
 		{
-			DebugSystem.LogError("LoadingScreenMinigame.LoadMinigame", string.Format("Current activity is not a minigame {0}", this.currentActivity.Name));
+			DebugSystem.LogError("LoadingScreenMinigame.LoadMinigame", string.Format("Current activity is not a minigame {0}", (this.currentActivity != null) ? this.currentActivity.Name : string.Empty));
+			AppController.SetInputBlocked(false);
+			AppController.GetInstance().ExitGame(true);
+			return;
 		}
-		// The download wait starts even if the cast or Download threw.
+		// The download wait starts only if the cast and Download succeeded.
 		base.StartCoroutine(this.WaitForDownload());
 	}
 
