@@ -613,6 +613,7 @@ public abstract class MinigameTest : MonoBehaviour {
 		m_countAFKtime = false;
 		incorrectTimes += 1;
 		incorrectConsecutive += 1;
+		correctConsecutive = 0;
 		afkTimes = 0;
 
 		if (incorrectTimes >= 2) {
