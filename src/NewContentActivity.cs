@@ -54,6 +54,8 @@ public class NewContentActivity : MonoBehaviour
         // Kinematic first, so gravity and the leftover throw velocity no longer move it while it
         // tweens into place.
         m_rigidbody2D.isKinematic = true;
+        m_rigidbody2D.velocity = Vector2.zero;
+        m_rigidbody2D.angularVelocity = 0f;
         gameObject.SetActive(true);
         m_rectTransform.anchoredPosition = pos;
         m_rectTransform.localEulerAngles = Vector3.zero;
