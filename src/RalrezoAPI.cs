@@ -2,6 +2,7 @@ using System;
 using System.Net;
 using System.IO;
 using System.Text;
+using System.Globalization;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 using UnityEngine;
@@ -563,9 +564,9 @@ public class RalrezoAPI
             suscriber[ORDERID] = "GPA-PREPRODUCTION";
         }
         suscriber[PRODUCTID] = productID;
-        // The price string comes from double.ToString, which uses the current culture. For
-        // example, 4.99 becomes "4,99" under a culture that uses a decimal comma.
-        suscriber[PRICE] = price.ToString();
+        // The price string comes from double.ToString with the invariant culture, so 4.99 is
+        // always sent as "4.99" whatever the device culture.
+        suscriber[PRICE] = price.ToString(CultureInfo.InvariantCulture);
         suscriber[EXPERIMENT] = RalrezoManager.GetInstance().user.ExperimentName;
 		suscriber[CURRENCY] = RalrezoManager.GetInstance().user.currency;
         suscriber[SOURCE] = Events.GetContextParam(Events.Context.Subscription, Events.Parameter.Source);
@@ -596,7 +597,7 @@ public class RalrezoAPI
         suscriber[TOKEN] = token;
         suscriber[ORDERID] = orderID;
         suscriber[PRODUCTID] = productID;
-        suscriber[PRICE] = price.ToString();
+        suscriber[PRICE] = price.ToString(CultureInfo.InvariantCulture);
 		suscriber[CURRENCY] = RalrezoManager.GetInstance().user.currency;
         suscriber[SOURCE] = Events.GetContextParam(Events.Context.Subscription, Events.Parameter.Source);
         suscriber[FEATURE] = Events.GetContextParam(Events.Context.Subscription, Events.Parameter.Feature);

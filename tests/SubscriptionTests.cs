@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text.Json.Nodes;
 using Belsadex.Bravetor.OnBoarding;
@@ -77,9 +78,18 @@ public class SubscriptionTests
 		bool homesHeard = false;
 		SubscriptionController.OnFinishSuccessful += () => homesHeard = true;
 		GoogleIAB.StandIn_CompleteNextPurchase("GPA.1", "tok-1");
-		Screen<SubscriptionScreenPayMain>().ON_CLICK_PREMIUM();
-		Assert.True(Engine.RunUntil(() => Shown<SubscriptionScreenWelcome>() && Me().Customer, 300));
+		// on a device whose culture writes a decimal comma, the price is still sent with a point
+		CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			Screen<SubscriptionScreenPayMain>().ON_CLICK_PREMIUM();
+			Assert.True(Engine.RunUntil(() => Shown<SubscriptionScreenWelcome>() && Me().Customer, 300));
+		}
+		finally { CultureInfo.CurrentCulture = culture; }
 		Assert.Contains("tok-1", Receipts().Single());
+		Assert.Matches("\"price\":\"\\d+\\.\\d+\"", Receipts().Single());
 		Assert.True(Engine.RunUntil(() => RalrezoManager.GetInstance().user.Subscribed, 300));
 		Screen<SubscriptionScreenWelcome>().ON_CLICK_SKIP();
 		Assert.True(homesHeard);
