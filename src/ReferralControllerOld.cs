@@ -204,6 +204,7 @@ public class ReferralControllerOld : MonoBehaviour
 
   private void closeScreen()
   {
+    AppController.RemoveBack(OnDone);
     Events.Referral.Exit(shareSomething, "i'm old", string.Empty);
     Destroy();
   }
