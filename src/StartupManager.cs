@@ -375,7 +375,7 @@ public class StartupManager : MonoBehaviour
 				// A false answer continues in online mode without downloading anything again.
 				if (!online_active)
 				{
-					m_offline_state = OFFLINE_STATES.ONLINE;
+					NetworkMgr.GetInstance().SetInternetConnection(false);
 					StartCoroutine(OnlineMode());
 				}
 				else
@@ -483,12 +483,12 @@ public class StartupManager : MonoBehaviour
 			string[] ver_arr_force = ver_force.Split(".".ToCharArray());
 			string[] ver_arr_actual = ver_actual.Split(".".ToCharArray());
 			// Parts are compared left to right: required 2.10 against installed 2.9 blocks, as 10
-			// beats 9 numerically. Installed needs at least as many parts as required, and every
+			// beats 9 numerically. Missing installed parts count as zero, and every
 			// part must be an integer or it throws.
 			for (int i = 0; i < ver_arr_force.Length; i++)
 			{
 				int ver_force_tmp = int.Parse(ver_arr_force[i]);
-				int ver_actual_tmp = int.Parse(ver_arr_actual[i]);
+				int ver_actual_tmp = i < ver_arr_actual.Length ? int.Parse(ver_arr_actual[i]) : 0;
 
 				if (ver_force_tmp > ver_actual_tmp) {
 					load = false;

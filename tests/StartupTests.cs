@@ -118,6 +118,11 @@ public class StartupTests
 			Assert.Equal(new[] { Host.FirstScene }, Host.LoadedScenes);
 			startup.DownloadNewVersionClick();
 			Assert.Contains(Engine.OpenedUrls, u => u.EndsWith("/store/android"));
+			// a minimum version with more parts than the installed one: the missing parts count as zero
+			min["version"] = Engine.Version + ".0";
+			TestApp.Start(null, false);
+			SceneManager.LoadScene(Host.FirstScene);
+			Assert.True(TestApp.RunUntilScene("Onboarding"));
 		}
 		finally { min["version"] = old; }
 	}
