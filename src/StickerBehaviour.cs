@@ -243,6 +243,11 @@ public class StickerBehaviour : MonoBehaviour, IDragHandler, IEndDragHandler, IB
     }
 
     public void OnEndDrag(PointerEventData eventData) {
+        if (eventData.button != PointerEventData.InputButton.Left) {
+            if (stickerData.element.shapeImage != null)
+                stickerData.icon.sprite = stickerData.element.sprite;
+            return;
+        }
         // In objective mode a sticker dropped on its own spot still returns unless it matches the
         // current spoken objective.
         if (IsObjectiveMode) {
