@@ -82,9 +82,11 @@ public class StripeSDK
     //-----------------------------------------------------
     public static void Init(string publicKey)
     {
+        #if UNITY_ANDROID && !UNITY_EDITOR
         AndroidJavaClass stripeJavaWrapper = new AndroidJavaClass("es.belsadex.stripewrapper.StripeWrapper");
         
         stripeJavaWrapper.CallStatic("Init", publicKey);
+        #endif
 
         if (m_stripeListener == null)
         {
@@ -106,8 +108,10 @@ public class StripeSDK
     {
         string response = string.Empty;
 
+        #if UNITY_ANDROID && !UNITY_EDITOR
         AndroidJavaClass stripeJavaWrapper = new AndroidJavaClass("es.belsadex.stripewrapper.StripeWrapper");
         response = stripeJavaWrapper.CallStatic<string>("SetupCard", number, month, year, cvc);
+        #endif
 
         #if UNITY_IPHONE && !UNITY_EDITOR
         response = Stripe_SetupCard(number, month, year, cvc);
@@ -120,8 +124,10 @@ public class StripeSDK
     //-----------------------------------------------------
     public static void CreateToken()
     {
+#if UNITY_ANDROID && !UNITY_EDITOR
         AndroidJavaClass stripeJavaWrapper = new AndroidJavaClass("es.belsadex.stripewrapper.StripeWrapper");
         stripeJavaWrapper.CallStatic("CreateToken", STRIPE_LISTENER_GAMEOBJECT_NAME, CREATE_TOKEN_METHOD);
+#endif
 
 #if UNITY_IPHONE && !UNITY_EDITOR
         Stripe_CreateToken(STRIPE_LISTENER_GAMEOBJECT_NAME, CREATE_TOKEN_METHOD);
