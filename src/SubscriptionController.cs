@@ -137,6 +137,7 @@ public class SubscriptionController : MonoBehaviour
 	private void UnsubscribeEvents()
     {
 		RalrezoIAP.GetInstance().OnRequestProductsEvent -= OnPricesRefreshed;
+		RalrezoIAP.GetInstance().OnBuyTryEvent -= OnBuyTry;
 	}
 
 	/// <summary>
