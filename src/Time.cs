@@ -83,9 +83,9 @@ public class TimeMgr : ILogicMgr
 
 	public override void Update()
 	{
-		// A timer that is not removed fires again every frame. Adding a timer from a callback
-		// during this loop throws InvalidOperationException.
-		foreach(var t in m_timersList)
+		// A timer that is not removed fires again every frame. A timer added from a callback
+		// during this loop starts ticking on the next Update.
+		foreach(var t in m_timersList.ToArray())
 		{
 			t.Accum += UnityEngine.Time.deltaTime;
 			if(t.Accum >= t.Time)
