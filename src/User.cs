@@ -124,8 +124,8 @@ public class User
 				this.adGroupCode = parts[1];
 		}
 		
-		// The experiment name is looked up only when the ID is null or empty.
-		if(string.IsNullOrEmpty(a_experimentID))
+		// The experiment name is looked up only when the ID is not null or empty.
+		if(!string.IsNullOrEmpty(a_experimentID))
 		{
 			this.ExperimentName = ExperimentMgr.GetInstance().getExperimentName(a_experimentID);
 		}
