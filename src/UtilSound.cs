@@ -85,10 +85,10 @@ public class UtilSound : MonoBehaviour
 				if (this._soundPlaying.clips.Length > this._numCurrentClip && this._soundPlaying.clips[this._numCurrentClip])
 				{
 					this.currentAudio.clip = this._soundPlaying.clips[this._numCurrentClip];
-					// The offset before clip n is soundOffset[n - 1], and the last clip gets no
+					// The gap after clip n is soundOffset[n], and the last clip gets no
 					// gap. For clips of 2s and 3s with soundOffset {0.5}, clip 1 starts at 2.5s
 					// and the sequence ends at 5.5s.
-					this._timeNextSound = this.currentAudio.clip.length + ((this._soundPlaying.clips.Length != this._numCurrentClip + 1) ? this._soundPlaying.soundOffset[this._numCurrentClip - 1] : 0f);
+					this._timeNextSound = this.currentAudio.clip.length + ((this._soundPlaying.clips.Length != this._numCurrentClip + 1) ? this._soundPlaying.soundOffset[this._numCurrentClip] : 0f);
 					this.currentAudio.Play();
 				}
 				else
@@ -250,8 +250,8 @@ public class UtilSound : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Effects take the first branch whenever this object is active, so the priority check further
-	/// down only applies while it is inactive.
+	/// Effects take the first branch whenever this object is active; other sounds go through the
+	/// priority check further down.
 	/// </summary>
 	public bool playSound(UtilSound.GameSound gameSound)
 	{
@@ -272,7 +272,7 @@ public class UtilSound : MonoBehaviour
 				}
 			}
 		}
-		if (UtilSound.instance.gameObject.activeInHierarchy)
+		if (gameSound.prioridad == SoundPriority.eReduceVolume && UtilSound.instance.gameObject.activeInHierarchy)
 		{
 			GameObject gameObject = new GameObject();
 			UnityEngine.Object.DontDestroyOnLoad(gameObject);
