@@ -105,7 +105,10 @@ public class Voices : MonoBehaviour
 
 	private void OnDestroy()
 	{
-		Voices.instance = null;
+		if (Voices.instance == this)
+		{
+			Voices.instance = null;
+		}
 	}
 
 	public static AudioClip loadVoice(string voiceName, string format = ".wav")
