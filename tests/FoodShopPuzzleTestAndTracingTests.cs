@@ -9,7 +9,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>Food shop, the puzzle test after an activity, letter and word tracing: each entered as the app or a caller enters it and played by its handlers.</summary>
-public class GamesTests2
+public class FoodShopPuzzleTestAndTracingTests
 {
 	static T Find<T>() where T : UnityEngine.Object { return UnityEngine.Object.FindObjectOfType<T>(); }
 

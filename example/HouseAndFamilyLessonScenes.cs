@@ -15,10 +15,10 @@ using Belsadex.Bravetor.Lessons.L22;
 using Belsadex.Bravetor.Activities.Utils;
 
 /// <summary>
-/// What the scene files of the kitchen (MH1), bedroom (MH2), family (MF1), puzzle (MF3) and laundry
+/// What the scene files of the kitchen (MH1), bedroom (MH2), family (MF1) and laundry
 /// lessons hold beyond Host's table: tags, lists, colliders, renderers.
 /// </summary>
-public static class LessonScenes2
+public static class HouseAndFamilyLessonScenes
 {
 	[ModuleInitializer]
 	internal static void Register()

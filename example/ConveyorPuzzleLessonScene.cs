@@ -9,7 +9,7 @@ using SVGImporter;
 /// What the scene file of the conveyor puzzle (MF3) holds beyond Host's table: the four puzzle boards with
 /// their piece prefabs and colour graphics, the toys built from them, Bobby's animator, the letters.
 /// </summary>
-public static class LessonScenes3
+public static class ConveyorPuzzleLessonScene
 {
 	/// <summary>Puzzle names, in the order of MF3Controller's toy animations (0 ball, 1 car, 2 doll, 3 teddy).</summary>
 	public static readonly string[] Puzzles = { "Ball", "Car", "Doll", "Teddy" };

@@ -11,7 +11,7 @@ using Belsadex.Bravetor.Lessons.L20;
 using UnityEngine;
 using Xunit;
 
-public class LessonTests2
+public class HouseAndFamilyLessonTests
 {
 	static T Get<T>() where T : Component { return UnityEngine.Object.FindObjectOfType<T>(); }
 
@@ -158,7 +158,7 @@ public class LessonTests2
 		MF3Controller lesson = Get<MF3Controller>();
 		for (int puzzle = 0; puzzle < 4; puzzle++)
 		{
-			for (int piece = 0; piece < LessonScenes3.PiecesPerPuzzle; piece++)
+			for (int piece = 0; piece < ConveyorPuzzleLessonScene.PiecesPerPuzzle; piece++)
 			{
 				bool wrongFirst = puzzle == 0 && piece == 0;
 				Assert.True(Engine.RunUntil(() => gm.IsObjectiveInProgress() && OnBelt(true) != null && (!wrongFirst || OnBelt(false) != null), 1200));

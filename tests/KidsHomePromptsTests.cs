@@ -8,7 +8,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class KidsHomeTests2
+public class KidsHomePromptsTests
 {
 	static int s_events;
 
