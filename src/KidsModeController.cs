@@ -40,8 +40,7 @@ public class KidsModeController : IHome
 
     public ActivitiesMode m_activitiesMode = ActivitiesMode.Regular;
     /// <summary>
-    /// Scroll 0 is history and scroll 1 is activities. Several places below use a literal 0 for the
-    /// history scroll, so these values must stay in step with them.
+    /// Scroll 0 is history and scroll 1 is activities.
     /// </summary>
     private const int ACTIVITIES_SCROLL_INDEX = 1;
     private const int HISTORY_SCROLL_INDEX = 0;
@@ -247,7 +246,7 @@ public class KidsModeController : IHome
 
         // Init settings
         if (!ActivityHistoryMgr.GetInstance().ShouldShowHistory())
-            scroll.AddLockedScroll(0);
+            scroll.AddLockedScroll(HISTORY_SCROLL_INDEX);
 
         UIMgr.GetInstance().GetController<IHome>().HideControls();
 
@@ -597,7 +596,7 @@ public class KidsModeController : IHome
     }
     public bool IsOnHistory()
     {
-        return scroll.GetCurrentIndex() == 0;
+        return scroll.GetCurrentIndex() == HISTORY_SCROLL_INDEX;
     }
     private int GetHistoryScrollCount()
     {
@@ -610,10 +609,10 @@ public class KidsModeController : IHome
     /// </summary>
     private void OnHistoryAdded(ActivityInterface activity)
     {
-        if (scroll.HasLockedScroll(0) && ActivityHistoryMgr.GetInstance().ShouldShowHistory())
+        if (scroll.HasLockedScroll(HISTORY_SCROLL_INDEX) && ActivityHistoryMgr.GetInstance().ShouldShowHistory())
         {
             changeScrollButton.Show();
-            scroll.RemoveLockedScroll(0);
+            scroll.RemoveLockedScroll(HISTORY_SCROLL_INDEX);
         }
         scroll.historyScroll.AddItem(activity);
     }
@@ -623,10 +622,10 @@ public class KidsModeController : IHome
     /// </summary>
     private void OnHistoryRemoved(ActivityInterface activity)
     {
-        if (!scroll.HasLockedScroll(0) && !ActivityHistoryMgr.GetInstance().ShouldShowHistory() )
+        if (!scroll.HasLockedScroll(HISTORY_SCROLL_INDEX) && !ActivityHistoryMgr.GetInstance().ShouldShowHistory() )
         {
             changeScrollButton.Hide();
-            scroll.AddLockedScroll(0);
+            scroll.AddLockedScroll(HISTORY_SCROLL_INDEX);
         }
         scroll.historyScroll.RemoveItem(activity);
     }
@@ -826,7 +825,7 @@ public class KidsModeController : IHome
 
         SendActivitySelectEvent(GetCurrentActivity());
         OnActivityChange(GetCurrentActivity());
-        scroll.GoTo(HISTORY_SCROLL_INDEX, false);
+        scroll.GoTo(0, false);
         RefreshArrows();
     }
 
@@ -983,14 +982,14 @@ public class KidsModeController : IHome
         rightArrow.interactable = true;
         if (scroll.IsFirstSelected())
         {
-            if (scroll.GetCurrentIndex() == 0)
+            if (scroll.GetCurrentIndex() == HISTORY_SCROLL_INDEX)
                 rightArrow.interactable = false;
             else
                 leftArrow.interactable = false;
         }
         else if (scroll.IsLastSelected())
         {
-            if (scroll.GetCurrentIndex() == 0)
+            if (scroll.GetCurrentIndex() == HISTORY_SCROLL_INDEX)
                 leftArrow.interactable = false;
             else
                 rightArrow.interactable = false;
