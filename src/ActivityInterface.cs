@@ -303,14 +303,14 @@ public abstract class ActivityInterface
         //this if is to avoid missing 730 error for old studies
         if (js.fields.ContainsKey("textColor"))
         {
-            RalrezoManager.RunOnMainThread((Action)(() =>
+            RalrezoManager.RunOnMainThread(() =>
             {
                 string temp = js.ToString("textColor", string.Empty);
                 if (string.IsNullOrEmpty(temp))
                     _textColor = _categoryManager._topicManager.PrimaryColor;
                 else
                     ColorUtility.TryParseHtmlString(temp, out _textColor);
-            }));	
+            });	
         }
 
         _name = js.ToString("name", string.Empty);

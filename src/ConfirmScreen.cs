@@ -25,7 +25,7 @@ public class ConfirmScreen : MonoBehaviour
 	{
 		UIMgr.GetInstance().CurrentPopup = UIPopupName.Confirmation;
 		GameObject _element = ResourcesMgr.instance.LoadFromResources<GameObject>("UI/UI - Confirm Screen");
-		_element = Instantiate(_element) as GameObject;
+		_element = Instantiate(_element);
 		ConfirmScreen _script = _element.GetComponent<ConfirmScreen>();
 		_script.m_callback = callback;
         _script.callbackParameters = parameters;

@@ -79,7 +79,7 @@ public class DebugLocalization : MonoBehaviour
         localizationDownloaded = false;
 
         // Refresh all Localizations
-        UILocalization[] localizationComponents = Resources.FindObjectsOfTypeAll<UILocalization>() as UILocalization[];
+        UILocalization[] localizationComponents = Resources.FindObjectsOfTypeAll<UILocalization>();
         for (int i = 0; i < localizationComponents.Length; i++)
         {
             localizationComponents[i].Refresh();
@@ -91,7 +91,7 @@ public class DebugLocalization : MonoBehaviour
     void DrawLabels()
     {
         // Search for all Localization components
-        UILocalization[] localizations = Resources.FindObjectsOfTypeAll<UILocalization>() as UILocalization[];
+        UILocalization[] localizations = Resources.FindObjectsOfTypeAll<UILocalization>();
         for (int i = 0; i < localizations.Length; i++)
         {
             Text text = localizations[i].GetComponent<Text>();
@@ -99,7 +99,7 @@ public class DebugLocalization : MonoBehaviour
             if (localizations[i].gameObject.activeInHierarchy && text != null)
             {
                 // Clone object
-                GameObject clone = GameObject.Instantiate(localizations[i].gameObject) as GameObject;
+                GameObject clone = GameObject.Instantiate(localizations[i].gameObject);
                 // Parenting to the source label makes the overlay move with it and be destroyed
                 // along with it.
                 clone.transform.SetParent(localizations[i].transform, false);

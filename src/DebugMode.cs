@@ -121,7 +121,7 @@ public class DebugMode : MonoBehaviour
         for (int i = 0; i < pagesParent.childCount; i++)
         {
             // Every child of pagesParent must carry a DebugPage, or this line throws.
-            DebugPage debugPage = pagesParent.GetChild(i).GetComponent<DebugPage>() as DebugPage;
+            DebugPage debugPage = pagesParent.GetChild(i).GetComponent<DebugPage>();
             if (debugPage.page == page)
             {
                 // Activate current page panel

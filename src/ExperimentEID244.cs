@@ -45,8 +45,7 @@ public class ExperimentEID244 : MonoBehaviour
 	
 	private void OpenSchedulingPopup ()
 	{
-		// The as-cast yields null if Open returns another type, and Setup then throws.
-		LKLiveTeaserController popup = LKLiveTeaserController.Open(LKLiveTeaserController.ScreenType.Popup) as LKLiveTeaserController;
+		LKLiveTeaserController popup = LKLiveTeaserController.Open(LKLiveTeaserController.ScreenType.Popup);
 		popup.Setup(m_learnMoreVideo, m_schedulingURL);
 	}
 }

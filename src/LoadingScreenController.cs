@@ -81,7 +81,7 @@ public class LoadingScreenController : MonoBehaviour
 	{
 		for (int i = 0; i < this.components.animationPieces.Length; i++)
 		{
-			((Graphic)this.components.animationPieces[i].GetComponent<Image>()).color = new Color(1f, 1f, 1f, 0f);
+			this.components.animationPieces[i].GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
 			this.components.animationPieces[i].transform.localScale = Vector3.zero;
 		}
 	}
@@ -138,14 +138,14 @@ public class LoadingScreenController : MonoBehaviour
 				{
 					Sprite sprite = Sprite.Create(texture2D, new Rect(0f, 0f, (float)texture2D.width, (float)texture2D.height), new Vector2(0.5f, 0.5f));
 					this.components.activityIcon.sprite = sprite;
-					((Graphic)this.components.activityIcon).color = Color.white;
+					this.components.activityIcon.color = Color.white;
 					texture2D = null;
 					obj.Dispose();
 				}
 			}
 		}, false);
 		Color secondaryColor = this.currentActivity._categoryManager._topicManager.SecondaryColor;
-		((Graphic)this.components.background).color = secondaryColor;
+		this.components.background.color = secondaryColor;
 		this.components.activityName.text = this.currentActivity.DisplayName;
 	}
 
@@ -174,7 +174,7 @@ public class LoadingScreenController : MonoBehaviour
 		};
 		this.components.levelBackground.vectorGraphics = ResourcesMgr.instance.LoadFromResources<SVGImporter.SVGAsset>(string.Format("Interface/LoadingScreen/Gears/Level{0}", levelForTopic));
 		ColorUtility.TryParseHtmlString(array[levelForTopic], out white);
-		((Graphic)this.components.level).color = white;
+		this.components.level.color = white;
 	}
 
 	private void SetWords()

@@ -24,7 +24,7 @@ public class NewTraceable : MonoBehaviour
     /// </summary>
     void Start()
     {
-        GameObject go                   = UnityEngine.Object.Instantiate(this.RecognitionPrefab) as GameObject;
+        GameObject go                   = UnityEngine.Object.Instantiate(this.RecognitionPrefab);
         this.m_recognitionController    = go.GetComponent<LetterRecognitionController>();
         this.m_recognitionController.transform.parent = this.transform;
 

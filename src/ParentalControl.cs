@@ -40,7 +40,7 @@ public class ParentalControl : MonoBehaviour
 
 		UIMgr.GetInstance().CurrentPopup = UIPopupName.ParentalControl;
 		GameObject element = ResourcesMgr.instance.LoadFromResources<GameObject>(PREFAB_PATH);
-		element = Instantiate(element) as GameObject;
+		element = Instantiate(element);
 		ParentalControl script = element.GetComponent<ParentalControl>();
 		script.m_callback = callback;
 		script.m_parameters = parameters;

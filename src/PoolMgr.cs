@@ -177,7 +177,7 @@ public class PoolMgr : ILogicMgr
 		{
 			GameObject prefab = Resources.Load<GameObject>(m_path);
 	        if (prefab != null) {
-				GameObject go = GameObject.Instantiate(prefab) as GameObject;
+				GameObject go = GameObject.Instantiate(prefab);
 				go.transform.SetParent(m_parent, false);
 				IPooleableObject po = go.GetComponent<IPooleableObject>();
 	          if (po != null) {

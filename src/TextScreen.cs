@@ -15,7 +15,7 @@ public class TextScreen : MonoBehaviour
 	public static TextScreen Create(string txt, Callback _callback)
 	{
 		GameObject _element = ResourcesMgr.instance.LoadFromResources<GameObject>("UI/UI - Text Screen");
-		_element = Instantiate(_element) as GameObject;
+		_element = Instantiate(_element);
 		TextScreen _script = _element.GetComponent<TextScreen>();
 		_script.description.text = Localization.GetText(txt);
 		_script.m_callback = _callback;

@@ -327,7 +327,7 @@ public class UtilSound : MonoBehaviour
 		this._timeNextSound = this.currentAudio.clip.length;
 		// A single-clip GameSound has an empty soundOffset, so index 0 exists only when there are
 		// two or more clips.
-		if ((float)gameSound.clips.Length > 1f)
+		if (gameSound.clips.Length > 1)
 		{
 			this._timeNextSound += gameSound.soundOffset[0];
 		}

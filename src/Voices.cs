@@ -100,7 +100,7 @@ public class Voices : MonoBehaviour
 	private void makeSelectVoicePopup()
 	{
 		GameObject original = Resources.Load<GameObject>("Prefabs/SelectLanguagePopUp");
-		original = (GameObject)UnityEngine.Object.Instantiate(original);
+		UnityEngine.Object.Instantiate(original);
 	}
 
 	private void OnDestroy()

@@ -92,7 +92,7 @@ namespace Belsadex.Bravetor.Lessons.MF
 			{
 				return;
 			}
-			GameObject dot = brushPrefab != null ? Instantiate(brushPrefab) as GameObject : new GameObject("Paint");
+			GameObject dot = brushPrefab != null ? Instantiate(brushPrefab) : new GameObject("Paint");
 			dot.transform.position = point;
 			if (canvas != null)
 			{

@@ -109,9 +109,9 @@ namespace Belsadex.Bravetor.Lessons.L1 {
 		}
 
 		public IEnumerator showAnimals(){
-            ((Component) cowy).gameObject.SetActive(true);
-            ((Component) billy).gameObject.SetActive(true);
-            ((Component) lisa).gameObject.SetActive(true);
+            cowy.gameObject.SetActive(true);
+            billy.gameObject.SetActive(true);
+            lisa.gameObject.SetActive(true);
 			// Setting eNone stops the pinata update, and with it the prompts and rope sounds,
 			// while the animals appear.
 			state = EState.eNone;

@@ -219,7 +219,7 @@ namespace Belsadex.Bravetor.Lessons.L20
         {
             int index = UnityEngine.Random.Range(0, piecesLeftGood.Count);
 
-            GameObject piece = Instantiate(puzzles[puzzleNumber].prefabs[piecesLeftGood[index]]) as GameObject;
+            GameObject piece = Instantiate(puzzles[puzzleNumber].prefabs[piecesLeftGood[index]]);
 
             piecesLeftGood.RemoveAt(index);
 
@@ -240,7 +240,7 @@ namespace Belsadex.Bravetor.Lessons.L20
                 // The prefab is picked by an index into the range 0..piecesLeftGood.Count-1, not
                 // by an entry of piecesLeftGood, so as good pieces are used up the range of shapes
                 // offered as decoys shrinks toward the lowest prefab indices.
-                GameObject piece = Instantiate(puzzles[puzzleNumber].prefabs[index]) as GameObject;
+                GameObject piece = Instantiate(puzzles[puzzleNumber].prefabs[index]);
                 // randomColors never holds the puzzle colour (SetPuzzle removes it), so every
                 // piece made here is a wrong-colour decoy.
                 int distinctColor = UnityEngine.Random.Range(0, randomColors.Count);

@@ -87,7 +87,7 @@ namespace Belsadex.Bravetor.Lessons.L21
 		/// </summary>
 		public GameObject TakeFood(GameObject fridgeFood)
 		{
-			GameObject copy = Instantiate(fridgeFood) as GameObject;
+			GameObject copy = Instantiate(fridgeFood);
 			if (copy == null)
 			{
 				return null;

@@ -213,11 +213,11 @@ namespace Belsadex.Bravetor.Lessons.L3
         void createToys(EToys correctType, EToys incorrectType)
         {
             GameObject toyCorrectGameObj = ResourcesMgr.instance.LoadFromBundle<GameObject> (correctType.ToString (), Bundle.Type.other);
-            toyCorrectGameObj = GameObject.Instantiate (toyCorrectGameObj) as GameObject;
+            toyCorrectGameObj = GameObject.Instantiate (toyCorrectGameObj);
             toyCorrect = toyCorrectGameObj.GetComponent<Toy> ();
 
             GameObject toyIncorrectGameObj = ResourcesMgr.instance.LoadFromBundle<GameObject> (incorrectType.ToString (), Bundle.Type.other);
-            toyIncorrectGameObj = GameObject.Instantiate (toyIncorrectGameObj) as GameObject;
+            toyIncorrectGameObj = GameObject.Instantiate (toyIncorrectGameObj);
             Toy toyIncorrect = toyIncorrectGameObj.GetComponent<Toy> ();
 
             // Picks which platform, left (0) or right (1), holds the correct toy. The wrong toy

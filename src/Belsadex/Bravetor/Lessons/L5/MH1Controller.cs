@@ -244,7 +244,7 @@ namespace Belsadex.Bravetor.Lessons.L5
         {
                 // Instantiated inactive and named before reactivation, so showUpMove can switch on
                 // the name.
-                character = Instantiate(ResourcesMgr.instance.LoadFromBundle<GameObject>(animal.ToString(), Model.Bundle.Type.other)) as GameObject;
+                character = Instantiate(ResourcesMgr.instance.LoadFromBundle<GameObject>(animal.ToString(), Model.Bundle.Type.other));
                 character.SetActive(false);
                 character.name = animal.ToString();
                 character.transform.parent = charactersParent.transform;

@@ -30,7 +30,7 @@ namespace Belsadex.Bravetor.Lessons.SI
 			GameObject prefab = Resources.Load<GameObject>("ShakeTablet/" + group);
 			if (prefab != null)
 			{
-				effect = Object.Instantiate(prefab) as GameObject;
+				effect = Object.Instantiate(prefab);
 			}
 			if (effect == null)
 			{

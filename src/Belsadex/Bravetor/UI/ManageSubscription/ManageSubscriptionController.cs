@@ -56,7 +56,7 @@ namespace Belsadex.Bravetor.UI.ManageSubscription
 			}
 			GameObject gameObject = ResourcesMgr.instance.LoadFromResources<GameObject>("UI/UI - Manage Subscription");
 			ManageSubscriptionController component = gameObject.GetComponent<ManageSubscriptionController>();
-			ManageSubscriptionController.m_instance = (UnityEngine.Object.Instantiate<ManageSubscriptionController>(component) as ManageSubscriptionController);
+			ManageSubscriptionController.m_instance = UnityEngine.Object.Instantiate<ManageSubscriptionController>(component);
 			// The UI stays hidden behind the wait screen until the user refresh returns, so the
 			// first screen reflects the current customer status.
 			ManageSubscriptionController.m_instance.canvas.enabled = false;
