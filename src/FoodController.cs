@@ -206,9 +206,9 @@
 		public void ShowPrice() {
 			int r = UnityEngine.Random.Range(1, 18);
 			
-			string num = r + "$";
-			priceText.text = num;
-			priceText.transform.GetChild(0).GetComponent<Text>().text = num;
+			string price = r + "$";
+			priceText.text = price;
+			priceText.transform.GetChild(0).GetComponent<Text>().text = price;
 
 			priceText.enabled = true;
 			priceText.transform.GetChild(0).GetComponent<Text>().enabled = true;

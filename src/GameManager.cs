@@ -155,14 +155,14 @@ public class GameManager : MonoBehaviour {
         Dictionary<string, System.Object> fields = file.fields;
 
         // Each key under "levels" must parse as an integer, and a duplicate number throws on Add.
-        foreach (KeyValuePair<string, System.Object> handler in fields)
+        foreach (KeyValuePair<string, System.Object> levelEntry in fields)
         {
-            List<string>[] array;
+            List<string>[] startFunctions;
 
-            JSON param = file.ToJSON(handler.Key);
-            array = param.ToArray<List<string>>("start");
+            JSON param = file.ToJSON(levelEntry.Key);
+            startFunctions = param.ToArray<List<string>>("start");
 
-            levels.Add(Convert.ToInt32(handler.Key), array);
+            levels.Add(Convert.ToInt32(levelEntry.Key), startFunctions);
 
         }
 

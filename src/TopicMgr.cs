@@ -51,9 +51,9 @@ public class TopicMgr {
 			return firstOrder.CompareTo(secondOrder);});
 
 		for (int i = 0; i < js.Length; i++) {
-			TopicMgr wt = new TopicMgr();
-			wt.Fill(js[i]);
-			topics.Add(wt);
+			TopicMgr topic = new TopicMgr();
+			topic.Fill(js[i]);
+			topics.Add(topic);
 		}
 		
 		// Topics must be stored before _readAllActivities and the download steps, which read them

@@ -597,16 +597,16 @@ public class UtilSound : MonoBehaviour
 		{
 			get
 			{
-				float num = 0f;
+				float totalLength = 0f;
 				for (int i = 0; i < this.clips.Length; i++)
 				{
-					num += ((!(this.clips[i] == null)) ? this.clips[i].length : 0f);
+					totalLength += ((!(this.clips[i] == null)) ? this.clips[i].length : 0f);
 				}
 				for (int j = 0; j < this.soundOffset.Length; j++)
 				{
-					num += this.soundOffset[j];
+					totalLength += this.soundOffset[j];
 				}
-				return num;
+				return totalLength;
 			}
 		}
 

@@ -92,22 +92,22 @@ public class UtilTexture
 	{
 		// Scales a size from a 1024x768 reference screen. For example, 16 on a 2048-wide screen
 		// becomes 32, which rounds to a multiple of 8 and is clamped between 4 and 64.
-		float num = (float)pixelCornerInIpad * (((!basedOnWidth) ? ((float)Screen.height) : ((float)Screen.width)) / ((!basedOnWidth) ? 768f : 1024f));
-		int num2 = Mathf.RoundToInt(num / 8f) * 8;
-		if (num2 < 4)
+		float scaledSize = (float)pixelCornerInIpad * (((!basedOnWidth) ? ((float)Screen.height) : ((float)Screen.width)) / ((!basedOnWidth) ? 768f : 1024f));
+		int cornerSize = Mathf.RoundToInt(scaledSize / 8f) * 8;
+		if (cornerSize < 4)
 		{
-			num2 = 4;
+			cornerSize = 4;
 		}
-		else if (num2 > 64)
+		else if (cornerSize > 64)
 		{
-			num2 = 64;
+			cornerSize = 64;
 		}
 		return Resources.Load<Texture2D>(string.Concat(new object[]
 		{
 			"RoundedCorners/",
 			(!top) ? "Down" : "Top",
 			"/",
-			num2
+			cornerSize
 		}));
 	}
 }

@@ -64,8 +64,8 @@ public class Voices : MonoBehaviour
 			Voices.lang = PlayerPrefs.GetString("VOICE_SELECTED");
 			// On the first launch the player is asked or given the default language. After that, a
 			// saved language is kept, and an empty one triggers the choice again.
-			bool flag = PlayerPrefs.GetInt("VOICES_FIRST_TIME") == 0;
-			if (flag)
+			bool firstTime = PlayerPrefs.GetInt("VOICES_FIRST_TIME") == 0;
+			if (firstTime)
 			{
 				PlayerPrefs.SetInt("VOICES_FIRST_TIME", 1);
 			}

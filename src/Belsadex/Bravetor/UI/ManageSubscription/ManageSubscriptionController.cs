@@ -216,10 +216,10 @@ namespace Belsadex.Bravetor.UI.ManageSubscription
 			// before it. A target not in history is shown without changing history.
 			if (this.screensDict.TryGetValue(screenName, out this.m_actualScreen) && this.m_previousScreens.Contains(this.m_actualScreen))
 			{
-				bool flag = false;
-				while (!flag && this.m_previousScreens.Count > 0)
+				bool reachedTarget = false;
+				while (!reachedTarget && this.m_previousScreens.Count > 0)
 				{
-					flag = (this.m_actualScreen == this.m_previousScreens.Pop());
+					reachedTarget = (this.m_actualScreen == this.m_previousScreens.Pop());
 				}
 			}
 			Events.ManagementSubscription.SendManageSubscriptionBack(actualScreen.CategoryName.ToString(), this.m_actualScreen.CategoryName.ToString());
