@@ -173,7 +173,7 @@ public class DownloadableObject
                 // The sender, not m_client: a Cancel on the main thread may have cleared m_client meanwhile.
                 WebClient client = (WebClient)sender;
                 m_totalSize = Convert.ToInt64(client.ResponseHeaders["Content-Length"]);
-                m_etag = client.ResponseHeaders["ETAG"].ToString().Replace("\"", string.Empty);
+                m_etag = (client.ResponseHeaders["ETAG"] ?? string.Empty).Replace("\"", string.Empty);
 
                 m_clientHeaders = new Dictionary<string, string>();
                 for (int i = 0; i < client.ResponseHeaders.Count; i++)

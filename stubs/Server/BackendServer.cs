@@ -64,6 +64,8 @@ namespace ServerStandIn
 		public bool Unavailable { get; set; }
 		/// <summary>When false, POST /receipts refuses every receipt with mcode 601.</summary>
 		public bool AcceptReceipts { get; set; } = true;
+		/// <summary>When false, files are served without an ETag header.</summary>
+		public bool SendETag { get; set; } = true;
 
 		public List<Received> Requests
 		{
@@ -228,7 +230,7 @@ namespace ServerStandIn
 
 				res.StatusCode = reply.Status;
 				res.ContentType = reply.ContentType;
-				if (reply.ETag != null)
+				if (reply.ETag != null && SendETag)
 					res.Headers["ETag"] = "\"" + reply.ETag + "\"";
 				if (reply.SetCookie != null)
 					res.Headers.Add("Set-Cookie", reply.SetCookie);
