@@ -149,6 +149,7 @@ public class ResourcesMgr : MonoBehaviour
 
 		bool canceled;
 		bool hasErrors;
+		bool starting;
 
 		public BatchObject() {
 		}
@@ -206,15 +207,18 @@ public class ResourcesMgr : MonoBehaviour
 			hasErrors = false;
 			canceled = false;
 
+			// A download that ends synchronously in this loop (already current, or offline and not
+			// cached) waits for the loop's end, so onEnd runs once, with every download listed.
+			starting = true;
 			for(int i = 0; i < requests.Count; ++i) {
 				DownloadRequest request = requests[i];
-				// onEnd can run during this loop if a download finishes synchronously, while the
-				// list holds only some of the downloads.
 				DownloadableObject obj = ResourcesMgr.instance.LoadFromURL(request.url, request.type, OnDownloadEnd, onlyDownload);
 				if(obj != null) {
 					downloads.Add(obj);
 				}
 			}
+			starting = false;
+			OnDownloadEnd(null);
 		}
 
 		public void Download(Action<BatchObject> onEnd = null) {
@@ -344,12 +348,11 @@ public class ResourcesMgr : MonoBehaviour
 		}
 
 		void OnDownloadEnd(DownloadableObject download) {
-			if(download != null) {
-				// Overwritten on each completion, so a later success can hide an earlier error.
-				hasErrors = download.HasErrors();
+			if(download != null && download.HasErrors()) {
+				hasErrors = true;
 			}
 
-			if(onEnd != null && IsDone()) {
+			if(onEnd != null && !starting && IsDone()) {
 				onEnd(this);
 			}
 		}
@@ -440,7 +443,7 @@ public class ResourcesMgr : MonoBehaviour
 	public void LoadBundles(List<Bundle> bundleList, LoadingBundles_End onEnd)
 	{
 		// Only the outer coroutine is stopped. IE_LoadBundle coroutines already started keep
-		// running and keep decrementing the shared bundlesToLoad.
+		// running, but count down bundlesToLoad only while their load is the current one.
 		if (Co_LoadBundles != null)
 		{
 			StopCoroutine(Co_LoadBundles);
@@ -449,6 +452,7 @@ public class ResourcesMgr : MonoBehaviour
 	}
 
 	int bundlesToLoad;
+	int bundlesLoadId;
 
 	public void UnloadBundles( List<Bundle> bundleList) {
 		if( bundles == null ) {
@@ -506,12 +510,13 @@ public class ResourcesMgr : MonoBehaviour
 	IEnumerator IE_LoadBundles(List<Bundle> bundleList, LoadingBundles_End onEnd)
 	{
 		bundlesToLoad = bundleList.Count;
+		int loadId = ++bundlesLoadId;
 
 		for (int i = 0; i < bundleList.Count; ++i)
 		{
 			Bundle bundle = bundleList[i];
 
-			StartCoroutine(IE_LoadBundle(bundle));
+			StartCoroutine(IE_LoadBundle(bundle, loadId));
 		}
 
 		while (bundlesToLoad > 0) {
@@ -523,7 +528,7 @@ public class ResourcesMgr : MonoBehaviour
 		onEnd(success);
 	}
 
-	IEnumerator IE_LoadBundle(Bundle bundle)
+	IEnumerator IE_LoadBundle(Bundle bundle, int loadId)
 	{
 		string url = string.Empty;
 		if (bundles.ContainsKey(bundle.group)) {
@@ -547,7 +552,8 @@ public class ResourcesMgr : MonoBehaviour
 		tempBundle = null;
 		www.Dispose();
 		// Decremented on both success and failure so that IE_LoadBundles can finish.
-		bundlesToLoad--;
+		if (loadId == bundlesLoadId)
+			bundlesToLoad--;
 	}
 
 	public bool IsDownloaded(string url) {

@@ -92,6 +92,20 @@ public class CatalogueTests
 		Assert.Contains("bp1_voices.zip", File.ReadAllText(Path.Combine(data, "Downloads", "index")));
 		Assert.Equal(1, Requests("GET", "/files/bundle/bp1_sounds.zip", mark));
 
+		// offline with one file gone, the batch ends once, after the files still cached have loaded
+		ResourcesMgr.instance.DeleteURL(a.GetBatch().GetRequests()[0]);
+		int ends = 0;
+		a.OnDownload += () => ends++;
+		NetworkMgr.GetInstance().SetInternetConnection(false);
+		Engine.RunFrames(2);
+		a.Download();
+		Assert.Equal(ActivityInterface.DownloadStatus.DOWNLOADING, a.downloadStatus);
+		Assert.True(Until(() => a.downloadStatus != ActivityInterface.DownloadStatus.DOWNLOADING, 100));
+		Engine.RunFrames(10);
+		NetworkMgr.GetInstance().SetInternetConnection(true);
+		Assert.Equal(1, ends);
+		Assert.Equal(ActivityInterface.DownloadStatus.TO_DOWNLOAD, a.downloadStatus);
+
 		Assert.True(a.CanDelete());
 		a.GetBatchAll().Delete();
 		Assert.Empty(Files(data, "bundle"));
@@ -132,6 +146,16 @@ public class CatalogueTests
 			Assert.True(Download(Act("game_has2")));
 			Assert.Equal(2, Requests("GET", "/files/bundle/has2_sounds.zip", mark));
 			Assert.NotEqual(first, File.ReadAllBytes(file));
+
+			// a file served without an ETag fails the check at once: retried, then not downloaded
+			Host.Server.SendETag = false;
+			try
+			{
+				Assert.True(Download(Act("game_mf1")));
+				Assert.Equal(ActivityInterface.DownloadStatus.TO_DOWNLOAD, Act("game_mf1").downloadStatus);
+				Assert.Equal(3 * ((ActivityWithBundle)Act("game_mf1")).Bundles.Count, Requests("GET", "/files/bundle/mf1_", mark));
+			}
+			finally { Host.Server.SendETag = true; }
 		});
 	}
 
@@ -185,6 +209,18 @@ public class CatalogueTests
 		Assert.True(ok);
 		Assert.NotNull(ResourcesMgr.instance.GetBundle(Bundle.Type.sounds));
 		Assert.NotNull(ResourcesMgr.instance.LoadFromBundle<AudioClip>("Assets/Audio/Sounds/Resources/General/Ting", "aif", Bundle.Type.sounds));
+		// a load started while another runs ends once its own bundles are in
+		ActivityWithBundle mh1 = (ActivityWithBundle)Act("game_mh1");
+		Assert.True(Download(mh1));
+		ResourcesMgr.instance.UnloadBundles(a.Bundles);
+		bool? mh1Loaded = null;
+		ResourcesMgr.instance.LoadBundles(a.Bundles, s => ok = s);
+		ResourcesMgr.instance.LoadBundles(mh1.Bundles, s => mh1Loaded = s && ResourcesMgr.instance.LoadFromBundle<AudioClip>("Assets/Audio/Voices/Resources/en/G3/66", "wav", Bundle.Type.voices) != null);
+		Assert.True(Until(() => mh1Loaded != null, 100));
+		Assert.True(mh1Loaded);
+		ResourcesMgr.instance.UnloadBundles(mh1.Bundles);
+		ResourcesMgr.instance.LoadBundles(a.Bundles, s => ok = s);
+		Assert.True(Until(() => ok != null, 100));
 		// loading the same bundles again (their groups already loaded) still succeeds
 		ok = null;
 		ResourcesMgr.instance.LoadBundles(a.Bundles, s => ok = s);
