@@ -37,9 +37,9 @@ public class UXCamMgr : ILogicMgr
         {
             UXCamSDK.Init(m_appKey);
 
-            RefreshUser();
-
             m_initialized = true;
+
+            RefreshUser();
         }
     }
 
