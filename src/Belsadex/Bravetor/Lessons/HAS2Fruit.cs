@@ -28,8 +28,8 @@ using Belsadex.Utilities;
 		
 		void Setup()
 		{
-			// The collider stays off while the fruit hangs so it does not collide before it is
-			// tapped.
+			// The collider stays off while the fruit hangs so it does not collide before it
+			// falls.
 			shapeCollider.enabled = false;
 		}
 
@@ -62,6 +62,7 @@ using Belsadex.Utilities;
 			}
 			
 			GetComponent<Rigidbody2D>().gravityScale = 1;
+			shapeCollider.enabled = true;
 		}
 
 		void OnCollisionEnter2D(Collision2D coll) {
