@@ -219,6 +219,7 @@ public class CatalogueTests
 		Assert.True(Until(() => mh1Loaded != null, 100));
 		Assert.True(mh1Loaded);
 		ResourcesMgr.instance.UnloadBundles(mh1.Bundles);
+		ok = null;
 		ResourcesMgr.instance.LoadBundles(a.Bundles, s => ok = s);
 		Assert.True(Until(() => ok != null, 100));
 		// loading the same bundles again (their groups already loaded) still succeeds
